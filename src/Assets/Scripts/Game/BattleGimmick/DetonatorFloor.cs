@@ -1,0 +1,37 @@
+namespace BattleGimmick
+{
+    /// <summary>
+    /// 引火フロア.
+    /// </summary>
+    public class DetonatorFloor : GimmickActionBase
+    {
+        /// <summary>イグニッション有効チェック.</summary>
+        public override bool IsEnableIgnition() { return true; }
+        /// <summary>貫通有効チェック.</summary>
+        public override bool IsEnableTransparent(Direction dir) { return false; }
+        /// <summary>ブロック属性取得.</summary>
+        public override BlockBase.BlockAttribute GetBlockAttribute() { return BlockBase.BlockAttribute.BOTH; }
+        /// <summary>破壊時SE取得.</summary>
+        public override SeDefine GetBreakSe() { return SeDefine.EVAPORATION; }
+
+        /// <summary>
+        /// 破壊アニメーションチェック.
+        /// </summary>
+        /// <param name="type">破壊分類.</param>
+        /// <param name="callback">破壊アニメーション終了コールバック.</param>
+        public override bool BreakAnimation(BlockDestroyType type, System.Action callback)
+        {
+            // コールバック呼び出し
+            if (callback != null)
+            {
+                callback.Invoke();
+            }
+
+            var go = this.block.gameObject;
+
+            FieldEffectFunc.AddWaterVaporEffect(go);
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace BattleGimmick
+{
+    /// <summary>
+    /// ジャンプ無効エリア.
+    /// </summary>
+    public class InvalidPointForJump : GimmickActionBase
+    {
+        /// <summary>イグニッション有効チェック.</summary>
+        public override bool IsEnableIgnition() { return false; }
+        /// <summary>貫通有効チェック.</summary>
+        public override bool IsEnableTransparent(Direction dir) { return true; }
+        /// <summary>ブロック属性取得.</summary>
+        public override BlockBase.BlockAttribute GetBlockAttribute() { return BlockBase.BlockAttribute.NONE; }
+    }
+}

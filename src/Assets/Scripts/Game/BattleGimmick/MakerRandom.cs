@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+namespace BattleGimmick
+{
+    /// <summary>
+    /// ランダムギミック生成.
+    /// </summary>
+    public class MakerRandom : GimmickActionBase
+    {
+        /// <summary>イグニッション有効チェック.</summary>
+        public override bool IsEnableIgnition() { return false; }
+        /// <summary>貫通有効チェック.</summary>
+        public override bool IsEnableTransparent(Direction dir) { return false; }
+        /// <summary>ブロック属性取得.</summary>
+        public override BlockBase.BlockAttribute GetBlockAttribute() { return BlockBase.BlockAttribute.AIR; }
+        /// <summary>
+        /// ギミック一ターン毎効果のリストを取得する.
+        /// </summary>
+        public override List<BlockEffect> GetBlockEffectList()
+        {
+            var effectList = new List<BlockEffect>();
+
+            var effect = new BlockEffect();
+            effect.timing = BlockEffectTiming.TURN_END;
+            effect.type = BlockEffectType.SUMMON_GIMMICK;
+            effect.targetId = block.gimmickData.mGimmick.targetId;
+            effect.value = 1;
+            effect.rangeType = RangeType.UDLR;
+            effect.range = 1;
+            effect.groupId = block.gimmickData.groupId;
+            effectList.Add(effect);
+
+            return effectList;
+        }
+
+        /// <summary>
+        /// 破壊アニメーションチェック.
+        /// </summary>
+        /// <param name="type">破壊分類.</param>
+        /// <param name="callback">破壊アニメーション終了コールバック.</param>
+        public override bool BreakAnimation(BlockDestroyType type, System.Action callback)
+        {
+            var blockAnimation = _block.GetBlockAnimation<BlockAnimation.Mushroom>();
+            if (blockAnimation != null)
+            {
+                blockAnimation.Destroy(callback);
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>破壊時SE取得.</summary>
+        public override SeDefine GetBreakSe() { return SeDefine.KINOKO; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BombsParty.TempData
+{
+	public abstract class TempDataBase {
+		public abstract string DATA_KEY { get; }
+	}
+}

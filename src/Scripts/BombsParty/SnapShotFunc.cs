@@ -1,0 +1,49 @@
+using UnityEngine;
+using System.IO;
+using System.Collections;
+
+public class SnapShotFunc
+{
+    public const int SNAP_SHOT_WIDTH = 750;
+    public const int SNAP_SHOT_HEIGHT = 1334;
+
+    private static Texture2D _tmpTexture = null;
+    public static void ClearTexture()
+    {
+        if (_tmpTexture != null)
+        {
+            UnityEngine.Object.Destroy(_tmpTexture);
+            _tmpTexture = null;
+        }
+    }
+    public static Texture2D GetLastTexture()
+    {
+        return _tmpTexture;
+    }
+
+    public static IEnumerator DoSnapShot()
+    {
+        yield return new WaitForEndOfFrame();
+
+        int sHeight = Screen.height;
+        int sWidth = (Screen.height * SNAP_SHOT_WIDTH / SNAP_SHOT_HEIGHT);
+        float sX = (Screen.width - sWidth) / 2f;
+
+        //カメラのスクリーンロード または スクリーンのサイズが変わっている
+        if (_tmpTexture == null || _tmpTexture.width != sWidth || _tmpTexture.height != sHeight)
+        {
+            ClearTexture();
+            _tmpTexture = new Texture2D(sWidth, sHeight, TextureFormat.RGB24, false);
+        }
+
+        _tmpTexture.ReadPixels(new Rect(sX, 0, sWidth, sHeight), 0, 0, false);
+        _tmpTexture.Apply();
+    }
+    
+    public static void SaveSnapShot(string fileName)
+    {
+        byte[] w = _tmpTexture.EncodeToPNG();
+        string path = Application.temporaryCachePath + "/" + fileName;
+        File.WriteAllBytes(path, w);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BattleModelCache {
+	
+	public static GameObject Instantiate(string modelName) {
+		GameObject prefab = Resources.Load<GameObject>("Model/Gimmicks/" + modelName);
+		return (GameObject)Object.Instantiate(prefab);
+	}
+}
