@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using BombsParty.TbBattle;
 
 /// <summary>
 /// 会話中で操作を促すモーション関連
@@ -243,7 +242,7 @@ public class TalkMotionGuide
 		PageSelecter instance = PageSelecter.GetInstance();
 		if (instance == null)
 		{
-			return null;
+			return default(T);
 		}
 		return (T)instance.GetMainPage(index);
 	}

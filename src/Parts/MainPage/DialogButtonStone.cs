@@ -20,7 +20,7 @@ public class DialogButtonStone : MonoBehaviour
 
 	SeDefine _clickSe;
 
-	public void SetSetting(DialogSetting.ButtonForExchange setting, System.Action dialogCallback)
+	public void SetSetting(DialogSetting.ButtonForExchange setting, System.Action dialogCallback = null)
 	{
 		_buttonCallback = setting.callback;
 		_dialogCallback = dialogCallback;

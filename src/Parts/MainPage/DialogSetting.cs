@@ -85,4 +85,27 @@ public class DialogSetting
 
 	// カウントが０になったらダイアログを表示する時間
 	public float displayDelayTime;
+
+	// ダイアログ内のテキストの見た目を変える処理
+	public System.Action<Component> textCustomizer;
+
+	// ダイアログ内に置く部品
+	public class Child
+	{
+		// 部品のプレハブ
+		public string path;
+
+		// 生成した部品の設定処理
+		public System.Action<GameObject> setUp;
+	}
+	public List<Child> childs;
+
+	// 閉じるだけのボタンを追加する
+	public void SetupBtnClose(string text)
+	{
+		Button button = new Button();
+		button.color = ButtonColor.BLUE;
+		button.text = text;
+		buttons.Add(button);
+	}
 }

@@ -5,7 +5,7 @@ public class DialogWindowBase : MonoBehaviour
 {
 	System.Action _callback;
 
-	public void OpenWindow(System.Action callback, float delayTime)
+	public void OpenWindow(System.Action callback, float delayTime = 0f)
 	{
 		_callback = callback;
 

@@ -2,7 +2,6 @@ using BombsParty.SaveData;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BombsParty.Web;
 using BombsParty.Purchase;
 
 public class LoginFunc
@@ -157,6 +156,7 @@ public class LoginFunc
                 yield break;
             }
         }
+        if (data.loginBonusList.Count == 0) yield break; // 受け取り済み
 
         List<RewardResult> resultList = new List<RewardResult>();
         foreach (DailyLoginBonus bonus in data.loginBonusList)
@@ -167,6 +167,7 @@ public class LoginFunc
                 if (result != null) resultList.Add(result);
             }
         }
+        data.loginBonusList.Clear();
         MgrDailyData.Update(data);
 
         DialogSetting setting = new DialogSetting();

@@ -152,7 +152,7 @@ public class ShopFunc
             }
 
             //ストアからの購入なら購入数増加
-            if (mItem.currency == GameCurrency.VC_COIN &&
+            if (mItem.currency == GameCurrency.REAL_MONEY &&
                 reward.type == RewardType.PERSONAL_ITEM &&
                 reward.id == 1)
             {

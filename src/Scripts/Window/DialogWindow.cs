@@ -50,6 +50,8 @@ public class DialogWindow : DialogWindowBase
 
 	DialogSetting _setting;
 
+	List<RectTransform> _children = new List<RectTransform>();
+
 	bool _dirty = false;
 
 	public string text
@@ -83,6 +85,7 @@ public class DialogWindow : DialogWindowBase
  {
  _setting = setting;
  _dirty = false;
+ if(setting.childs != null) foreach(DialogSetting.Child child in setting.childs) _children.Add(ChildSetting(child));
  transform.localScale = new Vector3(0,0,0);
  if(setting.innerImagePath == null && setting.headerImagePath == null)
  {
@@ -147,6 +150,7 @@ image.texture = (sprite == null) ? null : sprite.texture;
 				posY = RewardSetting(posY, reward);
 			}
 		}
+		foreach(RectTransform child in _children) posY = SetPositionY(child, posY, SPACE_SIZE);
 		posY = CurrencyInfoSetting(posY);
 		posY = ExchangeSetting(posY);
 		posY = ButtonSetting(posY);
@@ -158,6 +162,17 @@ image.texture = (sprite == null) ? null : sprite.texture;
 		DialogWindowProperty property = DialogWindowType.Property(_setting.windowType);
 		_frameImage.sprite = SpriteLoadFunc.GetPooledSprite(property.frameImagePath);
 		_frameImage.type = property.frameImageType;
+
+		if(_setting.textCustomizer != null) foreach(Text text in GetComponentsInChildren<Text>(true)) _setting.textCustomizer(text);
+	}
+
+	RectTransform ChildSetting(DialogSetting.Child child)
+	{
+		GameObject obj = Instantiate(Resources.Load<GameObject>(child.path)) as GameObject;
+		obj.transform.SetParent(transform);
+		obj.transform.localScale = Vector3.one;
+		if(child.setUp != null) child.setUp(obj);
+		return obj.transform as RectTransform;
 	}
 
 	void HeaderImageSetting()

@@ -406,7 +406,7 @@ public class TalkWindow : MonoBehaviour, IPointerClickHandler
             }
             // キャラクターの退場方法を変わるかもしれないので備えておく
             ActorExitAction.ExitType exitType = ActorExitAction.Get(commandText);
-            if (exitType != ActorExitAction.ExitType.None) {
+            if (exitType != ActorExitAction.ExitType.NORMAL) {
                 scriptInfo.exitType = exitType;
                 continue;
             }

@@ -103,8 +103,8 @@ public class GimmickBlock : BlockBase
 			case GimmickType.OBSTACLE:			return new Obstacle();
 			case GimmickType.FLAG:				return new FlagBlock();
 			case GimmickType.MINE:				return new MineFloor();
-			case GimmickType.MOVE_FLOOR:		return new MoveFloor();
-			case GimmickType.JUMP_FLOOR:		return new JumpFloor();
+			case GimmickType.MOVE_FLOOR:		return new BattleGimmick.MoveFloor();
+			case GimmickType.JUMP_FLOOR:		return new BattleGimmick.JumpFloor();
 			case GimmickType.ROTATE_FLOOR:		return new RotateFloor();
 			case GimmickType.WARP_BOTH:			return new WarpFloor();
 			case GimmickType.ITEM_BOX:			return new ItemBox();
@@ -116,8 +116,8 @@ public class GimmickBlock : BlockBase
 			case GimmickType.PIPE_I:
 			case GimmickType.PIPE_L:			return new PipeBlock();
 			case GimmickType.FORBIDDEN_FLOOR:	return new ForbiddenFloor();
-			case GimmickType.SWITCH_FLOOR:		return new SwitchFloor();
-			case GimmickType.BARRIER_FLOOR:		return new BarrierFloor();
+			case GimmickType.SWITCH_FLOOR:		return new BattleGimmick.SwitchFloor();
+			case GimmickType.BARRIER_FLOOR:		return new BattleGimmick.BarrierFloor();
 			case GimmickType.SWITCH_BLOCK:		return new SwitchBlock();
 			case GimmickType.ENEMY_MAKER:		return new EnemyMaker();
 			case GimmickType.BONUS_BOMB:		return new BonusBomb();

@@ -160,8 +160,8 @@ public class GuideLine : MonoBehaviour {
     Vector3 getPosition(PointAndDir point)
     {
         var ox = 0.1f;
-        var x = point.point.x;
-        var y = point.point.y;
+        float x = point.point.x;
+        float y = point.point.y;
 
         switch (point.dir){
             case Direction.TOP:

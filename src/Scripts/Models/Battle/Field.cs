@@ -3273,7 +3273,7 @@ public class Field : FieldBase
 	{
 		if (ball == null)
 		{
-			return guideDir;
+			return this.guideDir;
 		}
 
 		Direction guideDir = this.guideDir;

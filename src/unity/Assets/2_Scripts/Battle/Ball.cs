@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using TouchScript.Gestures;
-using TouchScript.Behaviors;
 using UnityEngine;
 using UnityEngine.UI;
-using Common;
 
 public class Ball : MonoBehaviour
 {

@@ -1,20 +1,6 @@
 using UnityEngine;
-using MathUnit;
-using Bomber;
-using BompLib;
 using BombsParty;
-using BombsParty.Battle.BBomb;
-using BombsParty.Battle.BBoard;
-using BombsParty.Battle.BBoard.MapLoader;
 using BombsParty.Battle.BEnemy;
-using BombsParty.Battle.BEnemy.EffectMotion;
-using BombsParty.Battle.BEvent;
-using BombsParty.Battle.Effect;
-using BombsParty.Battle.Main;
-using BombsParty.Battle.Object;
-using BombsParty.Battle.View;
-using BombsParty.Battle.Sensor;
-using BombsParty.Effect;
 using EnemyMoveSetting = BombsParty.Battle.BEnemy.ActorController.EnemyMoveSetting;
 
 public class FieldImage : FieldBase

@@ -33,7 +33,7 @@ public class PageCommonFunc {
     //--------------------------------
 
     // ステージに行く前のチェックを行い、OKならシーン遷移
-    static public void CheckStartStage( StageFileInfo fileInfo, bool withBoxCheck, List<MPersonalItem> useItems, System.Action failedCallback ) {
+    static public void CheckStartStage( StageFileInfo fileInfo, bool withBoxCheck, List<MPersonalItem> useItems = null, System.Action failedCallback = null ) {
         if( withBoxCheck && MgrTreasureBox.IsMax() ) {
             // 倉庫がいっぱいなのでコンテナを得られない
             DialogSetting data = new DialogSetting();
@@ -164,12 +164,12 @@ public class PageCommonFunc {
         if( useItems != null ) {
             foreach( var item in useItems ) {
 
-                uint itenNum = MgrPersonalItem.GetItemNum(item);
+                int itenNum = MgrPersonalItem.GetItemNum(item);
                 if( itenNum == 0 ) {
 					DialogFunc.AddNoticeDialog(item.name + "を所持していません");
                     return;
                 }
-                string key = UserValueKeyHelper.WithId(UserValueKey.STAGE_ITEM_USE, item.itemId);
+                var key = UserValueKeyHelper.WithId(UserValueKey.STAGE_ITEM_USE, item.itemId);
                 MgrUserValue.Set(key, (long)1);
             }
         }

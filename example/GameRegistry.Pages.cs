@@ -1,0 +1,198 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using BombsParty.Page.BattleResult;
+
+// バトルリザルト画面 (BattleResult) と、メイン画面のリフレクター編成・格納庫・ショップのページと、そこから開くウィンドウ
+public static partial class GameRegistry
+{
+    static void RegisterPages()
+    {
+        UnityHost.RegisterScene(SceneLoader.BATTLE_RESULT, BuildBattleResultScene);
+        UnityHost.RegisterPrefab("Prefabs/Parts/BattleResultImage", BuildBattleResultImage);
+        UnityHost.RegisterPrefab("Prefabs/Parts/RareItemWindow", () => {
+            var window = UnityHost.Create<RareItemWindow>("RareItemWindow");
+            PagesTouch(window.gameObject, window.OnPointerClick);
+            return window.gameObject;
+        });
+
+        // ページ (PageSelecter.GetPagePrefabName; ステージ選択ページは GameRegistry.Stage)
+        UnityHost.RegisterPrefab("Prefabs/Page/DeckOrganizePage", BuildDeckOrganizePage);
+        UnityHost.RegisterPrefab("Prefabs/Page/TreasureBoxPage", BuildTreasureBoxPage);
+        UnityHost.RegisterPrefab("Prefabs/Page/ItemShopPage", BuildItemShopPage);
+
+        // リフレクター
+        UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorFrame", () => UnityHost.Create<ReflectorFrame>("ReflectorFrame").gameObject);
+        UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorParams", () => PagesWindow(UnityHost.Create<ReflectorParams>("ReflectorParams"), false));
+        UnityHost.RegisterPrefab("Prefabs/Parts/UpgradeConfirm", () => PagesWindow(UnityHost.Create<UpgradeConfirm>("UpgradeConfirm"), true));
+        UnityHost.RegisterPrefab("Prefabs/Parts/DeckChangeWindow", BuildDeckChangeWindow);
+        UnityHost.RegisterPrefab("Prefabs/Parts/DeckInfoWindow", () => {
+            var window = UnityHost.Create<DeckInfoWindow>("DeckInfoWindow");
+            PagesSetField(window, "_widthSpan", 170);
+            PagesSetField(window, "_heightSpan", 200);
+            var slot = window.transform.Find("_base").GetComponent<DeckReflectorRegular>();
+            CommonButton(slot.gameObject, slot.OnSelect);
+            return PagesWindow(window, true);
+        });
+
+        // コンテナ
+        UnityHost.RegisterPrefab("Prefabs/Parts/ContainerWindow", () => PagesWindow(UnityHost.Create<ContainerWindow>("ContainerWindow"), false));
+        UnityHost.RegisterPrefab("Prefabs/Gacha/GachaOpenWindow", () => {
+            var window = UnityHost.Create<GachaOpenWindow>("GachaOpenWindow");
+            window.gameObject.AddComponent<RawImage>();
+            PagesTouch(window.gameObject, window.OnPointerClick);
+            return window.gameObject;
+        });
+    }
+
+    // 結果: スコア、ランク、コンテナ、ランキング、次へ・もう一度・詳細・投稿のボタン。画面のタップで演出を飛ばす
+    static void BuildBattleResultScene()
+    {
+        var canvas = UnityHost.Create<Canvas>("Canvas");
+        UnityHost.defaultArrayLength = "MISSION COMPLETE".Length;
+        var page = UnityHost.Create<BattleResultPage>("BattleResultPage", canvas.transform);
+        UnityHost.defaultArrayLength = 3;
+        PagesSetField(page, "_rankImageSprites", PagesSprites("Sprites/BattleResult/Rank", 4));
+        PagesTouch(page.gameObject, page.OnPointerClick);
+        CommonButton(page.transform.Find("_buttonNext").gameObject, page.OnNext);
+        CommonButton(page.transform.Find("_buttonRetry").gameObject, page.OnRetry);
+        CommonButton(new GameObject("ButtonScoreDetails"), page.OnScoreDetails).transform.SetParent(page.transform, false);
+        CommonButton(new GameObject("ButtonDeckDetails"), page.OnDeckDetails).transform.SetParent(page.transform, false);
+        CommonButton(new GameObject("ButtonTwitter"), page.OnClickTwitter).transform.SetParent(page.transform, false);
+        CommonButton(new GameObject("ButtonFacebook"), page.OnClickFacebook).transform.SetParent(page.transform, false);
+        var reward = page.transform.Find("_rewardInfo").GetComponent<RewardInfoFrame>();
+        reward.transform.Find("_button").GetComponent<Button>().onClick.AddListener(reward.OnUnlock);
+        reward.transform.Find("_buttonText").SetParent(reward.transform.Find("_button"), false);
+        PagesRanking(page.transform.Find("_ranking"));
+    }
+
+    // 投稿用の画像 (リザルトの写し)
+    static GameObject BuildBattleResultImage()
+    {
+        var image = UnityHost.Create<BattleResultImage>("BattleResultImage");
+        PagesSetField(image, "_renderTexture", new RenderTexture());
+        PagesRanking(image.transform.Find("_ranking"));
+        return image.gameObject;
+    }
+
+    // ランキングの表示は読み込みが終わるまで隠れている
+    static void PagesRanking(Transform ranking)
+    {
+        var view = ranking.Find("_rankingView");
+        foreach (var name in new[] { "_ranking1", "_ranking2", "_ranking3", "_rankingMine" }) {
+            ranking.Find(name).SetParent(view, false);
+        }
+        view.gameObject.SetActive(false);
+    }
+
+    // リフレクター編成: 全リフレクターのパネル (押すと詳細)、デッキ情報ボタン
+    static GameObject BuildDeckOrganizePage()
+    {
+        var page = UnityHost.Create<DeckOrganizePage>("DeckOrganizePage");
+        PagesSetField(page, "_widthSpan", 170);
+        PagesSetField(page, "_heightSpan", 200);
+        var panel = page.transform.Find("_panelBase").GetComponent<DeckReflectorPanel>();
+        PagesReplace(panel, "_page", page);
+        CommonButton(panel.gameObject, panel.OnSelect);
+        CommonButton(new GameObject("ButtonDeckInfo"), page.OnClickDeckInfo).transform.SetParent(page.transform, false);
+        return page.gameObject;
+    }
+
+    // 格納庫: コンテナの枠 (押すと開錠・時短・開封)、失敗コンテナの枠、時刻が使えない時の警告
+    static GameObject BuildTreasureBoxPage()
+    {
+        var page = UnityHost.Create<TreasureBoxPage>("TreasureBoxPage");
+        PagesSetField(page, "_heightSpan", 200);
+        var panel = page.transform.Find("_panelBase").GetComponent<TreasureBoxPanel>();
+        CommonButton(panel.gameObject, panel.OnSelect);
+        var extra = page.transform.Find("_panelFailedBox").GetComponent<TreasureBoxPanelExtra>();
+        CommonButton(extra.gameObject, extra.OnSelect);
+        page.transform.Find("_warningText").SetParent(page.transform.Find("_warningPanel"), false);
+        return page.gameObject;
+    }
+
+    // ショップ: 棚 (期間限定と通常) ごとの商品パネル (押すと購入確認)、法律の表記へのリンク
+    static GameObject BuildItemShopPage()
+    {
+        var page = UnityHost.Create<ShopItemListPage>("ItemShopPage");
+        PagesSetField(page, "_heightSpan", 40);
+        var content = UnityHost.Create<RectTransform>("Content", page.transform);
+        foreach (var name in new[] { "_frameLimited", "_frameBase" }) {
+            var frame = page.transform.Find(name).GetComponent<ShopItemFrame>();
+            frame.transform.SetParent(content, false);
+            ((RectTransform)frame.transform).sizeDelta = new Vector2(700, 300);
+            PagesSetField(frame, "_baseY", 80);
+            PagesSetField(frame, "_heightSpan", 220);
+            PagesSetField(frame, "_widthSpan", 220);
+            PagesSetField(frame, "_colsPerLine", 3);
+            var panel = frame.transform.Find("_panelBase").GetComponent<ShopItemPanel>();
+            CommonButton(panel.gameObject, panel.OnTapped);
+        }
+        var links = page.transform.Find("_infoLinks");
+        links.SetParent(content, false);
+        CommonButton(new GameObject("ButtonTokushoho"), page.OnClickLinkToTokushoho).transform.SetParent(links, false);
+        CommonButton(new GameObject("ButtonShikin"), page.OnClickLinkToShikin).transform.SetParent(links, false);
+        return page.gameObject;
+    }
+
+    // デッキ変更: 0 番が入れるリフレクター、1～4 番がデッキの位置。ドラッグで入れ替える
+    static GameObject BuildDeckChangeWindow()
+    {
+        UnityHost.defaultArrayLength = MgrReflector.DECK_NUM + 1;
+        var window = UnityHost.Create<DeckChangeWindow>("DeckChangeWindow");
+        UnityHost.defaultArrayLength = 3;
+        for (int i = 0; i < window.panels.Length; i++) {
+            var rt = window.panels[i].rectTransform;
+            rt.anchoredPosition = i == 0 ? new Vector2(0, 300) : new Vector2(-330 + 132 * i, -100);
+            window.panels[i].name = "DeckPanel" + i;
+        }
+        return PagesWindow(window, false);
+    }
+
+    // ウィンドウのボタン (DialogButton などは押されると OnButtonClick)。閉じるボタンのあるものは OnClickCloseButton
+    static GameObject PagesWindow(DialogWindowBase window, bool withClose)
+    {
+        foreach (var button in window.GetComponentsInChildren<DialogButton>(true)) {
+            CommonButton(button.gameObject, button.OnButtonClick);
+        }
+        foreach (var button in window.GetComponentsInChildren<DialogButtonStone>(true)) {
+            CommonButton(button.gameObject, button.OnButtonClick);
+        }
+        foreach (var button in window.GetComponentsInChildren<DialogButtonTimeShorten>(true)) {
+            CommonButton(button.gameObject, button.OnButtonClick);
+        }
+        if (withClose) {
+            CommonButton(new GameObject("ButtonClose"), window.OnClickCloseButton).transform.SetParent(window.transform, false);
+        }
+        return window.gameObject;
+    }
+
+    // 画面のタップ (IPointerClickHandler) を受けるボタン
+    static void PagesTouch(GameObject obj, System.Action<UnityEngine.EventSystems.PointerEventData> onClick)
+    {
+        CommonButton(obj, () => onClick(new UnityEngine.EventSystems.PointerEventData()));
+    }
+
+    static Sprite[] PagesSprites(string path, int num)
+    {
+        var sprites = new Sprite[num];
+        for (int i = 0; i < num; i++) {
+            sprites[i] = Resources.Load<Sprite>(path + (i + 1));
+        }
+        return sprites;
+    }
+
+    // ホストが作った field の子の代わりに、プレハブの中の別のオブジェクトを参照させる
+    static void PagesReplace(Component owner, string field, Component value)
+    {
+        var old = owner.transform.Find(field);
+        if (old != null) Object.DestroyImmediate(old.gameObject);
+        PagesSetField(owner, field, value);
+    }
+
+    // シーンやプレハブのファイルが持つ値を、コンポーネントの [SerializeField] に入れる
+    static void PagesSetField(Component owner, string field, object value)
+    {
+        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// スタート: ホスト (Unity) の役だけをする。シーンとプレハブを登録し、TopPage を読み込んでフレームを回す。
+// 標準入力の一行一行がタッチ画面の操作になる (README の「入力」を参照)。
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        GameRegistry.RegisterAll();
+        SceneManager.LoadScene(args.Length > 0 ? args[0] : "TopPage");
+        UnityHost.Step(60);
+        Console.WriteLine(UnityHost.Dump());
+        string line;
+        while ((line = Console.ReadLine()) != null) {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try {
+                if (!Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries))) break;
+            } catch (Exception e) {
+                Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+            }
+        }
+        return 0;
+    }
+
+    static bool Command(string[] w)
+    {
+        switch (w[0]) {
+        case "quit":
+            return false;
+        case "print":
+            Console.WriteLine(UnityHost.Dump());
+            break;
+        case "frames":
+            UnityHost.Step(int.Parse(w[1]));
+            break;
+        case "wait":
+            UnityHost.Run(float.Parse(w[1]));
+            break;
+        case "scene":
+            SceneManager.LoadScene(w[1]);
+            UnityHost.Step(2);
+            break;
+        case "call":
+            Call(w[1], w.Skip(2).ToArray());
+            break;
+        case "tap":
+            Find<TouchScript.Gestures.TapGesture>(w[1]).Tap();
+            break;
+        case "press":
+            Find<TouchScript.Gestures.PressGesture>(w[1]).Press();
+            break;
+        case "release":
+            Find<TouchScript.Gestures.ReleaseGesture>(w[1]).Release();
+            break;
+        case "longpress":
+            Find<TouchScript.Gestures.LongPressGesture>(w[1]).LongPress();
+            break;
+        case "drag":
+            Find<TouchScript.Gestures.TransformGesture>(w[1]).Drag(new Vector2(float.Parse(w[2]), float.Parse(w[3])));
+            break;
+        case "click":
+            Find<UnityEngine.UI.Button>(w[1]).onClick.Invoke();
+            break;
+        default:
+            Console.WriteLine("unknown command: " + w[0]);
+            break;
+        }
+        return true;
+    }
+
+    // 名前のついた有効なオブジェクトのコンポーネントを探す
+    static T Find<T>(string objectName) where T : Component
+    {
+        var found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.name == objectName);
+        if (found == null) throw new Exception("no active " + typeof(T).Name + " on '" + objectName + "'");
+        return found;
+    }
+
+    // Unity のボタンのように、コンポーネントの public メソッドを呼ぶ (例: call TopPage.OnStart)
+    static void Call(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        var component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
+        if (component == null) throw new Exception("no active component " + typeName);
+        var method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+        var values = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
+            ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+        method.Invoke(component, values);
+    }
+}

@@ -1,0 +1,11 @@
+namespace BombsParty.SaveData
+{
+	/// <summary>
+	/// 所持アイテム
+	/// </summary>
+	public class PPersonalItem
+	{
+		public int itemId;
+		public int num;
+	}
+}

@@ -1,0 +1,244 @@
+using System;
+using System.IO;
+using BombsParty.SaveData;
+using TouchScript.Gestures;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BattleTests
+{
+    static void Begin()
+    {
+        UnityHost.Reset();
+        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-battle-" + Guid.NewGuid().ToString("N"));
+        UnityEngine.Random.InitState(1);
+        MgrUserData.Clear();
+        MgrUserValue.Clear();
+        MgrUserText.Clear();
+        MgrTreasureBox.Clear();
+        MgrReflector.Clear();
+        MgrPersonalItem.Clear();
+        // リザルト画面の中身は別の仕事: 読み込まれたことだけ見る (本物が登録されていればそちらが使われる)
+        UnityHost.RegisterScene(SceneLoader.BATTLE_RESULT, () => { });
+        GameRegistry.RegisterAll();
+    }
+
+    // ステージを現在のステージにして Battle2D を読み込み、最初の発射ができるまで進める
+    static Field StartBattle(string stageId)
+    {
+        StageInfoFunc.SetCurrentStageInfo(StageInfoFunc.GetStageFileInfo(stageId));
+        SceneManager.LoadScene(SceneLoader.BATTLE_PAGE);
+        var field = UnityEngine.Object.FindObjectOfType<Field>();
+        Assert.True(UnityHost.RunUntil(() => field.IsStarted() && !field.IsPlaying()));
+        return field;
+    }
+
+    // 盤面のエネルギーを入れ替える (ターン開始時に不規則に置かれた分は消す)
+    static void SetEnergies(Field field, params (int x, int y, int energy)[] energies)
+    {
+        foreach (var block in field.fieldObjects.GetFieldBlockList<EnergyBlock>()) {
+            field.SetFieldEnergy(block.fieldPoint, 0);
+        }
+        foreach (var e in energies) {
+            field.SetFieldEnergy(new FieldPoint(e.x, e.y), e.energy);
+        }
+    }
+
+    // 発射ボタンを下へ引いて離す
+    static void Shoot(Field field)
+    {
+        int bombs = field.restBombs;
+        field.ballTrriger.GetComponent<TransformGesture>().Drag(new Vector2(0, -200));
+        Assert.Equal(bombs - 1, field.restBombs);
+    }
+
+    static void WaitTurnEnd(Field field)
+    {
+        Assert.True(UnityHost.RunUntil(() => !field.IsPlaying() || field.IsFinished(), 60));
+    }
+
+    static EnemyBlock Enemy(Field field, int x, int y)
+    {
+        return field.fieldObjects.GetFieldBlock<EnemyBlock>(x, y);
+    }
+
+    // フィールドのマスにカードをドラッグする (指の位置はブロックの少し下)
+    static void DragCard(Field field, Card card, int x, int y)
+    {
+        Vector2 target = Camera.main.WorldToScreenPoint(field.setting.GetGridPosition(x, y));
+        Vector2 from = Camera.main.WorldToScreenPoint(card.transform.position);
+        card.GetComponent<TransformGesture>().Drag(from, target - CardBlock.DRAG_ICON_DIFF);
+    }
+
+    // 1回の爆発で敵を全滅させて勝つ: スコアは BattleScore の規則どおり、クリアが記録され、リザルト画面へ
+    [Fact]
+    public void StageWonByOneExplosionRecordsTheClearAndTheScore()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        // 上に撃つと壁 (2,3) で左へ、外周を回って (4,6) の敵に当たり爆発する。道に 5 のエネルギーを 6 個
+        SetEnergies(field, (2, 1, 5), (2, 2, 5), (1, 2, 5), (0, 2, 5), (0, 1, 5), (0, 0, 5));
+        Shoot(field);
+
+        var fileInfo = StageInfoFunc.GetStageFileInfo("stage1-2");
+        Assert.True(UnityHost.RunUntil(() => UnityHost.currentScene == SceneLoader.BATTLE_RESULT && !SceneLoader.isLoading, 60));
+
+        BattleScore score = field.battleScore;
+        Assert.Equal(30, score.maxComboNum);           // エネルギー 5 x 6
+        Assert.Equal(3 * 30, score.defeatDurability);  // デュース 3 体 (耐久 30)
+        Assert.Equal(3 * 30, score.damageValue);       // 30 コンボ x (100 + 1)% = 30 ダメージ
+        Assert.Equal(3, score.restBombs);              // 残り 3 発はボーナスボムになる
+        Assert.Equal(90 * 20 + 30 * 200 + 90 * 10 + 3 * 2000 + score.objectScore + score.bonusScore, score.totalScore);
+        Assert.Equal(1, MgrStageData.GetClearCount(fileInfo));
+        Assert.Equal(score.totalScore, MgrStageData.GetHighScore(fileInfo));
+    }
+
+    // 爆弾がなくなると負け: あきらめると失敗が記録され、ミッション失敗の画面が出る
+    [Fact]
+    public void StageLostWhenTheBombsRunOut()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        var fileInfo = StageInfoFunc.GetStageFileInfo("stage1-2");
+        while (field.restBombs > 0) {
+            SetEnergies(field);
+            Shoot(field);
+            WaitTurnEnd(field);
+        }
+        Assert.Equal(BattleResult.LOSE, field.GetBattleResult());
+        Assert.Equal(3, field.CalcEnemyNum());
+
+        DialogWindow window = null;
+        Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<DialogWindow>()) != null));
+        Assert.Equal("残りのアリスボス使用回数が０になりました。", window.text);
+        UnityHost.Run(0.5f);
+        window.GetButtonForTutorial(0).OnButtonClick();   // 諦める
+        UnityHost.Run(2f);
+
+        Assert.True(field.IsFinished());
+        Assert.Contains("MISSION FAILED", UnityHost.Dump());
+        Assert.Equal(0, MgrStageData.GetClearCount(fileInfo));
+        Assert.Equal(1, MgrStageData.Get(fileInfo.stageId).failedCount);
+    }
+
+    // コンボ: 拾ったエネルギーがコンボ数になり、当たった敵にコンボ x (100 + ダメージ率)% のダメージ。範囲 0 なら他の敵は無傷
+    [Fact]
+    public void CollectedEnergyChainsIntoComboDamage()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        SetEnergies(field, (2, 1, 1), (2, 2, 2), (1, 2, 3));
+        Shoot(field);
+        Assert.True(UnityHost.RunUntil(() => field.comboInfo.comboText.text == "6"));
+        WaitTurnEnd(field);
+
+        Assert.Equal(6, field.battleScore.maxComboNum);
+        Assert.Equal(6, field.battleScore.damageValue);
+        Assert.Equal(24, Enemy(field, 4, 6).durability);
+        Assert.Equal(30, Enemy(field, 0, 6).durability);
+        Assert.Equal(30, Enemy(field, 2, 5).durability);
+        Assert.Equal(6 * 200 + 6 * 10, field.battleScore.totalScore);
+    }
+
+    // デッキのリフレクターを置くと、ボールはそこで跳ね返る (当たるとダメージ率が上がる)
+    [Fact]
+    public void ReflectorFromTheDeckRedirectsTheBall()
+    {
+        Begin();
+        MgrReflector.AddReflector(MasterData.GetMReflector(2), 1);
+        var field = StartBattle("stage1-2");
+        Card card = field.cardArray[0];
+        Assert.NotNull(card);
+        DragCard(field, card, 2, 2);
+        CardBlock reflector = field.fieldObjects.GetFieldBlock<CardBlock>(2, 2);
+        Assert.NotNull(reflector);
+        Assert.True(card.isAllPlaced());
+
+        // (1,1) はリフレクターで左に曲がったときだけ通る
+        SetEnergies(field, (1, 1, 2));
+        Shoot(field);
+        WaitTurnEnd(field);
+
+        Assert.Equal(2, field.battleScore.maxComboNum);
+        Assert.True(reflector == null || reflector.IsBroken() || card.reflectorInfo.durability > 1);
+        Assert.Equal(1 + card.reflectorInfo.damageBonus, DamageRateShown(field.battleScore));
+    }
+
+    static int DamageRateShown(BattleScore score)
+    {
+        // 2 コンボで与えたダメージ = 2 x (100 + ダメージ率) / 100
+        return score.damageValue * 100 / 2 - 100;
+    }
+
+    // 障害物 (stage1-2): ボールが当たると耐久が減り、0 で壊れてスコア、マスは通れるようになる
+    [Fact]
+    public void ObstacleHitByTheBallBreaksForItsScore()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        var obstacle = field.fieldObjects.GetGimmickBlock<BattleGimmick.Obstacle>(1, 3);
+        Assert.False(field.IsTransparent(new FieldPoint(1, 3), Direction.TOP));
+
+        // ボールを (1,1) に置き直して上へ: (1,2) の次の (1,3) が障害物
+        field.ball.fieldPoint = new FieldPoint(1, 1);
+        field.guideDir = Direction.TOP;
+        field.RewriteGuideLines(true);
+        SetEnergies(field);
+        Shoot(field);
+        WaitTurnEnd(field);
+
+        Assert.True(obstacle == null);
+        Assert.Null(field.fieldObjects.GetGimmickBlock<BattleGimmick.Obstacle>(1, 3));
+        Assert.True(field.IsTransparent(new FieldPoint(1, 3), Direction.TOP));
+        Assert.Equal(100, field.battleScore.objectScore);
+    }
+
+    // 禁止床 (stage1-3): リフレクターは置けず、カードは手元に残る。普通の床には置ける
+    [Fact]
+    public void ReflectorCannotBePlacedOnAForbiddenFloor()
+    {
+        Begin();
+        MgrReflector.AddReflector(MasterData.GetMReflector(2), 1);
+        var field = StartBattle("stage1-3");
+        Card card = field.cardArray[0];
+        Assert.NotNull(field.fieldObjects.GetGimmickBlock<BattleGimmick.ForbiddenFloor>(2, 3));
+
+        DragCard(field, card, 2, 3);
+        UnityHost.Run(0.2f);
+        Assert.Null(field.fieldObjects.GetFieldBlock<CardBlock>(2, 3));
+        Assert.False(card.isAllPlaced());
+
+        DragCard(field, card, 2, 2);
+        Assert.NotNull(field.fieldObjects.GetFieldBlock<CardBlock>(2, 2));
+        Assert.True(card.isAllPlaced());
+    }
+
+    // 地雷 (stage2-1): ボールが上を通ると撤去され、残りの数が出る。全部撤去すると敵が残っていても勝ち
+    [Fact]
+    public void RemovingAllMinesWinsAMineStage()
+    {
+        Begin();
+        var field = StartBattle("stage2-1");
+        Assert.Equal(2, field.CalcMineNum());
+
+        foreach (int x in new[] { 1, 3 }) {
+            field.ball.fieldPoint = new FieldPoint(x, 1);
+            field.guideDir = Direction.TOP;
+            field.RewriteGuideLines(true);
+            SetEnergies(field);
+            Shoot(field);
+            if (x == 1) {
+                WaitTurnEnd(field);
+                Assert.Equal(1, field.CalcMineNum());
+                Assert.Contains("_number \"1\"", UnityHost.Dump());
+            }
+        }
+
+        var fileInfo = StageInfoFunc.GetStageFileInfo("stage2-1");
+        Assert.True(UnityHost.RunUntil(() => MgrStageData.GetClearCount(fileInfo) == 1, 60));
+        Assert.Equal(0, field.CalcMineNum());
+        Assert.Equal(1, field.CalcEnemyNum());
+        Assert.Equal(BattleResult.WIN, field.GetBattleResult());
+    }
+}

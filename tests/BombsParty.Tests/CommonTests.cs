@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class CommonTests
+{
+    static void Begin()
+    {
+        UnityHost.Reset();
+        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-common-" + Guid.NewGuid().ToString("N"));
+        MgrUserValue.Clear();
+        GameRegistry.RegisterAll();
+    }
+
+    // ダイアログは ScaleTo で縦に開いて閉じる: 途中の大きさを通って目標の大きさで止まり、閉じたら消える
+    [Fact]
+    public void DialogOpensAndClosesWithScaleAnimationOverFrames()
+    {
+        Begin();
+        bool pressed = false;
+        DialogWindow window = DialogFunc.AddNoticeDialog("title", "text", () => { pressed = true; });
+
+        UnityHost.Step(3);
+        Assert.True(window.isAnimating);
+        Assert.InRange(window.transform.localScale.y, 0.05f, 0.95f);
+        UnityHost.Run(0.2f);
+        Assert.False(window.isAnimating);
+        Assert.Equal(Vector3.one, window.transform.localScale);
+        Assert.True(MainCanvas.IsActive);
+
+        window.GetButtonForTutorial(0).OnButtonClick();
+        Assert.True(pressed);
+        UnityHost.Step(2);
+        Assert.True(window != null && window.isClosed && window.isAnimating);
+        Assert.InRange(window.transform.localScale.y, 0.05f, 0.95f);
+        UnityHost.Run(0.2f);
+        Assert.True(window == null);
+        Assert.False(MainCanvas.IsActive);
+    }
+
+    static SoundSettingBar Bar(SoundSettingWindow window, string name)
+    {
+        return window.transform.Find(name).GetComponent<SoundSettingBar>();
+    }
+
+    static float BgmVolume()
+    {
+        return SoundMgr.Instance.GetComponents<AudioSource>()[0].volume;
+    }
+
+    // 音量設定: バーを動かすとその場で音量が変わり、決定で保存され、次に作られる SoundMgr もその音量になる
+    [Fact]
+    public void SoundSettingDecideKeepsTheVolume()
+    {
+        Begin();
+        Assert.Equal(0.7f, BgmVolume(), 3);
+        SoundSettingWindow.Show();
+        var window = UnityEngine.Object.FindObjectOfType<SoundSettingWindow>();
+        UnityHost.Run(0.2f);
+
+        Bar(window, "_barBgm").OnPointerDown(new PointerEventData { position = new Vector2(100000f, 0f) });
+        Assert.Equal(1f, BgmVolume(), 3);
+        window.OnClickDecide();
+        UnityHost.Run(0.3f);
+        Assert.True(window == null);
+        Assert.Equal(100L, MgrUserValue.Get(UserValueKey.VOLUME_BGM, 0));
+
+        // 再起動: 画面もキャッシュも消えてから読み直す
+        UnityHost.Reset();
+        MgrUserValue.Clear();
+        Assert.Equal(1f, BgmVolume(), 3);
+    }
+
+    // 取り消しでは保存された音量に戻り、何も保存されない
+    [Fact]
+    public void SoundSettingCancelRestoresTheSavedVolume()
+    {
+        Begin();
+        SoundSettingWindow.Show();
+        var window = UnityEngine.Object.FindObjectOfType<SoundSettingWindow>();
+        UnityHost.Run(0.2f);
+
+        Bar(window, "_barBgm").OnPointerDown(new PointerEventData { position = new Vector2(-100000f, 0f) });
+        Assert.Equal(0f, BgmVolume(), 3);
+        window.OnClickCancel();
+        UnityHost.Run(0.3f);
+        Assert.Equal(0.7f, BgmVolume(), 3);
+        Assert.Equal(-1L, MgrUserValue.Get(UserValueKey.VOLUME_BGM, -1));
+    }
+}

@@ -1,0 +1,250 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using BombsParty.Purchase;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+
+// ゲームサーバ・ストア・広告・通知: ゲームのクライアントコードを代役 (stubs/) に向けて動かす
+public class ServerTests
+{
+    static void Begin(bool serverUp = true)
+    {
+        UnityHost.Reset();
+        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-server-" + Guid.NewGuid().ToString("N"));
+        MgrUserData.Clear();
+        MgrUserValue.Clear();
+        MgrUserText.Clear();
+        MgrTreasureBox.Clear();
+        MgrReflector.Clear();
+        GameRegistry.RegisterAll();
+        BillingStore.Reset();
+        Advertisement.Reset();
+        DeviceNotification.Reset();
+        StaticVariables.CHECK_NAME_INPUT = false;
+        ApiRequestBase.API_SERVER_URL = serverUp ? GameServerStandIn.Start() : ClosedPortUrl();
+        MgrUserData.Get();
+        MgrUserData.UpdateMaxStageId("stage1-3"); // チュートリアルを終えたところ
+        Run(TimeFunc.SyncTime(true));
+    }
+
+    static string ClosedPortUrl()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return "http://127.0.0.1:" + port + "/";
+    }
+
+    // ゲームのコルーチンを最後まで回す
+    static void Run(IEnumerator routine)
+    {
+        bool done = false;
+        BackgroundThread.Start(Then(routine, () => done = true));
+        Assert.True(UnityHost.RunUntil(() => done, 20));
+    }
+
+    static IEnumerator Then(IEnumerator routine, Action end)
+    {
+        yield return routine;
+        end();
+    }
+
+    static bool Shown(string text)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text != null && t.text.Contains(text));
+    }
+
+    // ダイアログのボタンを押す (出るまでフレームを回す)
+    static void Click(string text)
+    {
+        DialogButton button = null;
+        Assert.True(UnityHost.RunUntil(() => (button = UnityEngine.Object.FindObjectsOfType<DialogButton>()
+            .FirstOrDefault(b => b.GetComponentInChildren<Text>().text.StartsWith(text))) != null, 20), "no button " + text);
+        button.OnButtonClick();
+        UnityHost.Run(0.5f);
+    }
+
+    static void Register()
+    {
+        Run(new ApiRegNewUser().Execute());
+        Assert.True(MgrUserData.isRegistered);
+    }
+
+    // 初回ログイン: 利用規約 → ユーザ登録 → ログインボーナス → 名前入力 (空の名前は断られる)
+    [Fact]
+    public void FirstLoginRegistersGivesTheBonusAndSendsTheName()
+    {
+        Begin();
+        int coin = MgrPersonalItem.coinNum, stone = MgrPersonalItem.stoneNum;
+
+        LoginFunc.StartLoginCoroutine(LoginFunc.Place.MAIN_PAGE);
+        Assert.True(UnityHost.RunUntil(() => Shown("利用規約・プライバシーポリシーへの同意")));
+        Assert.False(MgrUserData.isRegistered);
+        Click("同意する");
+
+        Click("OK");
+        Assert.True(MgrUserData.isRegistered);
+        Assert.NotNull(GameServerStandIn.GetUser(MgrUserData.userId));
+        Assert.Equal(coin + 500, MgrPersonalItem.coinNum);
+        Assert.Equal(stone + 10, MgrPersonalItem.stoneNum);
+
+        RegNameWindow window = null;
+        Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectsOfType<RegNameWindow>().FirstOrDefault()) != null));
+        InputField input = window.GetComponentInChildren<InputField>();
+        input.text = "";
+        window.OnClickDicide();
+        Assert.True(Shown("名前を入力してください"));
+        Click("ＯＫ");
+        Assert.Equal("", GameServerStandIn.GetUser(MgrUserData.userId).name);
+
+        input.text = "アリス";
+        window.OnClickDicide();
+        Assert.True(UnityHost.RunUntil(() => MgrUserText.Get(UserTextKey.USER_NAME) == "アリス"));
+        Assert.Equal("アリス", GameServerStandIn.GetUser(MgrUserData.userId).name);
+        Assert.Equal(stone + 10 + 100, MgrPersonalItem.stoneNum);
+        Click("ＯＫ");
+        Assert.True(UnityHost.RunUntil(() => PurchaseManager.IsInitialized()));
+
+        // 同じ日にもう一度メイン画面に来てもボーナスは二度もらえない
+        UnityHost.Run(1f);
+        LoginFunc.StartLoginCoroutine(LoginFunc.Place.MAIN_PAGE);
+        UnityHost.Run(2f);
+        Assert.Equal(coin + 500, MgrPersonalItem.coinNum);
+    }
+
+    // ステージ結果がサーバに送られ、ランキングウィンドウにサーバの順位が出る
+    [Fact]
+    public void RankingWindowShowsTheServersRankingWithOwnResult()
+    {
+        Begin();
+        Register();
+        MgrUserValue.SetBool(UserValueKey.TOS_AGREEMENT, true);
+        RegNameWindow.CheckUpdateName("アリス", null, null);
+        Assert.True(UnityHost.RunUntil(() => MgrUserText.Get(UserTextKey.USER_NAME) == "アリス"));
+        GameServerStandIn.AddPlayer("ボブ", "stage1-1", 3000);
+        GameServerStandIn.AddPlayer("キャロル", "stage1-1", 800);
+
+        BattleHistoryFunc.StartNewBattle("stage1-1");
+        BattleHistoryFunc.CloseBattle(BattleResult.WIN, 1200);
+        Assert.True(UnityHost.RunUntil(() => GameServerStandIn.GetUser(MgrUserData.userId).bestScores.ContainsKey("stage1-1")));
+        Assert.Equal(1200, GameServerStandIn.GetUser(MgrUserData.userId).bestScores["stage1-1"]);
+
+        ScoreRankingWindow.Show(StageInfoFunc.GetStageFileInfo("stage1-1"));
+        ScoreRankingWindow window = UnityEngine.Object.FindObjectsOfType<ScoreRankingWindow>().Single();
+        RankingFrame[] frames = window.GetComponentsInChildren<RankingFrame>(true);
+        Assert.True(UnityHost.RunUntil(() => frames.All(f => f.rankingData != null || !f.gameObject.activeSelf) && Shown("SCORE : 3000")));
+
+        var ranks = frames.Select(f => f.rankingData).Where(r => r != null).ToList();
+        Assert.Equal(new[] { "ボブ", "アリス", "キャロル", "アリス" }, ranks.Select(r => r.name));
+        Assert.Equal(new[] { 1, 2, 3, 2 }, ranks.Select(r => r.rank));
+        Assert.True(Shown("SCORE : 1200"));
+    }
+
+    // ストアの商品が並び、購入はストアが支払いを答えたときだけ石になる
+    [Fact]
+    public void StorePurchaseGivesStonesOnlyWhenTheStoreSaysPaid()
+    {
+        Begin();
+        Register();
+        var shelf = ShopFunc.GetShelfList().Single(s => s.name == "ワンダーストーン販売");
+        Assert.Equal(6, shelf.itemList.Count);
+        MShopItem item = (MShopItem)shelf.itemList[0];
+        Assert.Same(ProductDefine.WONDER_STONE_80, item.productDefine);
+
+        ShopItemPanel panel = UnityHost.Create<ShopItemPanel>("ShopItemPanel");
+        panel.SetShopItemBase(item);
+        Assert.True(Shown("¥ 120"));
+        int stone = MgrPersonalItem.stoneNum;
+
+        // 支払われていない
+        panel.OnTapped();
+        Click("はい");
+        Assert.True(UnityHost.RunUntil(() => Shown("ストアに接続できませんでした")));
+        Assert.Equal(new[] { ProductDefine.WONDER_STONE_80.productId }, BillingStore.purchaseRequests);
+        Assert.Equal(stone, MgrPersonalItem.stoneNum);
+        Click("ＯＫ");
+
+        // テストが支払い済みにした
+        BillingStore.SetPaid(ProductDefine.WONDER_STONE_80.productId);
+        panel.OnTapped();
+        Click("はい");
+        Assert.True(UnityHost.RunUntil(() => Shown("を購入しました")));
+        Assert.Equal(stone + 80, MgrPersonalItem.stoneNum);
+        Assert.Equal(80L, MgrUserValue.Get(UserValueKey.PURCHASED_COIN_NUM, 0L));
+        Assert.True(UnityHost.RunUntil(() => GameServerStandIn.GetUser(MgrUserData.userId).purchasedStoneNum == 80));
+    }
+
+    // 広告を見て出撃 (見なければ何もない)、ローカル通知の予約と取り消し
+    [Fact]
+    public void MovieIncentiveRewardsOnlyAWatchedAdAndNotificationsAreScheduled()
+    {
+        Begin();
+        StageFileInfo fileInfo = StageInfoFunc.GetStageFileInfo("stage1-1");
+        while (MgrUserData.AddLife(-1)) { }
+
+        PageCommonFunc.CheckStartStage(fileInfo, false);
+        Assert.True(UnityHost.RunUntil(() => Shown("バッテリーの残量が不足しています")));
+        Click("広告見て出撃(残5)");
+        Assert.Equal(1, Advertisement.showCount);
+        Assert.Equal(5, MovieIncentiveFunc.restCount);
+        Assert.Equal(0, MgrUserData.Get().GetCurrentLife());
+
+        Advertisement.testResult = ShowResult.Finished;
+        PageCommonFunc.CheckStartStage(fileInfo, false);
+        Click("広告見て出撃(残5)");
+        Assert.Equal(4, MovieIncentiveFunc.restCount);
+        Assert.Equal(0, MgrUserData.Get().GetCurrentLife()); // もらった1つで出撃
+        Assert.Same(fileInfo, StageInfoFunc.GetCurrentStageInfo());
+        Assert.True(UnityHost.RunUntil(() => !SceneLoader.isLoading));
+
+        NotificationFunc.ScheduleNotification();
+        var messages = DeviceNotification.scheduled.ToDictionary(e => e.id, e => e.message);
+        Assert.Equal("宇宙人が攻めて来ました。アリス爆弾で撃退しましょう", messages[(int)NotificationFunc.NotificationKey.TO_GAME]);
+        Assert.Equal("アリス爆弾の充電が完了しました♪ 敵艦を爆破しに行きましょう！", messages[(int)NotificationFunc.NotificationKey.FULL_LIFE]);
+        Assert.True(messages.ContainsKey((int)NotificationFunc.NotificationKey.LOGIN_BONUS));
+        NotificationFunc.ScheduleCancel();
+        Assert.Empty(DeviceNotification.scheduled);
+    }
+
+    // サーバにつながらない: 時刻は使えず、登録・名前・ランキングはゲーム自身の失敗処理になる
+    [Fact]
+    public void UnreachableServerLeavesTheUserUnregisteredAndSaysSo()
+    {
+        Begin(serverUp: false);
+        try
+        {
+            Assert.False(TimeFunc.IsEnable);
+            Assert.Equal("(通信に失敗しました)", MovieIncentiveFunc.GetInvalidReason());
+            MgrUserValue.SetBool(UserValueKey.TOS_AGREEMENT, true);
+
+            LoginFunc.StartLoginCoroutine(LoginFunc.Place.MAIN_PAGE);
+            UnityHost.Run(2f);
+            Assert.False(MgrUserData.isRegistered);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<RegNameWindow>());
+
+            RegNameWindow.CheckUpdateName("アリス", null, null);
+            Assert.True(UnityHost.RunUntil(() => Shown("通信に失敗しました。通信環境の良いところで再度登録してください")));
+            Assert.Equal("", MgrUserText.Get(UserTextKey.USER_NAME));
+            Click("ＯＫ");
+
+            ScoreRankingWindow.Show(StageInfoFunc.GetStageFileInfo("stage1-1"));
+            ScoreRankingWindow window = UnityEngine.Object.FindObjectsOfType<ScoreRankingWindow>().Single();
+            LoadingParts loading = window.GetComponentInChildren<LoadingParts>();
+            Assert.True(UnityHost.RunUntil(() => !loading.gameObject.activeSelf));
+            Assert.Empty(window.GetComponentsInChildren<RankingFrame>());
+        }
+        finally
+        {
+            // 時刻同期を戻す (静的な状態なので他のテストのため)
+            ApiRequestBase.API_SERVER_URL = GameServerStandIn.Start();
+            Run(TimeFunc.SyncTime(true));
+        }
+    }
+}
