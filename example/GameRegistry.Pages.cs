@@ -10,11 +10,7 @@ public static partial class GameRegistry
     {
         UnityHost.RegisterScene(SceneLoader.BATTLE_RESULT, BuildBattleResultScene);
         UnityHost.RegisterPrefab("Prefabs/Parts/BattleResultImage", BuildBattleResultImage);
-        UnityHost.RegisterPrefab("Prefabs/Parts/RareItemWindow", () => {
-            var window = UnityHost.Create<RareItemWindow>("RareItemWindow");
-            PagesTouch(window.gameObject, window.OnPointerClick);
-            return window.gameObject;
-        });
+        UnityHost.RegisterPrefab("Prefabs/Parts/RareItemWindow", () => UnityHost.Create<RareItemWindow>("RareItemWindow").gameObject);
 
         // ページ (PageSelecter.GetPagePrefabName; ステージ選択ページは GameRegistry.Stage)
         UnityHost.RegisterPrefab("Prefabs/Page/DeckOrganizePage", BuildDeckOrganizePage);
@@ -23,8 +19,8 @@ public static partial class GameRegistry
 
         // リフレクター
         UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorFrame", () => UnityHost.Create<ReflectorFrame>("ReflectorFrame").gameObject);
-        UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorParams", () => PagesWindow(UnityHost.Create<ReflectorParams>("ReflectorParams"), false));
-        UnityHost.RegisterPrefab("Prefabs/Parts/UpgradeConfirm", () => PagesWindow(UnityHost.Create<UpgradeConfirm>("UpgradeConfirm"), true));
+        UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorParams", () => PagesWindow(PagesParamWindow<ReflectorParams>("ReflectorParams"), false));
+        UnityHost.RegisterPrefab("Prefabs/Parts/UpgradeConfirm", () => PagesWindow(PagesParamWindow<UpgradeConfirm>("UpgradeConfirm"), true));
         UnityHost.RegisterPrefab("Prefabs/Parts/DeckChangeWindow", BuildDeckChangeWindow);
         UnityHost.RegisterPrefab("Prefabs/Parts/DeckInfoWindow", () => {
             var window = UnityHost.Create<DeckInfoWindow>("DeckInfoWindow");
@@ -36,26 +32,31 @@ public static partial class GameRegistry
         });
 
         // コンテナ
-        UnityHost.RegisterPrefab("Prefabs/Parts/ContainerWindow", () => PagesWindow(UnityHost.Create<ContainerWindow>("ContainerWindow"), false));
+        UnityHost.RegisterPrefab("Prefabs/Parts/ContainerWindow", () => {
+            var window = UnityHost.Create<ContainerWindow>("ContainerWindow");
+            for (int i = 0; i < 3; i++) {
+                window.transform.Find("_fixNumTexts" + i).SetParent(window.transform.Find("_fixFrame"), false);
+            }
+            window.transform.Find("_warningText").SetParent(window.transform.Find("_warningFrame"), false);
+            return PagesWindow(window, false);
+        });
         UnityHost.RegisterPrefab("Prefabs/Gacha/GachaOpenWindow", () => {
             var window = UnityHost.Create<GachaOpenWindow>("GachaOpenWindow");
             window.gameObject.AddComponent<RawImage>();
-            PagesTouch(window.gameObject, window.OnPointerClick);
             return window.gameObject;
         });
     }
 
-    // 結果: スコア、ランク、コンテナ、ランキング、次へ・もう一度・詳細・投稿のボタン。画面のタップで演出を飛ばす
+    // 結果: スコア、ランク、コンテナ、ランキング、次へ・もう一度・詳細・投稿のボタン
     static void BuildBattleResultScene()
     {
         var canvas = UnityHost.Create<Canvas>("Canvas");
-        UnityHost.defaultArrayLength = "MISSION COMPLETE".Length;
+        UnityHost.defaultArrayLength = 2;
         var page = UnityHost.Create<BattleResultPage>("BattleResultPage", canvas.transform);
         UnityHost.defaultArrayLength = 3;
         PagesSetField(page, "_rankImageSprites", PagesSprites("Sprites/BattleResult/Rank", 4));
-        PagesTouch(page.gameObject, page.OnPointerClick);
-        CommonButton(page.transform.Find("_buttonNext").gameObject, page.OnNext);
-        CommonButton(page.transform.Find("_buttonRetry").gameObject, page.OnRetry);
+        page.transform.Find("_buttonNext").GetComponent<Button>().onClick.AddListener(page.OnNext);
+        page.transform.Find("_buttonRetry").GetComponent<Button>().onClick.AddListener(page.OnRetry);
         CommonButton(new GameObject("ButtonScoreDetails"), page.OnScoreDetails).transform.SetParent(page.transform, false);
         CommonButton(new GameObject("ButtonDeckDetails"), page.OnDeckDetails).transform.SetParent(page.transform, false);
         CommonButton(new GameObject("ButtonTwitter"), page.OnClickTwitter).transform.SetParent(page.transform, false);
@@ -107,6 +108,7 @@ public static partial class GameRegistry
         CommonButton(panel.gameObject, panel.OnSelect);
         var extra = page.transform.Find("_panelFailedBox").GetComponent<TreasureBoxPanelExtra>();
         CommonButton(extra.gameObject, extra.OnSelect);
+        extra.gameObject.SetActive(false);
         page.transform.Find("_warningText").SetParent(page.transform.Find("_warningPanel"), false);
         return page.gameObject;
     }
@@ -149,6 +151,22 @@ public static partial class GameRegistry
         return PagesWindow(window, false);
     }
 
+    // メイン画面の格納庫メニュー: 次に開錠が終わるコンテナの残り時間
+    static void PagesMenuTreasureBoxInfo(PageSelecter selecter)
+    {
+        var info = UnityHost.Create<MenuTreasureBoxInfo>("MenuTreasureBoxInfo", selecter.GetMenuTransform(PageSelecter.PageIndex.GACHA));
+        info.transform.Find("_timeText").SetParent(info.transform.Find("_timePanel"), false);
+    }
+
+    // リフレクターの詳細 (反射回数などの欄は値が二つまで)
+    static T PagesParamWindow<T>(string name) where T : DialogWindowBase
+    {
+        UnityHost.defaultArrayLength = 2;
+        var window = UnityHost.Create<T>(name);
+        UnityHost.defaultArrayLength = 3;
+        return window;
+    }
+
     // ウィンドウのボタン (DialogButton などは押されると OnButtonClick)。閉じるボタンのあるものは OnClickCloseButton
     static GameObject PagesWindow(DialogWindowBase window, bool withClose)
     {
@@ -165,12 +183,6 @@ public static partial class GameRegistry
             CommonButton(new GameObject("ButtonClose"), window.OnClickCloseButton).transform.SetParent(window.transform, false);
         }
         return window.gameObject;
-    }
-
-    // 画面のタップ (IPointerClickHandler) を受けるボタン
-    static void PagesTouch(GameObject obj, System.Action<UnityEngine.EventSystems.PointerEventData> onClick)
-    {
-        CommonButton(obj, () => onClick(new UnityEngine.EventSystems.PointerEventData()));
     }
 
     static Sprite[] PagesSprites(string path, int num)

@@ -23,6 +23,7 @@ public static partial class GameRegistry
             var selecter = UnityHost.Create<PageSelecter>("PageSelecter", canvas.transform);
             UnityHost.defaultArrayLength = arrayLength;
             selecter.tag = TagName.PageSelector.ToString();
+            BuildSettingMenu(canvas.transform);
             string[] names = { "MenuStageSelect", "MenuDeck", "MenuGacha", "MenuShop" };
             UnityEngine.Events.UnityAction[] actions = {
                 selecter.OnClickMenuStageSelect, selecter.OnClickMenuDeck, selecter.OnClickMenuGacha, selecter.OnClickMenuShop };
@@ -33,6 +34,7 @@ public static partial class GameRegistry
                 CommonButton(menu.gameObject, actions[i]);
                 UnityHost.Create<Text>("Text", menu).text = names[i];
             }
+            PagesMenuTreasureBoxInfo(selecter);
         });
 
         // ページ (PageSelecter.GetPagePrefabName)

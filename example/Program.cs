@@ -62,7 +62,10 @@ public static class Program
             Find<TouchScript.Gestures.LongPressGesture>(w[1]).LongPress();
             break;
         case "drag":
-            Find<TouchScript.Gestures.TransformGesture>(w[1]).Drag(new Vector2(float.Parse(w[2]), float.Parse(w[3])));
+            Drag(w[1], new Vector2(float.Parse(w[2]), float.Parse(w[3])));
+            break;
+        case "touch":
+            Touch(FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0));
             break;
         case "click":
             Find<UnityEngine.UI.Button>(w[1]).onClick.Invoke();
@@ -80,6 +83,46 @@ public static class Program
         var found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.name == objectName);
         if (found == null) throw new Exception("no active " + typeof(T).Name + " on '" + objectName + "'");
         return found;
+    }
+
+    // 同じ名前のオブジェクトが並ぶとき (一覧のパネルなど) は index 番目
+    static GameObject FindObject(string objectName, int index)
+    {
+        var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == objectName)
+            .Select(t => t.gameObject).Skip(index).FirstOrDefault();
+        if (found == null) throw new Exception("no active object '" + objectName + "' #" + index);
+        return found;
+    }
+
+    // EventSystem がするように、指が触れて離れたことを知らせる (down, up, click)
+    static void Touch(GameObject target)
+    {
+        var data = new UnityEngine.EventSystems.PointerEventData();
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
+        UnityHost.Step(1);
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>()) h.OnPointerClick(data);
+        UnityHost.Step(1);
+    }
+
+    // TouchScript のジェスチャがあればそれを、なければ EventSystem のドラッグを送る
+    static void Drag(string objectName, Vector2 delta)
+    {
+        var gesture = UnityEngine.Object.FindObjectsOfType<TouchScript.Gestures.TransformGesture>().FirstOrDefault(c => c.gameObject.name == objectName);
+        if (gesture != null) {
+            gesture.Drag(delta);
+            return;
+        }
+        var target = FindObject(objectName, 0);
+        var data = new UnityEngine.EventSystems.PointerEventData();
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
+        data.position += delta;
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
+        UnityHost.Step(1);
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
+        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
+        UnityHost.Step(1);
     }
 
     // Unity のボタンのように、コンポーネントの public メソッドを呼ぶ (例: call TopPage.OnStart)

@@ -8,12 +8,10 @@ namespace TouchScript.Gestures
     public class Gesture : MonoBehaviour
     {
         public Vector2 ScreenPosition { get; protected set; }
-        public Vector2 PreviousScreenPosition { get; protected set; }
         protected bool Live { get { return this != null && isActiveAndEnabled; } }
         protected void Raise(EventHandler<EventArgs> handler, Vector2 pos)
         {
             if (!Live) return;
-            PreviousScreenPosition = ScreenPosition;
             ScreenPosition = pos;
             handler?.Invoke(this, EventArgs.Empty);
         }
@@ -49,23 +47,20 @@ namespace TouchScript.Gestures
         public event EventHandler<EventArgs> Transformed;
         public event EventHandler<EventArgs> TransformCompleted;
         public float DeltaScale { get; private set; } = 1f;
-        public Vector3 DeltaPosition { get; private set; }
 
         public void Begin(Vector2 screenPosition)
         {
-            DeltaPosition = Vector3.zero; DeltaScale = 1f;
-            ScreenPosition = screenPosition;
+            DeltaScale = 1f;
             Raise(TransformStarted, screenPosition);
         }
         public void Move(Vector2 screenPosition, float deltaScale = 1f)
         {
-            DeltaPosition = screenPosition - ScreenPosition;
             DeltaScale = deltaScale;
             Raise(Transformed, screenPosition);
         }
         public void End()
         {
-            DeltaPosition = Vector3.zero; DeltaScale = 1f;
+            DeltaScale = 1f;
             Raise(TransformCompleted, ScreenPosition);
         }
         // a drag by `delta` pixels starting on this object's screen position

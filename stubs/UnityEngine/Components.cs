@@ -74,18 +74,17 @@ namespace UnityEngine
         }
     }
 
+    // no sound: a clip "plays" for one second (or until stopped when looping)
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        bool playing;
+        float startTime;
+        public bool isPlaying { get { return playing && (loop || Time.time - startTime < 1f); } }
+        public void Play() { playing = clip != null; startTime = Time.time; }
+        public void Stop() { playing = false; }
     }
 
     // plays on creation (play on awake) for one second
@@ -93,7 +92,6 @@ namespace UnityEngine
     {
         [NoCopy] float startTime = Time.time;
         [NoCopy] bool playing = true;
-        public bool isPlaying { get { return IsAlive(); } }
         public void Play() { playing = true; startTime = Time.time; }
         public void Stop() { playing = false; }
         public bool IsAlive(bool withChildren = true) { return playing && Time.time - startTime < 1f; }
@@ -101,7 +99,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material mat;
         public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
     }
@@ -119,21 +116,10 @@ namespace UnityEngine
         public Vector2 offset;
     }
 
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = Vector2.one;
-    }
+    public class BoxCollider2D : Collider2D { }
 
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-    }
-
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }

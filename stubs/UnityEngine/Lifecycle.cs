@@ -14,12 +14,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float fixedTime { get { return time; } }
-        public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 
     public class YieldInstruction { }
@@ -124,9 +121,7 @@ namespace UnityEngine
         internal int readyFrame;
         internal bool finished;
         internal Action<AsyncOperation> onFinish;
-        public bool allowSceneActivation { get; set; } = true;
         public virtual bool isDone { get { return finished || (onFinish == null && Time.frameCount >= readyFrame); } }
-        public float progress { get { return isDone ? 1f : (Time.frameCount >= readyFrame ? 0.9f : 0f); } }
         internal AsyncOperation() { readyFrame = Time.frameCount + 1; }
     }
 
@@ -138,7 +133,7 @@ namespace UnityEngine
 
     // the request runs on a background task; from the frame after it was made, checking it waits for the answer
     // (up to 15 s real time), so the response always arrives on the next frame whatever the game clock does
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         readonly Task task;
@@ -146,26 +141,15 @@ namespace UnityEngine
         byte[] data = new byte[0];
         string err;
 
-        public string url { get; private set; }
-        public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        readonly string url;
+        public WWW(string url)
         {
             this.url = url;
             task = Task.Run(async () =>
             {
                 try
                 {
-                    var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-                    if (postData != null) req.Content = new ByteArrayContent(postData);
-                    if (headers != null)
-                        foreach (var h in headers)
-                            if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
-                            {
-                                req.Content.Headers.Remove(h.Key);
-                                req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                            }
-                    var res = await client.SendAsync(req);
+                    var res = await client.GetAsync(url);
                     data = await res.Content.ReadAsByteArrayAsync();
                     if (!res.IsSuccessStatusCode) err = (int)res.StatusCode + " " + res.ReasonPhrase;
                 }
@@ -180,13 +164,10 @@ namespace UnityEngine
                 return task.IsCompleted;
             }
         }
-        public bool isDone { get { return Done; } }
         public override bool keepWaiting { get { return !Done; } }
         public string error { get { return Done ? err : null; } }
-        public byte[] bytes { get { return Done ? data : new byte[0]; } }
         public string text { get { return Done ? System.Text.Encoding.UTF8.GetString(data) : ""; } }
         public Texture2D textureNonReadable { get { return new Texture2D(2, 2) { name = url }; } }
-        public void Dispose() { }
     }
 
     // Object.Instantiate: copies the object tree, components' serialized fields, references inside the tree remapped
@@ -259,7 +240,7 @@ namespace UnityEngine
                 {
                     if (f.IsDefined(typeof(NoCopyAttribute)) || f.IsDefined(typeof(CompilerGeneratedAttribute))) continue;
                     if (IsStub(t)) { yield return f; continue; }
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType)) yield return f;
                 }
         }
@@ -275,7 +256,7 @@ namespace UnityEngine
 
         internal static bool IsPlainSerializable(Type t)
         {
-            return t.IsClass && t.IsSerializable && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t)
+            return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t)
                 && !(t.Namespace ?? "").StartsWith("System");
         }
 
@@ -317,18 +298,33 @@ namespace UnityEngine
             return v;
         }
 
+        // a listener on an object of the tree, or a lambda capturing one, is bound to the copy (as Unity's persistent listeners are)
         internal static Delegate RemapDelegate(Delegate d, Dictionary<object, object> map)
         {
             if (d == null) return null;
-            var parts = d.GetInvocationList();
-            if (!parts.Any(p => p.Target != null && map.ContainsKey(p.Target))) return d;
             Delegate result = null;
-            foreach (var p in parts)
+            foreach (var p in d.GetInvocationList())
             {
-                var np = p.Target != null && map.TryGetValue(p.Target, out var nt) ? Delegate.CreateDelegate(p.GetType(), nt, p.Method) : p;
-                result = Delegate.Combine(result, np);
+                var target = RemapTarget(p.Target, map);
+                result = Delegate.Combine(result, target == p.Target ? p : Delegate.CreateDelegate(p.GetType(), target, p.Method));
             }
             return result;
+        }
+        static object RemapTarget(object target, Dictionary<object, object> map)
+        {
+            if (target == null) return null;
+            if (map.TryGetValue(target, out var mapped)) return mapped;
+            var t = target.GetType();
+            if (!t.IsDefined(typeof(CompilerGeneratedAttribute))) return target;
+            // not a lambda that captures value-type variables (counters, flags): a copy would split them
+            var fields = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (fields.Any(f => f.FieldType.IsValueType)) return target;
+            var olds = fields.Select(f => f.GetValue(target)).ToArray();
+            var news = olds.Select(v => v is Delegate dv ? RemapDelegate(dv, map) : RemapTarget(v, map)).ToArray();
+            if (olds.Zip(news, (o, n) => ReferenceEquals(o, n)).All(same => same)) return target;
+            var copy = RuntimeHelpers.GetUninitializedObject(t);
+            for (int i = 0; i < fields.Length; i++) fields[i].SetValue(copy, news[i]);
+            return copy;
         }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public Type[] types;
         public RequireComponent(Type t) { types = new[] { t }; }
-        public RequireComponent(Type t, Type t2) { types = new[] { t, t2 }; }
-        public RequireComponent(Type t, Type t2, Type t3) { types = new[] { t, t2, t3 }; }
     }
     // fields of the stand-in's own base classes that Instantiate must not copy
     [AttributeUsage(AttributeTargets.Field)] internal class NoCopyAttribute : Attribute { }
@@ -26,7 +24,6 @@ namespace UnityEngine
         [NoCopy] internal string objName;
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public int GetInstanceID() { return instanceId; }
         public override string ToString() { return (name ?? "") + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -114,8 +111,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SetActive(bool value)
         {
             if (selfActive == value) return;
@@ -184,14 +179,9 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject FindWithTag(string tag)
+        public static GameObject FindGameObjectWithTag(string tag)
         {
             return UnityHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return UnityHost.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
     }
 
@@ -202,7 +192,6 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
@@ -219,7 +208,7 @@ namespace UnityEngine
             get { return enabledSelf; }
             set { if (enabledSelf == value) return; enabledSelf = value; UnityHost.Refresh(go); }
         }
-        public bool isActiveAndEnabled { get { return enabledSelf && go.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return enabledSelf && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -228,12 +217,6 @@ namespace UnityEngine
         [NoCopy] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) { return UnityHost.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.ToArray()) if (c.root == routine) c.Stop();
-        }
-        public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
     }
 
     public class Transform : Component, IEnumerable
@@ -247,7 +230,7 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } }
 
         public Vector3 position
         {
@@ -259,21 +242,17 @@ namespace UnityEngine
             get { return parentT == null ? localRot : parentT.rotation * localRot; }
             set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); }
         }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             var local = localRot * Vector3.Scale(localScl, p) + localPos;
             return parentT == null ? local : parentT.TransformPoint(local);
         }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentT != null) p = parentT.InverseTransformPoint(p);
             var v = Quaternion.Inverse(localRot) * (p - localPos);
@@ -282,14 +261,10 @@ namespace UnityEngine
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
         public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
-        public void Translate(Vector3 v) { localPos += localRot * v; }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
+        internal Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -309,11 +284,6 @@ namespace UnityEngine
             UnityHost.Refresh(go);
         }
 
-        List<Transform> Siblings { get { return parentT != null ? parentT.children : null; } }
-        public int GetSiblingIndex()
-        {
-            return parentT != null ? parentT.children.IndexOf(this) : UnityHost.roots.IndexOf(go);
-        }
         public void SetSiblingIndex(int index)
         {
             if (parentT == null)
@@ -322,7 +292,7 @@ namespace UnityEngine
                 UnityHost.roots.Insert(Math.Max(0, Math.Min(index, UnityHost.roots.Count)), go);
                 return;
             }
-            var s = Siblings;
+            var s = parentT.children;
             s.Remove(this);
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
         }
@@ -344,8 +314,8 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        internal Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        internal Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 

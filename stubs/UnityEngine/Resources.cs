@@ -53,7 +53,6 @@ namespace UnityEngine
         {
             return new ResourceRequest { loaded = Load(path, typeof(T)) };
         }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync<Object>(path); }
     }
 
     public class TextAsset : Object
@@ -74,8 +73,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 100;
-        public virtual int height { get; set; } = 100;
+        public int width { get; internal set; } = 100;
+        public int height { get; internal set; } = 100;
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
@@ -107,21 +106,16 @@ namespace UnityEngine
 
     public class Font : Object { }
 
-    public class AudioClip : Object
-    {
-        public float length { get { return 1f; } }
-    }
+    public class AudioClip : Object { }
 
     public class Material : Object
     {
         Texture tex;
         public Texture mainTexture { get { return tex ?? (tex = new Texture2D()); } set { tex = value; } }
-        public Color color = Color.white;
     }
 
     public static class Application
     {
-        public static string persistentDataPath { get { return UnityHost.dataPath; } }
         public static string temporaryCachePath
         {
             get { var p = Path.Combine(UnityHost.dataPath, "cache"); Directory.CreateDirectory(p); return p; }
@@ -134,9 +128,9 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { UnityHost.logs.Add(Convert.ToString(message)); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
+        internal static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
-        public static void LogException(Exception e) { Write("Exception: " + e); }
+        internal static void LogException(Exception e) { Write("Exception: " + e); }
         static void Write(string s) { UnityHost.logs.Add(s); Console.Error.WriteLine(s); }
     }
 

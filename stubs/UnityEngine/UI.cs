@@ -20,8 +20,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
         internal override UnityEventBase CopyWith(Func<Delegate, Delegate> remap)
         {
@@ -36,8 +34,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
         internal override UnityEventBase CopyWith(Func<Delegate, Delegate> remap)
         {
@@ -64,7 +60,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 delta;
         public Vector2 scrollDelta;
     }
 
@@ -85,7 +80,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
         public Font font;
     }
 
@@ -94,7 +88,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
         public void SetNativeSize()
         {
             if (sprite != null) rectTransform.sizeDelta = sprite.rect.size;
@@ -104,7 +97,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
         public void SetNativeSize()
         {
             if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
@@ -113,21 +105,14 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite disabledSprite;
     }
 
+    // image: the Image on the same object (added when missing, as the editor adds one with a Button)
     public class Selectable : UIBehaviour
     {
-        public bool interactable = true;
-        public Graphic targetGraphic;
         public SpriteState spriteState;
-        public Image image
-        {
-            get { return (targetGraphic ?? (targetGraphic = GetComponent<Image>() ?? gameObject.AddComponent<Image>())) as Image; }
-            set { targetGraphic = value; }
-        }
+        public Image image { get { return GetComponent<Image>() ?? gameObject.AddComponent<Image>(); } }
     }
 
     public class Button : Selectable
@@ -150,16 +135,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        string value = "";
-        public string text
-        {
-            get { return value; }
-            set { var v = value ?? ""; if (this.value == v) return; this.value = v; onValueChanged.Invoke(v); }
-        }
+        public string text = "";
     }
 
     public class ContentSizeFitter : UIBehaviour

@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public static float frameTime = 1f / 60f;
         public static int defaultArrayLength = 3;
-        public static int fillDepth = 4;
+        internal static int fillDepth = 4;
         public static string currentScene { get; private set; }
         public static readonly List<string> logs = new List<string>();
         public static readonly List<string> openedUrls = new List<string>();
@@ -142,10 +142,9 @@ namespace UnityEngine
         }
         public static bool RunUntil(Func<bool> done, float maxSeconds = 30)
         {
-            float end = Time.unscaledTime + maxSeconds;
-            while (!done())
+            for (int n = (int)Math.Ceiling(maxSeconds / frameTime); !done(); n--)
             {
-                if (Time.unscaledTime >= end) return false;
+                if (n <= 0) return false;
                 Frame();
             }
             return true;
@@ -157,10 +156,8 @@ namespace UnityEngine
             try
             {
                 Time.frameCount++;
-                Time.unscaledDeltaTime = frameTime;
-                Time.deltaTime = frameTime * Time.timeScale;
+                Time.deltaTime = frameTime;
                 Time.time += Time.deltaTime;
-                Time.unscaledTime += frameTime;
 
                 foreach (var mb in behaviours.ToArray())
                     if (!mb.destroyed && mb.onEnabled && !mb.started)
@@ -182,7 +179,7 @@ namespace UnityEngine
                 foreach (var d in destroyQueue.ToArray())
                     if (d.time <= Time.time + 1e-5f) { destroyQueue.Remove(d); DestroyNow(d.obj); }
                 foreach (var op in sceneOps.ToArray())
-                    if (op.allowSceneActivation && Time.frameCount >= op.readyFrame) { sceneOps.Remove(op); op.onFinish(op); op.finished = true; }
+                    if (Time.frameCount >= op.readyFrame) { sceneOps.Remove(op); op.onFinish(op); op.finished = true; }
                 if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadSceneNow(s, false); }
             }
             finally { inFrame = false; inEndOfFrame = false; }
@@ -370,7 +367,7 @@ namespace UnityEngine
             Resources.Clear();
             suspend = 0; buildingAsset = 0; buildingScene = null; pendingScene = null; currentScene = null;
             inFrame = inEndOfFrame = false;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
+            Time.time = Time.deltaTime = 0; Time.frameCount = 0;
         }
 
         // the active objects as an indented tree, with their game components and texts

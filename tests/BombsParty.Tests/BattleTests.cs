@@ -18,7 +18,6 @@ public class BattleTests
         MgrUserText.Clear();
         MgrTreasureBox.Clear();
         MgrReflector.Clear();
-        MgrPersonalItem.Clear();
         // リザルト画面の中身は別の仕事: 読み込まれたことだけ見る (本物が登録されていればそちらが使われる)
         UnityHost.RegisterScene(SceneLoader.BATTLE_RESULT, () => { });
         GameRegistry.RegisterAll();
@@ -101,16 +100,19 @@ public class BattleTests
         Begin();
         var field = StartBattle("stage1-2");
         var fileInfo = StageInfoFunc.GetStageFileInfo("stage1-2");
-        while (field.restBombs > 0) {
+        while (field.restBombs > 1) {
             SetEnergies(field);
             Shoot(field);
             WaitTurnEnd(field);
         }
+        SetEnergies(field);
+        Shoot(field);
+
+        // 最後の一発の後、補充か諦めるかを聞かれる
+        DialogWindow window = null;
+        Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<DialogWindow>()) != null, 60));
         Assert.Equal(BattleResult.LOSE, field.GetBattleResult());
         Assert.Equal(3, field.CalcEnemyNum());
-
-        DialogWindow window = null;
-        Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<DialogWindow>()) != null));
         Assert.Equal("残りのアリスボス使用回数が０になりました。", window.text);
         UnityHost.Run(0.5f);
         window.GetButtonForTutorial(0).OnButtonClick();   // 諦める
@@ -128,6 +130,7 @@ public class BattleTests
     {
         Begin();
         var field = StartBattle("stage1-2");
+        // (1,2) は壁 (2,3) で左へ跳ね返った後に通る
         SetEnergies(field, (2, 1, 1), (2, 2, 2), (1, 2, 3));
         Shoot(field);
         Assert.True(UnityHost.RunUntil(() => field.comboInfo.comboText.text == "6"));
@@ -155,20 +158,15 @@ public class BattleTests
         Assert.NotNull(reflector);
         Assert.True(card.isAllPlaced());
 
-        // (1,1) はリフレクターで左に曲がったときだけ通る
+        // (1,1) はリフレクターで左に曲がったときだけ通る。リフレクター 2 は耐久 3、与ダメージ +30%
         SetEnergies(field, (1, 1, 2));
         Shoot(field);
+        Assert.True(UnityHost.RunUntil(() => field.comboInfo.damageText.text == "+31%"));
         WaitTurnEnd(field);
 
         Assert.Equal(2, field.battleScore.maxComboNum);
-        Assert.True(reflector == null || reflector.IsBroken() || card.reflectorInfo.durability > 1);
-        Assert.Equal(1 + card.reflectorInfo.damageBonus, DamageRateShown(field.battleScore));
-    }
-
-    static int DamageRateShown(BattleScore score)
-    {
-        // 2 コンボで与えたダメージ = 2 x (100 + ダメージ率) / 100
-        return score.damageValue * 100 / 2 - 100;
+        Assert.Equal("2", reflector.GetComponentInChildren<TextMesh>().text);
+        Assert.False(reflector.IsBroken());
     }
 
     // 障害物 (stage1-2): ボールが当たると耐久が減り、0 で壊れてスコア、マスは通れるようになる
@@ -240,5 +238,55 @@ public class BattleTests
         Assert.Equal(0, field.CalcMineNum());
         Assert.Equal(1, field.CalcEnemyNum());
         Assert.Equal(BattleResult.WIN, field.GetBattleResult());
+    }
+
+    // バトル中のアイテム: ITEM で扉を入れ替え、エネルギーのアイテムをマスへドラッグして「はい」。エネルギー 5 が置かれ、アイテムが一つ減る
+    [Fact]
+    public void BattleItemPutsEnergyOnTheChosenPoint()
+    {
+        Begin();
+        var mItem = MgrPersonalItem.GetMItem(MgrPersonalItem.PersonalItemId.BATTLE_ADD_ENERGY);
+        MgrPersonalItem.AddItem(mItem, 2, ItemChangeHistory.Reason.BOUGHT_SHOP_ITEM);
+        var field = StartBattle("stage1-2");
+        SetEnergies(field);
+
+        field.itemButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(UnityHost.RunUntil(() => !field.itemButton.isAnimating));
+        BattleItem item = Array.Find(UnityEngine.Object.FindObjectsOfType<BattleItem>(), i => i.mItem == mItem);
+
+        Vector2 screen = (Vector2)Camera.main.WorldToScreenPoint(field.setting.GetGridPosition(3, 2)) - CardBlock.DRAG_ICON_DIFF;
+        var ev = new UnityEngine.EventSystems.PointerEventData { position = screen };
+        item.OnBeginDrag(ev);
+        item.OnDrag(ev);
+        item.OnEndDrag(ev);
+        DialogWindow window = null;
+        Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<DialogWindow>()) != null));
+        UnityHost.Run(0.5f);
+        window.GetButtonForTutorial(1).OnButtonClick();   // はい
+        UnityHost.Run(1f);
+
+        Assert.Equal(5, field.fieldObjects.GetFieldBlock<EnergyBlock>(3, 2).energy);
+        Assert.Equal(1, MgrPersonalItem.GetItemNum(mItem));
+    }
+
+    // エネルギーボタン: 切ると 1 のエネルギーの表示が消え、もう一度押すと出る
+    [Fact]
+    public void EnergyButtonHidesAndShowsOneEnergy()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        SetEnergies(field, (1, 1, 1), (3, 1, 2));
+        var one = field.fieldObjects.GetFieldBlock<EnergyBlock>(1, 1).transform.Find("Energy1").gameObject;
+        var two = field.fieldObjects.GetFieldBlock<EnergyBlock>(3, 1).transform.Find("Energy2").gameObject;
+        var button = field.energyButton.GetComponent<UnityEngine.UI.Button>();
+        Assert.True(field.energyButton.isButtonOn && one.activeSelf);
+
+        button.onClick.Invoke();
+        Assert.False(field.energyButton.isButtonOn);
+        Assert.False(one.activeSelf);
+        Assert.True(two.activeSelf);
+
+        button.onClick.Invoke();
+        Assert.True(one.activeSelf);
     }
 }

@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Reflection;
 using BombsParty.Purchase;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -11,11 +10,17 @@ using UnityEngine.UI;
 using Xunit;
 
 // ゲームサーバ・ストア・広告・通知: ゲームのクライアントコードを代役 (stubs/) に向けて動かす
-public class ServerTests
+public class ServerTests : IDisposable
 {
+    static readonly string DEFAULT_SERVER_URL = ApiRequestBase.API_SERVER_URL;
+
     static void Begin(bool serverUp = true)
     {
         UnityHost.Reset();
+        // アプリの再起動にあたる: 前のテストで途中で止まったコルーチンの印を消す
+        typeof(LoginFunc).GetField("_isLoginExecuting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(BattleHistoryFunc).GetField("_playingSendCoroutiune", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(BattleHistoryFunc).GetField("_history", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-server-" + Guid.NewGuid().ToString("N"));
         MgrUserData.Clear();
         MgrUserValue.Clear();
@@ -27,19 +32,16 @@ public class ServerTests
         Advertisement.Reset();
         DeviceNotification.Reset();
         StaticVariables.CHECK_NAME_INPUT = false;
-        ApiRequestBase.API_SERVER_URL = serverUp ? GameServerStandIn.Start() : ClosedPortUrl();
+        ApiRequestBase.API_SERVER_URL = serverUp ? GameServerStandIn.Start() : "http://127.0.0.1:1/"; // 誰も待っていないポート
         MgrUserData.Get();
         MgrUserData.UpdateMaxStageId("stage1-3"); // チュートリアルを終えたところ
         Run(TimeFunc.SyncTime(true));
     }
 
-    static string ClosedPortUrl()
+    public void Dispose()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return "http://127.0.0.1:" + port + "/";
+        GameServerStandIn.Stop();
+        ApiRequestBase.API_SERVER_URL = DEFAULT_SERVER_URL;
     }
 
     // ゲームのコルーチンを最後まで回す
@@ -238,7 +240,8 @@ public class ServerTests
             ScoreRankingWindow window = UnityEngine.Object.FindObjectsOfType<ScoreRankingWindow>().Single();
             LoadingParts loading = window.GetComponentInChildren<LoadingParts>();
             Assert.True(UnityHost.RunUntil(() => !loading.gameObject.activeSelf));
-            Assert.Empty(window.GetComponentsInChildren<RankingFrame>());
+            Assert.All(window.GetComponentsInChildren<RankingFrame>(true), f => Assert.Null(f.rankingData));
+            Assert.False(Shown("SCORE :"));
         }
         finally
         {

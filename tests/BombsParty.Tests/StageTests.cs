@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using BombsParty.SaveData;
 using BombsParty.TempData;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -83,16 +84,13 @@ public class StageTests
         string dump = UnityHost.Dump();
         Assert.Contains("STAGE . 002", dump);
         Assert.Contains("爆弾：4個", dump);
+        var battery = page.confirmWindow.GetComponentInChildren<StageBattery>();
+        Assert.Equal(PUserData.MAX_LIFE, battery.GetComponentsInChildren<UnityEngine.UI.Image>().Length);
 
         page.confirmWindow.buttonStart.onClick.Invoke();
         WaitScene(SceneLoader.BATTLE_PAGE);
         Assert.Equal("stage1-2", StageInfoFunc.GetCurrentStageInfo().stageId);
-        Assert.Equal(PUserDataMaxLife() - 1, MgrUserData.Get().GetCurrentLife());
-    }
-
-    static int PUserDataMaxLife()
-    {
-        return BombsParty.SaveData.PUserData.MAX_LIFE;
+        Assert.Equal(PUserData.MAX_LIFE - 1, MgrUserData.Get().GetCurrentLife());
     }
 
     // 2 章の最初はハート 60 個で開く: 1 章を全部 S でクリアしても 9 個なので鍵は掛かったまま、出撃できない
@@ -121,8 +119,9 @@ public class StageTests
         Assert.False(page.confirmWindow.buttonStart.enabled);
         Assert.Contains("9/60", UnityHost.Dump());
 
+        // もう一度 S でクリアしてもハートは増えず、開かないまま
         Clear("stage1-3", ScoreRank.S);
+        Assert.Equal(9, StageInfoFunc.GetTotalRankHart());
         Assert.False(MasterData.GetMStageLock("stage2-1").IsOpen());
-        Assert.Equal(SceneLoader.MAIN_PAGE, UnityHost.currentScene);
     }
 }

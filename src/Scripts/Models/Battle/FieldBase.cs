@@ -80,7 +80,7 @@ public abstract class FieldBase : MonoBehaviour
 	/// <summary>
 	/// フィールド座標 (ブロックの中心) にオブジェクトを生成する
 	/// </summary>
-	public GameObject CreateFieldObject(BattlePrefab prefab, float x, float y)
+	protected GameObject CreateFieldObject(BattlePrefab prefab, float x, float y)
 	{
 		Vector3 pos = _fieldSetting.GetGridPosition(x, y);
 		GameObject obj = Instantiate(BattlePrefabCache.Get(prefab), pos, Quaternion.identity) as GameObject;
@@ -107,7 +107,7 @@ public abstract class FieldBase : MonoBehaviour
 	/// <summary>
 	/// 敵を生成する (data.point はブロックの中心)
 	/// </summary>
-	public EnemyBlock AddEnemyObject(EnemyData data, bool isBoss, bool isDisplayHp)
+	protected EnemyBlock AddEnemyObject(EnemyData data, bool isBoss, bool isDisplayHp)
 	{
 		if (data.mEnemy == null)
 		{
@@ -126,7 +126,7 @@ public abstract class FieldBase : MonoBehaviour
 	/// <summary>
 	/// ギミックを生成する
 	/// </summary>
-	public GimmickBlock AddGimmickObject(GimmickData data)
+	protected GimmickBlock AddGimmickObject(GimmickData data)
 	{
 		GameObject obj = CreateAddFieldObject(BattlePrefab.GIMMICK_BLOCK, data.point.x, data.point.y);
 		if (obj == null)

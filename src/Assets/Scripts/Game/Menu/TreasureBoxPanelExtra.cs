@@ -20,8 +20,7 @@ public class TreasureBoxPanelExtra : MonoBehaviour {
     }
 
     void UpdateView() {
-        bool hasBox = (_pTreasureBox.stateIndex != PTreasureBox.StateIndex.NONE);
-        _boxImage.gameObject.SetActive(hasBox);
+        gameObject.SetActive(_pTreasureBox.stateIndex != PTreasureBox.StateIndex.NONE);
         _boxImage.sprite = SpriteLoadFunc.GetPooledSprite(SpriteLoadFunc.GetTreasureBoxThumbnailPath(_pTreasureBox.mData));
         _numText.text = "x" + _pTreasureBox.havingNum;
     }

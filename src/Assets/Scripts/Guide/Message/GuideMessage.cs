@@ -10,7 +10,7 @@ public class GuideMessage : MonoBehaviour
 	[SerializeField]
 	private ActorModel _actor = null;
 	[SerializeField]
-	private MsgWindow _msgWindow = null;
+	private GuideMessageWindow _msgWindow = null;
 	[SerializeField]
 	private Button _button = null;
 	[SerializeField]

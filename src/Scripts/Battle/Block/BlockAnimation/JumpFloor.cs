@@ -3,11 +3,12 @@ using UnityEngine;
 namespace BlockAnimation
 {
 	/// <summary>
-	/// ジャンプ台: バネが跳ねる
+	/// ジャンプ台: バネが伸びて戻る
 	/// </summary>
 	public class JumpFloor : BlockAnimationBase
 	{
 		private const float JUMP_TIME = 0.5f;
+		private static readonly Vector3 SPRING_SCALE = new Vector3(1f, 1f, 2f);
 
 		[SerializeField]
 		private Transform _spring;
@@ -17,9 +18,9 @@ namespace BlockAnimation
 		/// </summary>
 		public void Animate(float delayTime)
 		{
-			Vector3 pos = _spring.position;
 			DelayTime.Animate(_spring.gameObject, delayTime);
-			JumpTo.Animate(_spring.gameObject, JUMP_TIME, pos, Vector3.up * 0.5f);
+			ScaleTo.Animate(_spring.gameObject, JUMP_TIME * 0.5f, SPRING_SCALE);
+			ScaleTo.Animate(_spring.gameObject, JUMP_TIME * 0.5f, Vector3.one);
 		}
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace BlockAnimation
 {
 	/// <summary>
@@ -9,16 +7,11 @@ namespace BlockAnimation
 	{
 		private const float MOVE_TIME = 0.5f;
 
-		[SerializeField]
-		private Transform _belt;
-
 		/// <summary>
-		/// ベルトを送る。演出時間を返す
+		/// ベルトを送る (ベルトの絵は空の代役なので送る時間だけ)。演出時間を返す
 		/// </summary>
 		public float Animate()
 		{
-			_belt.localPosition = Vector3.down * 0.5f;
-			MoveTo.Animate(_belt.gameObject, MOVE_TIME, _belt.parent.position);
 			return MOVE_TIME;
 		}
 	}

@@ -195,8 +195,7 @@ public static class StageInfoFunc
 		if (result.isLatestStage)
 		{
 			MgrUserData.UpdateMaxStageId(fileInfo.stageId);
-			List<RewardData> rewards = new List<RewardData>(GetStageClearRewardList(fileInfo).ToArray());
-			RewardFunc.SendReward(rewards, ItemChangeHistory.Reason.STAGE_CLEAR);
+			RewardFunc.SendReward(new List<RewardData>(GetStageClearRewardList(fileInfo)), ItemChangeHistory.Reason.STAGE_CLEAR);
 		}
 
 		PTreasureBox box = MgrTreasureBox.AddRandomTreasureBox(result.isLatestStage);
@@ -210,12 +209,16 @@ public static class StageInfoFunc
 	}
 
 	/// <summary>
-	/// ステージ失敗: ステージの記録と、失敗時のコンテナ
+	/// ステージ失敗: ステージの記録と、失敗時のコンテナ (コンテナの解放前はなし)
 	/// </summary>
 	public static RewardResult FailedStageBattle(StageFileInfo fileInfo)
 	{
 		MgrStageData.AddFailedResult(fileInfo);
 
+		if (TutorialLockHelper.Locked(TutorialLock.CONTAINER_UNLOCK))
+		{
+			return null;
+		}
 		RewardData reward = new RewardData(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILD_BOX_ID, DummyMTreasureBox.MISSION_FAILD_BOX_NUM);
 		return RewardFunc.SendReward(reward, ItemChangeHistory.Reason.STAGE_FAILED);
 	}
