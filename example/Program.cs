@@ -11,6 +11,8 @@ public static class Program
     public static int Main(string[] args)
     {
         GameRegistry.RegisterAll();
+        // ゲームサーバーの代役をこのマシンで立てる (ApiRequestBase.API_SERVER_URL, 環境変数 BOMBSPARTY_SERVER)
+        GameServerStandIn.Start(ApiRequestBase.API_SERVER_URL, System.IO.Path.Combine(UnityHost.dataPath, "GameServerStandIn.json"));
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "TopPage");
         UnityHost.Step(60);
         Console.WriteLine(UnityHost.Dump());
@@ -35,6 +37,11 @@ public static class Program
             return false;
         case "print":
             Console.WriteLine(UnityHost.Dump());
+            break;
+        case "saved":
+            // 端末に保存されているユーザーデータ
+            var user = BombsParty.SaveData.SaveDataFunc.LoadData(BombsParty.SaveData.SaveDataKeyChain.P_USER_DATA);
+            Console.WriteLine(System.Text.Json.JsonSerializer.Serialize(user, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
             break;
         case "frames":
             UnityHost.Step(int.Parse(w[1]));
@@ -67,8 +74,11 @@ public static class Program
         case "touch":
             Touch(FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0));
             break;
+        case "type":
+            Find<UnityEngine.UI.InputField>(w[1]).text = string.Join(" ", w.Skip(2));
+            break;
         case "click":
-            Find<UnityEngine.UI.Button>(w[1]).onClick.Invoke();
+            FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             break;
         default:
             Console.WriteLine("unknown command: " + w[0]);

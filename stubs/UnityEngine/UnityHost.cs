@@ -387,6 +387,7 @@ namespace UnityEngine
             {
                 string text = c is Text t ? t.text : c is InputField f ? f.text : c is TextMesh m ? m.text : null;
                 if (text != null) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+                if (c is Image i && i.sprite != null) sb.Append(" [").Append(i.sprite.name).Append(']');
             }
             sb.Append('\n');
             foreach (var ch in go.transform.children.ToArray()) Dump(ch.go, depth + 1, sb);

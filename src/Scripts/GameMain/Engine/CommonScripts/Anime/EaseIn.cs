@@ -3,17 +3,10 @@ using UnityEngine;
 /// <summary>
 /// アニメの進み方を変える：だんだん速く（加速）
 /// </summary>
-public class EaseIn : AnimeBase
+public class EaseIn : EaseBase
 {
-    /// <summary>
-    /// 対象のアニメ
-    /// </summary>
-    private AnimeBase _anime;
-
-    private EaseIn(AnimeBase anime)
+    private EaseIn(AnimeBase anime) : base(anime)
     {
-        _anime = anime;
-        SetDuration(anime.duration);
     }
 
     /// <summary>
@@ -32,36 +25,8 @@ public class EaseIn : AnimeBase
         AnimeController.Get(obj).Add(Create(anime));
     }
 
-    /// <summary>
-    /// オブジェクトの指定
-    /// </summary>
-    public override void SetGameObject(GameObject obj)
+    protected override float Ease(float time)
     {
-        base.SetGameObject(obj);
-        _anime.SetGameObject(obj);
-    }
-
-    /// <summary>
-    /// 開始
-    /// </summary>
-    public override void Start()
-    {
-        _anime.Start();
-    }
-
-    /// <summary>
-    /// 更新
-    /// </summary>
-    public override void Update(float time)
-    {
-        _anime.Update(time * time);
-    }
-
-    /// <summary>
-    /// 終了
-    /// </summary>
-    public override void End()
-    {
-        _anime.End();
+        return time * time;
     }
 }

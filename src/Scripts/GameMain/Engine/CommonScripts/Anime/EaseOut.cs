@@ -3,17 +3,10 @@ using UnityEngine;
 /// <summary>
 /// アニメの進み方を変える：だんだん遅く（減速）
 /// </summary>
-public class EaseOut : AnimeBase
+public class EaseOut : EaseBase
 {
-    /// <summary>
-    /// 対象のアニメ
-    /// </summary>
-    private AnimeBase _anime;
-
-    private EaseOut(AnimeBase anime)
+    private EaseOut(AnimeBase anime) : base(anime)
     {
-        _anime = anime;
-        SetDuration(anime.duration);
     }
 
     /// <summary>
@@ -32,36 +25,8 @@ public class EaseOut : AnimeBase
         AnimeController.Get(obj).Add(Create(anime));
     }
 
-    /// <summary>
-    /// オブジェクトの指定
-    /// </summary>
-    public override void SetGameObject(GameObject obj)
+    protected override float Ease(float time)
     {
-        base.SetGameObject(obj);
-        _anime.SetGameObject(obj);
-    }
-
-    /// <summary>
-    /// 開始
-    /// </summary>
-    public override void Start()
-    {
-        _anime.Start();
-    }
-
-    /// <summary>
-    /// 更新
-    /// </summary>
-    public override void Update(float time)
-    {
-        _anime.Update(1f - (1f - time) * (1f - time));
-    }
-
-    /// <summary>
-    /// 終了
-    /// </summary>
-    public override void End()
-    {
-        _anime.End();
+        return 1f - (1f - time) * (1f - time);
     }
 }
