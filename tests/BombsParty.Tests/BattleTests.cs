@@ -10,17 +10,8 @@ public class BattleTests
 {
     static void Begin()
     {
-        UnityHost.Reset();
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-battle-" + Guid.NewGuid().ToString("N"));
+        GameTest.Begin("battle");
         UnityEngine.Random.InitState(1);
-        MgrUserData.Clear();
-        MgrUserValue.Clear();
-        MgrUserText.Clear();
-        MgrTreasureBox.Clear();
-        MgrReflector.Clear();
-        // リザルト画面の中身は別の仕事: 読み込まれたことだけ見る (本物が登録されていればそちらが使われる)
-        UnityHost.RegisterScene(SceneLoader.BATTLE_RESULT, () => { });
-        GameRegistry.RegisterAll();
     }
 
     // ステージを現在のステージにして Battle2D を読み込み、最初の発射ができるまで進める

@@ -8,10 +8,7 @@ public class CommonTests
 {
     static void Begin()
     {
-        UnityHost.Reset();
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-common-" + Guid.NewGuid().ToString("N"));
-        MgrUserValue.Clear();
-        GameRegistry.RegisterAll();
+        GameTest.Begin("common");
     }
 
     // ダイアログは ScaleTo で縦に開いて閉じる: 途中の大きさを通って目標の大きさで止まり、閉じたら消える

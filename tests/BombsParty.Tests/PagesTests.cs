@@ -14,44 +14,15 @@ public class PagesTests
 {
     static void Begin()
     {
-        UnityHost.Reset();
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-pages-" + Guid.NewGuid().ToString("N"));
-        ClearCaches();
-        StageInfoFunc.ResetCurrentStageInfo();
-        GameRegistry.RegisterAll();
+        GameTest.Begin("pages");
         ApiRequestBase.API_SERVER_URL = GameServerStandIn.Start();
-        Run(TimeFunc.SyncTime(true));
+        GameTest.Run(TimeFunc.SyncTime(true));
         Assert.True(TimeFunc.IsEnable);
     }
 
-    static void Run(IEnumerator routine)
-    {
-        bool done = false;
-        BackgroundThread.Start(Then(routine, () => done = true));
-        Assert.True(UnityHost.RunUntil(() => done));
-    }
 
-    static IEnumerator Then(IEnumerator routine, Action end)
-    {
-        yield return routine;
-        end();
-    }
 
-    // 再起動: 画面もキャッシュも消え、端末のデータから読み直す
-    static void Restart()
-    {
-        UnityHost.Reset();
-        ClearCaches();
-    }
 
-    static void ClearCaches()
-    {
-        MgrUserData.Clear();
-        MgrUserValue.Clear();
-        MgrUserText.Clear();
-        MgrTreasureBox.Clear();
-        MgrReflector.Clear();
-    }
 
     // 戦闘で 1-1 に勝ったのと同じ記録 (リザルトは見終えたので一時データは消す)
     static void ClearFirstStage()
@@ -114,7 +85,7 @@ public class PagesTests
     public void BattleResultShowsScoreRankRewardsAndRanking()
     {
         Begin();
-        Run(new ApiRegNewUser().Execute());
+        GameTest.Run(new ApiRegNewUser().Execute());
         GameServerStandIn.AddPlayer("ボブ", "stage1-1", 3000);
         var score = new BattleScore();
         score.AddDefeatDurability(30);
@@ -193,7 +164,7 @@ public class PagesTests
         Assert.True(second.IsEmpty());
         int coins = MgrPersonalItem.coinNum;
 
-        Restart();
+        GameTest.Restart();
         page = OpenMainPage<TreasureBoxPage>(PageSelecter.PageIndex.GACHA);
         Assert.All(page.panelList, p => Assert.True(p.IsEmpty()));
         Assert.Equal(28, MgrPersonalItem.stoneNum);
@@ -232,7 +203,7 @@ public class PagesTests
         Assert.Contains("レベル：1 => 2", UnityHost.Dump());
         Assert.Equal(60, MgrPersonalItem.coinNum);
 
-        Restart();
+        GameTest.Restart();
         page = OpenMainPage<DeckOrganizePage>(PageSelecter.PageIndex.REFLECTOR);
         Assert.Equal(2, MgrReflector.Get(MasterData.GetMReflector(22)).deckPosIndex);
         Assert.Equal(0, MgrReflector.Get(MasterData.GetMReflector(3)).deckPosIndex);
@@ -264,7 +235,7 @@ public class PagesTests
         Assert.Equal("50", Text(page, "_stoneNum"));
         Assert.Equal(before + 1, MgrPersonalItem.GetItemNum(MgrPersonalItem.PersonalItemId.STAGE_ADD_ENERGY));
 
-        Restart();
+        GameTest.Restart();
         page = OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
         Assert.Equal("50", Text(page, "_stoneNum"));
         Assert.Equal(before + 1, MgrPersonalItem.GetItemNum(MgrPersonalItem.PersonalItemId.STAGE_ADD_ENERGY));

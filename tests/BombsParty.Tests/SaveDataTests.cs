@@ -9,29 +9,12 @@ public class SaveDataTests
 {
     static void Begin()
     {
-        UnityHost.Reset();
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-save-" + Guid.NewGuid().ToString("N"));
-        ClearCaches();
-        GameRegistry.RegisterAll();
+        GameTest.Begin("save");
         // 起動 (初回はここでデータが作られる)
         MgrUserData.Get();
     }
 
-    // 再起動: 画面が消え、管理クラスのキャッシュも消えて、端末のデータから読み直す
-    static void Restart()
-    {
-        UnityHost.Reset();
-        ClearCaches();
-    }
 
-    static void ClearCaches()
-    {
-        MgrUserData.Clear();
-        MgrUserValue.Clear();
-        MgrUserText.Clear();
-        MgrTreasureBox.Clear();
-        MgrReflector.Clear();
-    }
 
     static RewardResult Send(RewardType type, int id, int num, ItemChangeHistory.Reason reason)
     {
@@ -62,7 +45,7 @@ public class SaveDataTests
         Send(RewardType.REFLECTOR, 2, 3, ItemChangeHistory.Reason.OPEN_TREASURE_BOX);
         Assert.True(MgrReflector.UpgradeReflector(MasterData.GetMReflector(2)));
 
-        Restart();
+        GameTest.Restart();
 
         Assert.True(MgrUserData.isRegistered);
         Assert.Equal("user-0001", MgrUserData.userId);
@@ -88,14 +71,14 @@ public class SaveDataTests
         MPersonalItem stone = MgrPersonalItem.GetMItemStone();
 
         RewardResult first = Send(RewardType.PERSONAL_ITEM, stone.itemId, 200, ItemChangeHistory.Reason.STAGE_CLEAR);
-        Restart();
+        GameTest.Restart();
         RewardResult second = Send(RewardType.PERSONAL_ITEM, stone.itemId, 50, ItemChangeHistory.Reason.LOGIN_BONUS);
 
         Assert.Equal(0, first.beforeNum);
         Assert.Equal(200, first.afterNum);
         Assert.Equal(200, second.beforeNum);
         Assert.Equal(250, second.afterNum);
-        Restart();
+        GameTest.Restart();
         Assert.Equal(250, MgrPersonalItem.stoneNum);
 
         HItemChange his = LastItemChange();
@@ -114,7 +97,7 @@ public class SaveDataTests
         Assert.False(again.isNew);
         Assert.Equal(3, again.afterNum);
         Send(RewardType.REFLECTOR, 18, 1, ItemChangeHistory.Reason.OPEN_TREASURE_BOX);
-        Restart();
+        GameTest.Restart();
         Assert.Equal(MgrReflector.DECK_NUM, MgrReflector.GetDeckList().Count);
         Assert.Equal(0, MgrReflector.Get(MasterData.GetMReflector(18)).deckPosIndex);
     }
@@ -136,7 +119,7 @@ public class SaveDataTests
 
         WonderStoneFunc.CheckUseStone(30, new ItemChangeHistory.ChangeInfo(ItemChangeHistory.Reason.BOX_TIME_SHORTEN, 1), () => { called = true; return true; });
         Assert.True(called);
-        Restart();
+        GameTest.Restart();
         Assert.Equal(50, MgrPersonalItem.stoneNum);
         HItemChange his = LastItemChange();
         Assert.Equal(before.hisIndex + 1, his.hisIndex);
@@ -155,7 +138,7 @@ public class SaveDataTests
         }
         Assert.False(MgrUserData.AddLife(-1));
 
-        Restart();
+        GameTest.Restart();
         PUserData data = MgrUserData.Get();
         Assert.Equal(0, data.GetCurrentLife());
         Assert.False(data.IsLifeMax);
@@ -178,7 +161,7 @@ public class SaveDataTests
 
         Assert.True(MgrTreasureBox.StartOpenAction(box));
         Assert.False(MgrTreasureBox.StartOpenAction(box));
-        Restart();
+        GameTest.Restart();
         box = MgrTreasureBox.GetNextOpeningBox();
         Assert.Equal(PTreasureBox.StateIndex.OPENING, box.stateIndex);
         Assert.InRange(box.openEndTime - TimeFunc.CurrentUnixTime, mBox.openSeconds - 5, mBox.openSeconds);
@@ -187,14 +170,14 @@ public class SaveDataTests
         MgrTreasureBox.DecOpenTime(box, mBox.openSeconds - 60);
         Assert.Equal(PTreasureBox.StateIndex.OPENING, box.stateIndex);
         MgrTreasureBox.DecOpenTime(box, 60);
-        Restart();
+        GameTest.Restart();
         box = MgrTreasureBox.GetFinishedBox();
         Assert.Equal(PTreasureBox.StateIndex.FINISHED, box.stateIndex);
 
         // 最初のコンテナはチュートリアル用の中身
         List<RewardResult> rewards = MgrTreasureBox.FinishOpenAction(box);
         Assert.Equal(PTreasureBox.StateIndex.NONE, box.stateIndex);
-        Restart();
+        GameTest.Restart();
         Assert.Null(MgrTreasureBox.GetFinishedBox());
         Assert.Equal(0, MgrTreasureBox.GetHavingCommonNum());
         Assert.InRange(MgrPersonalItem.coinNum, mBox.coinFrom, mBox.coinTo);
@@ -211,7 +194,7 @@ public class SaveDataTests
         Begin();
         Send(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILD_BOX_ID, 1, ItemChangeHistory.Reason.STAGE_FAILED);
         Send(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILD_BOX_ID, 1, ItemChangeHistory.Reason.STAGE_FAILED);
-        Restart();
+        GameTest.Restart();
         PTreasureBox[] extra = MgrTreasureBox.GetArrayExtra();
         Assert.Single(extra);
         Assert.Equal(2, extra[0].havingNum);

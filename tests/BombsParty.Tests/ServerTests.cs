@@ -16,18 +16,7 @@ public class ServerTests : IDisposable
 
     static void Begin(bool serverUp = true)
     {
-        UnityHost.Reset();
-        // アプリの再起動にあたる: 前のテストで途中で止まったコルーチンの印を消す
-        typeof(LoginFunc).GetField("_isLoginExecuting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        typeof(BattleHistoryFunc).GetField("_playingSendCoroutiune", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        typeof(BattleHistoryFunc).GetField("_history", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-server-" + Guid.NewGuid().ToString("N"));
-        MgrUserData.Clear();
-        MgrUserValue.Clear();
-        MgrUserText.Clear();
-        MgrTreasureBox.Clear();
-        MgrReflector.Clear();
-        GameRegistry.RegisterAll();
+        GameTest.Begin("server");
         BillingStore.Reset();
         Advertisement.Reset();
         DeviceNotification.Reset();
@@ -35,7 +24,7 @@ public class ServerTests : IDisposable
         ApiRequestBase.API_SERVER_URL = serverUp ? GameServerStandIn.Start() : "http://127.0.0.1:1/"; // 誰も待っていないポート
         MgrUserData.Get();
         MgrUserData.UpdateMaxStageId("stage1-3"); // チュートリアルを終えたところ
-        Run(TimeFunc.SyncTime(true));
+        GameTest.Run(TimeFunc.SyncTime(true), 20);
     }
 
     public void Dispose()
@@ -44,19 +33,7 @@ public class ServerTests : IDisposable
         ApiRequestBase.API_SERVER_URL = DEFAULT_SERVER_URL;
     }
 
-    // ゲームのコルーチンを最後まで回す
-    static void Run(IEnumerator routine)
-    {
-        bool done = false;
-        BackgroundThread.Start(Then(routine, () => done = true));
-        Assert.True(UnityHost.RunUntil(() => done, 20));
-    }
 
-    static IEnumerator Then(IEnumerator routine, Action end)
-    {
-        yield return routine;
-        end();
-    }
 
     static bool Shown(string text)
     {
@@ -75,7 +52,7 @@ public class ServerTests : IDisposable
 
     static void Register()
     {
-        Run(new ApiRegNewUser().Execute());
+        GameTest.Run(new ApiRegNewUser().Execute(), 20);
         Assert.True(MgrUserData.isRegistered);
     }
 
@@ -247,7 +224,7 @@ public class ServerTests : IDisposable
         {
             // 時刻同期を戻す (静的な状態なので他のテストのため)
             ApiRequestBase.API_SERVER_URL = GameServerStandIn.Start();
-            Run(TimeFunc.SyncTime(true));
+            GameTest.Run(TimeFunc.SyncTime(true), 20);
         }
     }
 }

@@ -11,15 +11,7 @@ public class StageTests
 {
     static void Begin()
     {
-        UnityHost.Reset();
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-stage-" + Guid.NewGuid().ToString("N"));
-        MgrUserData.Clear();
-        MgrUserValue.Clear();
-        MgrUserText.Clear();
-        MgrTreasureBox.Clear();
-        MgrReflector.Clear();
-        StageInfoFunc.ResetCurrentStageInfo();
-        GameRegistry.RegisterAll();
+        GameTest.Begin("stage");
     }
 
     // 戦闘で勝ったのと同じ記録を残す (リザルト画面を見た後なので一時データは消す)

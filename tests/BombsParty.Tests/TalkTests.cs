@@ -12,15 +12,7 @@ public class TalkTests
 {
     static void Begin()
     {
-        UnityHost.Reset();
-        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-talk-" + Guid.NewGuid().ToString("N"));
-        MgrUserData.Clear();
-        MgrUserValue.Clear();
-        MgrUserText.Clear();
-        MgrTreasureBox.Clear();
-        MgrReflector.Clear();
-        StageInfoFunc.ResetCurrentStageInfo();
-        GameRegistry.RegisterAll();
+        GameTest.Begin("talk");
     }
 
     // 画面のタップ (EventSystem が IPointerClickHandler に送るもの)

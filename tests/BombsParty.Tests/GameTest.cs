@@ -1,0 +1,47 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// テストの共通部分: アプリの起動・再起動にあたる準備と、コルーチンを最後まで回すこと
+static class GameTest
+{
+    // 新しい端末で起動する (保存先は空のフォルダ)
+    public static void Begin(string name)
+    {
+        Restart();
+        UnityHost.dataPath = Path.Combine(Path.GetTempPath(), "bombsparty-" + name + "-" + Guid.NewGuid().ToString("N"));
+        StageInfoFunc.ResetCurrentStageInfo();
+        GameRegistry.RegisterAll();
+    }
+
+    // アプリの再起動: オブジェクトとメモリ上のキャッシュ、途中で止まったコルーチンの印が消える
+    public static void Restart()
+    {
+        UnityHost.Reset();
+        typeof(LoginFunc).GetField("_isLoginExecuting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(BattleHistoryFunc).GetField("_playingSendCoroutiune", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(BattleHistoryFunc).GetField("_history", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        MgrUserData.Clear();
+        MgrUserValue.Clear();
+        MgrUserText.Clear();
+        MgrTreasureBox.Clear();
+        MgrReflector.Clear();
+    }
+
+    // ゲームのコルーチンを最後まで回す
+    public static void Run(IEnumerator routine, float maxSeconds = 30)
+    {
+        bool done = false;
+        BackgroundThread.Start(Then(routine, () => done = true));
+        Assert.True(UnityHost.RunUntil(() => done, maxSeconds));
+    }
+
+    static IEnumerator Then(IEnumerator routine, Action end)
+    {
+        yield return routine;
+        end();
+    }
+}
