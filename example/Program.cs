@@ -69,7 +69,7 @@ public static class Program
             Find<TouchScript.Gestures.LongPressGesture>(w[1]).LongPress();
             break;
         case "drag":
-            Drag(w[1], new Vector2(float.Parse(w[2]), float.Parse(w[3])));
+            Drag(w[1], new Vector2(float.Parse(w[2]), float.Parse(w[3])), w.Length > 4 ? int.Parse(w[4]) : 0);
             break;
         case "touch":
             Touch(FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0));
@@ -78,7 +78,9 @@ public static class Program
             Find<UnityEngine.UI.InputField>(w[1]).text = string.Join(" ", w.Skip(2));
             break;
         case "click":
-            FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var button = FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0).GetComponent<UnityEngine.UI.Button>();
+            if (!button.enabled) throw new Exception("the button is not enabled");
+            button.onClick.Invoke();
             break;
         default:
             Console.WriteLine("unknown command: " + w[0]);
@@ -116,14 +118,14 @@ public static class Program
     }
 
     // TouchScript のジェスチャがあればそれを、なければ EventSystem のドラッグを送る
-    static void Drag(string objectName, Vector2 delta)
+    static void Drag(string objectName, Vector2 delta, int index)
     {
-        var gesture = UnityEngine.Object.FindObjectsOfType<TouchScript.Gestures.TransformGesture>().FirstOrDefault(c => c.gameObject.name == objectName);
+        var target = FindObject(objectName, index);
+        var gesture = target.GetComponent<TouchScript.Gestures.TransformGesture>();
         if (gesture != null) {
             gesture.Drag(delta);
             return;
         }
-        var target = FindObject(objectName, 0);
         var data = new UnityEngine.EventSystems.PointerEventData();
         foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in target.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
