@@ -110,11 +110,17 @@ public static class Program
     static void Touch(GameObject target)
     {
         var data = new UnityEngine.EventSystems.PointerEventData();
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IPointerDownHandler>(target)) h.OnPointerDown(data);
         UnityHost.Step(1);
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>()) h.OnPointerClick(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IPointerUpHandler>(target)) h.OnPointerUp(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IPointerClickHandler>(target)) h.OnPointerClick(data);
         UnityHost.Step(1);
+    }
+
+    // EventSystem と同じく、有効なコンポーネントだけが受け取る
+    static T[] Handlers<T>(GameObject target)
+    {
+        return target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.enabled).ToArray();
     }
 
     // TouchScript のジェスチャがあればそれを、なければ EventSystem のドラッグを送る
@@ -127,13 +133,13 @@ public static class Program
             return;
         }
         var data = new UnityEngine.EventSystems.PointerEventData();
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IPointerDownHandler>(target)) h.OnPointerDown(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IBeginDragHandler>(target)) h.OnBeginDrag(data);
         data.position += delta;
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IDragHandler>(target)) h.OnDrag(data);
         UnityHost.Step(1);
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
-        foreach (var h in target.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IEndDragHandler>(target)) h.OnEndDrag(data);
+        foreach (var h in Handlers<UnityEngine.EventSystems.IPointerUpHandler>(target)) h.OnPointerUp(data);
         UnityHost.Step(1);
     }
 

@@ -389,6 +389,7 @@ namespace UnityEngine
                 if (text != null) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
                 if (c is Image i && i.sprite != null) sb.Append(" [").Append(i.sprite.name).Append(']');
             }
+            if (go.transform.localScale != Vector3.one) sb.Append(" scale").Append(go.transform.localScale);
             sb.Append('\n');
             foreach (var ch in go.transform.children.ToArray()) Dump(ch.go, depth + 1, sb);
         }
