@@ -79,7 +79,7 @@ public static class Program
             break;
         case "click":
             var button = FindObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 0).GetComponent<UnityEngine.UI.Button>();
-            if (!button.enabled) throw new Exception("the button is not enabled");
+            if (button == null || !button.enabled) throw new Exception("no enabled Button on '" + w[1] + "'");
             button.onClick.Invoke();
             break;
         default:

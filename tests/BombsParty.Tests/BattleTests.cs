@@ -84,6 +84,25 @@ public class BattleTests
         Assert.Equal(score.totalScore, MgrStageData.GetHighScore(fileInfo));
     }
 
+    // チュートリアルのエネルギー床 (1-1): 戦闘が始まると床ごとにその数のエネルギーが置かれ、最初の一発で勝てる
+    [Fact]
+    public void TutorialEnergyFloorsLetTheFirstShotWinTheFirstStage()
+    {
+        Begin();
+        StageInfoFunc.SetCurrentStageInfo(StageInfoFunc.GetStageFileInfo("stage1-1"));
+        SceneManager.LoadScene(SceneLoader.BATTLE_PAGE);
+        var field = UnityEngine.Object.FindObjectOfType<Field>();
+        Assert.True(UnityHost.RunUntil(() => TalkWindow.GetInstance() != null));
+        GameObject.Find("SkipButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(UnityHost.RunUntil(() => field.IsStarted() && !field.IsPlaying()));
+        for (int y = 1; y <= 6; y++) {
+            Assert.Equal(5, field.fieldObjects.GetFieldBlock<EnergyBlock>(2, y).energy);
+        }
+        Shoot(field);
+        Assert.True(UnityHost.RunUntil(() => field.IsFinished(), 60));
+        Assert.Equal(BattleResult.WIN, field.GetBattleResult());
+    }
+
     // 爆弾がなくなると負け: あきらめると失敗が記録され、ミッション失敗の画面が出る
     [Fact]
     public void StageLostWhenTheBombsRunOut()
