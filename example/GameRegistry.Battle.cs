@@ -128,7 +128,6 @@ public static partial class GameRegistry
 
         var backButton = UnityHost.Create<BattleBackButton>("BackButton", canvas);
         BattleFixField(backButton, field);
-        CommonButton(backButton.gameObject, () => backButton.OnPointerClick(null));
 
         // 勝利条件のアイコン (VictoryConditions の数)
         field.transform.GetComponentInChildren<VictoryCondNum>(true).condSprites = new Sprite[System.Enum.GetValues(typeof(VictoryConditions)).Length];
