@@ -29,8 +29,8 @@ public static class EffectMakeFunc
 	/// </summary>
 	public static void AddParticleEffect(string path, Vector3 position)
 	{
-		GameObject prefab = Resources.Load<GameObject>(path);
-		GameObject effect = Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
+		GameObject effect = ParticlePool.GetPooledParticle(path);
+		effect.transform.position = position;
 		effect.AddComponent<AutoDestroyParticle>();
 	}
 
