@@ -45,13 +45,6 @@ public static partial class GameRegistry
         UnityHost.RegisterPrefab("Prefabs/StageSelect/StageScroller1", () => BuildStageScroller(1));
         UnityHost.RegisterPrefab("Prefabs/StageSelect/StageScroller2", () => BuildStageScroller(2));
 
-        // 確認ウィンドウから開く編成中のデッキ
-        UnityHost.RegisterPrefab("Prefabs/Parts/DeckInfoWindow", () => {
-            var window = UnityHost.Create<DeckInfoWindow>("DeckInfoWindow");
-            CommonButton(new GameObject("ButtonClose"), window.OnClickCloseButton).transform.SetParent(window.transform, false);
-            return window.gameObject;
-        });
-
         // ランクアップと新しいステージの花火
         UnityHost.RegisterPrefab("Particle/MiniHanabiForStageSelect", () => UnityHost.Create<ParticleSystem>("MiniHanabiForStageSelect").gameObject);
     }

@@ -20,7 +20,6 @@ public static class GameServerStandIn
         public string name = "";
         public long purchasedStoneNum;
         public Dictionary<string, int> bestScores = new Dictionary<string, int>();
-        public int resultCount;
         public List<int> bonusDates = new List<int>();
     }
 
@@ -37,8 +36,6 @@ public static class GameServerStandIn
     static State _state = new State();
     static string _saveFile;
     static readonly object _lock = new object();
-
-    public static string url { get; private set; }
 
     /// <summary>Starts listening on baseUrl (loopback only; null = a free port). Returns the base url.</summary>
     public static string Start(string baseUrl = null, string saveFile = null)
@@ -68,10 +65,9 @@ public static class GameServerStandIn
         listener.Prefixes.Add(uri.GetLeftPart(UriPartial.Authority) + "/");
         listener.Start();
         _listener = listener;
-        url = uri.GetLeftPart(UriPartial.Authority) + "/";
         var thread = new Thread(() => Serve(listener)) { IsBackground = true, Name = "GameServerStandIn" };
         thread.Start();
-        return url;
+        return uri.GetLeftPart(UriPartial.Authority) + "/";
     }
 
     public static void Stop()
@@ -179,7 +175,6 @@ public static class GameServerStandIn
             {
                 string stageId = q["stage_id"];
                 int score = int.Parse(q["score"]);
-                user.resultCount++;
                 if (!user.bestScores.TryGetValue(stageId, out int best) || best < score)
                 {
                     user.bestScores[stageId] = score;

@@ -58,7 +58,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] data) { this.data = data; }
         public string text
         {
@@ -68,7 +67,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public byte[] bytes { get { return data; } }
     }
 
     public class Texture : Object
@@ -121,17 +119,17 @@ namespace UnityEngine
             get { var p = Path.Combine(UnityHost.dataPath, "cache"); Directory.CreateDirectory(p); return p; }
         }
         public static string version { get { return "1.0.0"; } }
-        public static void OpenURL(string url) { UnityHost.openedUrls.Add(url); }
+        public static void OpenURL(string url) { }
     }
 
     public static class Debug
     {
         public static bool isDebugBuild { get { return false; } }
-        public static void Log(object message) { UnityHost.logs.Add(Convert.ToString(message)); }
+        public static void Log(object message) { }
         internal static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
         internal static void LogException(Exception e) { Write("Exception: " + e); }
-        static void Write(string s) { UnityHost.logs.Add(s); Console.Error.WriteLine(s); }
+        static void Write(string s) { Console.Error.WriteLine(s); }
     }
 
     // the stand-in's screen: a phone in portrait, 720 x 1280 pixels

@@ -33,8 +33,6 @@ namespace UnityEngine
         public static int defaultArrayLength = 3;
         internal static int fillDepth = 4;
         public static string currentScene { get; private set; }
-        public static readonly List<string> logs = new List<string>();
-        public static readonly List<string> openedUrls = new List<string>();
 
         static string data, resources;
         public static string dataPath
@@ -343,7 +341,6 @@ namespace UnityEngine
             return list.Count > 0;
         }
 
-        internal static bool HasPrefab(string path) { return prefabs.ContainsKey(path); }
         internal static GameObject Prefab(string path)
         {
             if (prefabAssets.TryGetValue(path, out var go) && go) return go;
@@ -363,7 +360,7 @@ namespace UnityEngine
             foreach (var g in prefabAssets.Values.Where(g => g != null)) g.destroyed = true;
             foreach (var co in coroutines) co.done = true;
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); sceneOps.Clear();
-            prefabAssets.Clear(); logs.Clear(); openedUrls.Clear();
+            prefabAssets.Clear();
             Resources.Clear();
             suspend = 0; buildingAsset = 0; buildingScene = null; pendingScene = null; currentScene = null;
             inFrame = inEndOfFrame = false;

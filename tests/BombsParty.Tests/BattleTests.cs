@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class BattleTests
+public class BattleTests : GameTest
 {
     static void Begin()
     {

@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
-public class CommonTests
+public class CommonTests : GameTest
 {
     static void Begin()
     {
@@ -47,27 +49,30 @@ public class CommonTests
         return SoundMgr.Instance.GetComponents<AudioSource>()[0].volume;
     }
 
-    // 音量設定: バーを動かすとその場で音量が変わり、決定で保存され、次に作られる SoundMgr もその音量になる
+    // 音量設定: メイン画面の設定メニューから開き、BGM のバーの四分の一を押すとその場で音量が変わり、決定すると再起動後もその音量
     [Fact]
-    public void SoundSettingDecideKeepsTheVolume()
+    public void BgmVolumeSetFromTheSettingMenuIsKeptAfterARestart()
     {
         Begin();
         Assert.Equal(0.7f, BgmVolume(), 3);
-        SoundSettingWindow.Show();
+        SceneManager.LoadScene(SceneLoader.MAIN_PAGE);
+        UnityHost.Run(0.5f);
+        GameObject.Find("ButtonSettingOpen").GetComponent<Button>().onClick.Invoke();
+        UnityHost.Run(0.5f);
+        GameObject.Find("ButtonSoundSetting").GetComponent<Button>().onClick.Invoke();
         var window = UnityEngine.Object.FindObjectOfType<SoundSettingWindow>();
-        UnityHost.Run(0.2f);
-
-        Bar(window, "_barBgm").OnPointerDown(new PointerEventData { position = new Vector2(100000f, 0f) });
-        Assert.Equal(1f, BgmVolume(), 3);
+        UnityHost.Run(0.3f);
+        Bar(window, "_barBgm").OnPointerDown(new PointerEventData { position = new Vector2(360f - 144f, 640f) });
+        Assert.Equal(0.25f, BgmVolume(), 3);
         window.OnClickDecide();
         UnityHost.Run(0.3f);
         Assert.True(window == null);
-        Assert.Equal(100L, MgrUserValue.Get(UserValueKey.VOLUME_BGM, 0));
 
         // 再起動: 画面もキャッシュも消えてから読み直す
         UnityHost.Reset();
         MgrUserValue.Clear();
-        Assert.Equal(1f, BgmVolume(), 3);
+        Assert.Equal(25L, MgrUserValue.Get(UserValueKey.VOLUME_BGM));
+        Assert.Equal(0.25f, BgmVolume(), 3);
     }
 
     // 取り消しでは保存された音量に戻り、何も保存されない

@@ -6,8 +6,23 @@ using UnityEngine;
 using Xunit;
 
 // テストの共通部分: アプリの起動・再起動にあたる準備と、コルーチンを最後まで回すこと
-static class GameTest
+// テストクラスはこれを継ぐ: テストごとに空いたポートでゲームサーバの代役を立ててゲームを向け、終われば止めてアドレスを戻す
+// (スタートのサーバやその保存データには触れない)
+public abstract class GameTest : IDisposable
 {
+    readonly string _defaultServerUrl = ApiRequestBase.API_SERVER_URL;
+
+    protected GameTest()
+    {
+        ApiRequestBase.API_SERVER_URL = GameServerStandIn.Start();
+    }
+
+    public void Dispose()
+    {
+        GameServerStandIn.Stop();
+        ApiRequestBase.API_SERVER_URL = _defaultServerUrl;
+    }
+
     // 新しい端末で起動する (保存先は空のフォルダ)
     public static void Begin(string name)
     {
@@ -29,6 +44,11 @@ static class GameTest
         MgrUserText.Clear();
         MgrTreasureBox.Clear();
         MgrReflector.Clear();
+        // ストアの初期化と時刻同期もプロセスと一緒に消える
+        typeof(BombsParty.Purchase.PurchaseManager).GetField("_products", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(TimeFunc).GetField("_isSynced", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(TimeFunc).GetField("_isEnable", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        typeof(TimeFunc).GetField("_serverDiff", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, TimeSpan.Zero);
     }
 
     // ゲームのコルーチンを最後まで回す

@@ -10,12 +10,11 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class PagesTests
+public class PagesTests : GameTest
 {
     static void Begin()
     {
         GameTest.Begin("pages");
-        ApiRequestBase.API_SERVER_URL = GameServerStandIn.Start();
         GameTest.Run(TimeFunc.SyncTime(true));
         Assert.True(TimeFunc.IsEnable);
     }

@@ -5,7 +5,7 @@ using BombsParty.SaveData;
 using UnityEngine;
 using Xunit;
 
-public class SaveDataTests
+public class SaveDataTests : GameTest
 {
     static void Begin()
     {

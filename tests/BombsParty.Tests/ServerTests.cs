@@ -10,10 +10,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // ゲームサーバ・ストア・広告・通知: ゲームのクライアントコードを代役 (stubs/) に向けて動かす
-public class ServerTests : IDisposable
+public class ServerTests : GameTest
 {
-    static readonly string DEFAULT_SERVER_URL = ApiRequestBase.API_SERVER_URL;
-
     static void Begin(bool serverUp = true)
     {
         GameTest.Begin("server");
@@ -21,19 +19,11 @@ public class ServerTests : IDisposable
         Advertisement.Reset();
         DeviceNotification.Reset();
         StaticVariables.CHECK_NAME_INPUT = false;
-        ApiRequestBase.API_SERVER_URL = serverUp ? GameServerStandIn.Start() : "http://127.0.0.1:1/"; // 誰も待っていないポート
+        if (!serverUp) ApiRequestBase.API_SERVER_URL = "http://127.0.0.1:1/"; // 誰も待っていないポート
         MgrUserData.Get();
         MgrUserData.UpdateMaxStageId("stage1-3"); // チュートリアルを終えたところ
         GameTest.Run(TimeFunc.SyncTime(true), 20);
     }
-
-    public void Dispose()
-    {
-        GameServerStandIn.Stop();
-        ApiRequestBase.API_SERVER_URL = DEFAULT_SERVER_URL;
-    }
-
-
 
     static bool Shown(string text)
     {
@@ -197,34 +187,25 @@ public class ServerTests : IDisposable
     public void UnreachableServerLeavesTheUserUnregisteredAndSaysSo()
     {
         Begin(serverUp: false);
-        try
-        {
-            Assert.False(TimeFunc.IsEnable);
-            Assert.Equal("(通信に失敗しました)", MovieIncentiveFunc.GetInvalidReason());
-            MgrUserValue.SetBool(UserValueKey.TOS_AGREEMENT, true);
+        Assert.False(TimeFunc.IsEnable);
+        Assert.Equal("(通信に失敗しました)", MovieIncentiveFunc.GetInvalidReason());
+        MgrUserValue.SetBool(UserValueKey.TOS_AGREEMENT, true);
 
-            LoginFunc.StartLoginCoroutine(LoginFunc.Place.MAIN_PAGE);
-            UnityHost.Run(2f);
-            Assert.False(MgrUserData.isRegistered);
-            Assert.Empty(UnityEngine.Object.FindObjectsOfType<RegNameWindow>());
+        LoginFunc.StartLoginCoroutine(LoginFunc.Place.MAIN_PAGE);
+        UnityHost.Run(2f);
+        Assert.False(MgrUserData.isRegistered);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<RegNameWindow>());
 
-            RegNameWindow.CheckUpdateName("アリス", null, null);
-            Assert.True(UnityHost.RunUntil(() => Shown("通信に失敗しました。通信環境の良いところで再度登録してください")));
-            Assert.Equal("", MgrUserText.Get(UserTextKey.USER_NAME));
-            Click("ＯＫ");
+        RegNameWindow.CheckUpdateName("アリス", null, null);
+        Assert.True(UnityHost.RunUntil(() => Shown("通信に失敗しました。通信環境の良いところで再度登録してください")));
+        Assert.Equal("", MgrUserText.Get(UserTextKey.USER_NAME));
+        Click("ＯＫ");
 
-            ScoreRankingWindow.Show(StageInfoFunc.GetStageFileInfo("stage1-1"));
-            ScoreRankingWindow window = UnityEngine.Object.FindObjectsOfType<ScoreRankingWindow>().Single();
-            LoadingParts loading = window.GetComponentInChildren<LoadingParts>();
-            Assert.True(UnityHost.RunUntil(() => !loading.gameObject.activeSelf));
-            Assert.All(window.GetComponentsInChildren<RankingFrame>(true), f => Assert.Null(f.rankingData));
-            Assert.False(Shown("SCORE :"));
-        }
-        finally
-        {
-            // 時刻同期を戻す (静的な状態なので他のテストのため)
-            ApiRequestBase.API_SERVER_URL = GameServerStandIn.Start();
-            GameTest.Run(TimeFunc.SyncTime(true), 20);
-        }
+        ScoreRankingWindow.Show(StageInfoFunc.GetStageFileInfo("stage1-1"));
+        ScoreRankingWindow window = UnityEngine.Object.FindObjectsOfType<ScoreRankingWindow>().Single();
+        LoadingParts loading = window.GetComponentInChildren<LoadingParts>();
+        Assert.True(UnityHost.RunUntil(() => !loading.gameObject.activeSelf));
+        Assert.All(window.GetComponentsInChildren<RankingFrame>(true), f => Assert.Null(f.rankingData));
+        Assert.False(Shown("SCORE :"));
     }
 }

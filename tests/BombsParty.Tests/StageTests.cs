@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class StageTests
+public class StageTests : GameTest
 {
     static void Begin()
     {

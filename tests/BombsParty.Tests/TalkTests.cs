@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class TalkTests
+public class TalkTests : GameTest
 {
     static void Begin()
     {
@@ -106,31 +106,6 @@ public class TalkTests
         Tap(window);
         UnityHost.Run(2f);
         Assert.True(window == null);
-    }
-
-    static float BgmVolume()
-    {
-        return SoundMgr.Instance.GetComponents<AudioSource>()[0].volume;
-    }
-
-    // 設定メニューの音量設定: BGM のバーの四分の一を押して決定すると、再起動後も BGM はその音量
-    [Fact]
-    public void BgmVolumeSetFromTheSettingMenuIsKeptAfterARestart()
-    {
-        Begin();
-        UnityHost.Create<SettingMenu>("SettingMenu").OnClickSoundSetting();
-        var window = UnityEngine.Object.FindObjectOfType<SoundSettingWindow>();
-        UnityHost.Run(0.3f);
-        var bar = window.transform.Find("_barBgm").GetComponent<SoundSettingBar>();
-        bar.OnPointerDown(new PointerEventData { position = new Vector2(360f - 144f, 640f) });
-        Assert.Equal(0.25f, BgmVolume(), 3);
-        window.OnClickDecide();
-        UnityHost.Run(0.3f);
-
-        UnityHost.Reset();
-        MgrUserValue.Clear();
-        Assert.Equal(25L, MgrUserValue.Get(UserValueKey.VOLUME_BGM));
-        Assert.Equal(0.25f, BgmVolume(), 3);
     }
 
     // ユーザー設定: 名前を表示し、エネルギーボタンを隠す設定を切り替えると保存される

@@ -1,7 +1,4 @@
 using UnityEngine;
-using BombsParty;
-using BombsParty.Battle.BEnemy;
-using EnemyMoveSetting = BombsParty.Battle.BEnemy.ActorController.EnemyMoveSetting;
 
 public class FieldImage : FieldBase
 {
