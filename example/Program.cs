@@ -49,6 +49,15 @@ public static class Program
         case "wait":
             UnityHost.Run(float.Parse(w[1]));
             break;
+        case "pause":
+        case "resume":
+            // 端末がアプリをバックグラウンドに回す / 戻す: 予約された通知を表示する
+            UnityHost.Pause(w[0] == "pause");
+            Console.WriteLine(DeviceNotification.scheduled.Count + " notification(s) scheduled");
+            foreach (var n in DeviceNotification.scheduled) {
+                Console.WriteLine("  " + n.id + " at " + DateTime.Now.AddSeconds(n.delaySeconds).ToString("yyyy-MM-dd HH:mm:ss") + " (in " + n.delaySeconds + " s): " + n.message);
+            }
+            break;
         case "scene":
             SceneManager.LoadScene(w[1]);
             UnityHost.Step(2);

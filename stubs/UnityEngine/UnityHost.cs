@@ -183,18 +183,25 @@ namespace UnityEngine
             finally { inFrame = false; inEndOfFrame = false; }
         }
 
+        // the device sends the app to the background (pause) and back: OnApplicationPause(bool) on the active behaviours
+        public static void Pause(bool pause)
+        {
+            foreach (var mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.onEnabled) Call(mb, "OnApplicationPause", pause);
+        }
+
         // ---- lifecycle ----
-        internal static object Call(MonoBehaviour mb, string name)
+        internal static object Call(MonoBehaviour mb, string name, params object[] args)
         {
             var key = (mb.GetType(), name);
             if (!methods.TryGetValue(key, out var m))
             {
                 for (var t = mb.GetType(); t != null && t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
-                    m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, args.Select(a => a.GetType()).ToArray(), null);
                 methods[key] = m;
             }
             if (m == null) return null;
-            try { return m.Invoke(mb, null); }
+            try { return m.Invoke(mb, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             return null;
         }

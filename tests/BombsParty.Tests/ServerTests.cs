@@ -4,8 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using BombsParty.Purchase;
+using BombsParty.SaveData;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -150,9 +152,9 @@ public class ServerTests : GameTest
         Assert.True(UnityHost.RunUntil(() => GameServerStandIn.GetUser(MgrUserData.userId).purchasedStoneNum == 80));
     }
 
-    // 広告を見て出撃 (見なければ何もない)、ローカル通知の予約と取り消し
+    // 広告を見て出撃 (見なければ何もない)
     [Fact]
-    public void MovieIncentiveRewardsOnlyAWatchedAdAndNotificationsAreScheduled()
+    public void MovieIncentiveRewardsOnlyAWatchedAd()
     {
         Begin();
         StageFileInfo fileInfo = StageInfoFunc.GetStageFileInfo("stage1-1");
@@ -172,13 +174,33 @@ public class ServerTests : GameTest
         Assert.Equal(0, MgrUserData.Get().GetCurrentLife()); // もらった1つで出撃
         Assert.Same(fileInfo, StageInfoFunc.GetCurrentStageInfo());
         Assert.True(UnityHost.RunUntil(() => !SceneLoader.isLoading));
+    }
 
-        NotificationFunc.ScheduleNotification();
-        var messages = DeviceNotification.scheduled.ToDictionary(e => e.id, e => e.message);
-        Assert.Equal("宇宙人が攻めて来ました。アリス爆弾で撃退しましょう", messages[(int)NotificationFunc.NotificationKey.TO_GAME]);
-        Assert.Equal("アリス爆弾の充電が完了しました♪ 敵艦を爆破しに行きましょう！", messages[(int)NotificationFunc.NotificationKey.FULL_LIFE]);
-        Assert.True(messages.ContainsKey((int)NotificationFunc.NotificationKey.LOGIN_BONUS));
-        NotificationFunc.ScheduleCancel();
+    // アプリがバックグラウンドに回ると端末に通知が予約され (開錠の終わり、充電の完了、翌朝のログインボーナス、12時間後のお誘い)、戻ると取り消される
+    [Fact]
+    public void PauseSchedulesTheNotificationsAndResumeCancelsThem()
+    {
+        Begin();
+        MgrUserData.AddLife(-1);
+        PTreasureBox box = MgrTreasureBox.AddTreasureBox(MasterData.GetMTreasureBox(1));
+        Assert.True(MgrTreasureBox.StartOpenAction(box));
+        SceneManager.LoadScene(SceneLoader.TOP_PAGE);
+        UnityHost.Run(1f);
+
+        UnityHost.Pause(true);
+        var scheduled = DeviceNotification.scheduled.ToDictionary(e => (NotificationFunc.NotificationKey)e.id);
+        Assert.Equal(4, scheduled.Count);
+        // 予約の時刻: 今からの秒数 (数秒の誤差)
+        Action<NotificationFunc.NotificationKey, string, DateTime> check = (key, message, at) => {
+            Assert.Equal(message, scheduled[key].message);
+            Assert.InRange(scheduled[key].delaySeconds, (at - TimeFunc.CurrentTime).TotalSeconds - 2, (at - TimeFunc.CurrentTime).TotalSeconds + 2);
+        };
+        check(NotificationFunc.NotificationKey.CONTAINER_OPENED, "コンテナの開錠が完了しました。今すぐ開けましょう", TimeFunc.ToDateTime(box.openEndTime));
+        check(NotificationFunc.NotificationKey.FULL_LIFE, "アリス爆弾の充電が完了しました♪ 敵艦を爆破しに行きましょう！", MgrUserData.Get().CalcMaxRecoverTime());
+        check(NotificationFunc.NotificationKey.LOGIN_BONUS, "ログインボーナスを受け取って宇宙人の侵略に備えましょう！！", TimeFunc.CurrentTime.Date.AddDays(1).AddHours(9));
+        check(NotificationFunc.NotificationKey.TO_GAME, "開錠していないコンテナがあります。今すぐ開錠に向かいましょう", TimeFunc.CurrentTime.AddHours(12));
+
+        UnityHost.Pause(false);
         Assert.Empty(DeviceNotification.scheduled);
     }
 

@@ -12,6 +12,20 @@ public static class BackgroundThread
 	/// </summary>
 	private class Runner : MonoBehaviour
 	{
+		/// <summary>
+		/// アプリがバックグラウンドに回ると端末の通知を予約し、戻ると取り消す
+		/// </summary>
+		void OnApplicationPause(bool pause)
+		{
+			if (pause)
+			{
+				NotificationFunc.ScheduleNotification();
+			}
+			else
+			{
+				NotificationFunc.ScheduleCancel();
+			}
+		}
 	}
 
 	private static Runner _runner;
