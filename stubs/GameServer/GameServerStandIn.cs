@@ -1,6 +1,6 @@
 // Stand-in for the Bombs Party game server (not game code).
-// A small HTTP server on loopback only: keeps users, names, stage results and rankings,
-// hands out the daily login bonus and the server time. The game's Api* classes talk to it
+// A small HTTP server on loopback only: keeps users, names, stage results and rankings, item change
+// histories and reflectors, hands out the daily login bonus, the day's shop items and the server time. The game's Api* classes talk to it
 // through UnityEngine.WWW (GET, answers in JSON: {"status":"ok",...} or {"status":"error","message":...}).
 // Start it in-process: GameServerStandIn.Start("http://127.0.0.1:18080/") (saveFile keeps the data across runs).
 using System;
@@ -21,6 +21,23 @@ public static class GameServerStandIn
         public long purchasedStoneNum;
         public Dictionary<string, int> bestScores = new Dictionary<string, int>();
         public List<int> bonusDates = new List<int>();
+        /// <summary>item change history by his_index</summary>
+        public Dictionary<int, ItemChange> itemChanges = new Dictionary<int, ItemChange>();
+        /// <summary>reflectors by reflector id</summary>
+        public Dictionary<int, Reflector> reflectors = new Dictionary<int, Reflector>();
+    }
+
+    public class ItemChange
+    {
+        public string reason;
+        public string targetIds;
+        public int itemId, changeNum, afterNum;
+        public long time;
+    }
+
+    public class Reflector
+    {
+        public int level, havingNum, deckPosIndex;
     }
 
     class State
@@ -31,6 +48,12 @@ public static class GameServerStandIn
 
     static readonly JsonSerializerOptions JSON = new JsonSerializerOptions { IncludeFields = true };
     static readonly string[] NG_WORDS = { "admin", "運営", "死ね" };
+    // the day's limited-time shop items (the same every day): an energy pack and a container at a daily price, 1 and 2 a day
+    static readonly object[] DAILY_SHOP_ITEMS =
+    {
+        ShopItem(1, "VC_STONE", 50, 1, Reward("PERSONAL_ITEM", 11, 1)),
+        ShopItem(2, "VC_STONE", 100, 2, Reward("TREASURE_BOX", 12, 1)),
+    };
 
     static HttpListener _listener;
     static State _state = new State();
@@ -211,12 +234,32 @@ public static class GameServerStandIn
                 {
                     { "date_index", dateIndex },
                     { "login_bonus", bonus },
+                    { "shop_items", DAILY_SHOP_ITEMS },
                     { "movie_ads_incentive", 5 },
                 });
             }
             case "sync_data":
             {
                 if (q["purchased_stone_num"] != null) user.purchasedStoneNum = long.Parse(q["purchased_stone_num"]);
+                // reflectors: "id:level:havingNum:deckPosIndex,..."
+                foreach (string r in (q["reflectors"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int[] v = r.Split(':').Select(int.Parse).ToArray();
+                    user.reflectors[v[0]] = new Reflector { level = v[1], havingNum = v[2], deckPosIndex = v[3] };
+                }
+                return Ok(new Dictionary<string, object>());
+            }
+            case "reg_item_change":
+            {
+                user.itemChanges[int.Parse(q["his_index"])] = new ItemChange
+                {
+                    reason = q["reason"],
+                    targetIds = q["target_ids"] ?? "",
+                    itemId = int.Parse(q["item_id"]),
+                    changeNum = int.Parse(q["change_num"]),
+                    afterNum = int.Parse(q["after_num"]),
+                    time = long.Parse(q["time"]),
+                };
                 return Ok(new Dictionary<string, object>());
             }
         }
@@ -244,6 +287,11 @@ public static class GameServerStandIn
     static Dictionary<string, object> Reward(string type, int id, int num)
     {
         return new Dictionary<string, object> { { "type", type }, { "id", id }, { "num", num } };
+    }
+
+    static Dictionary<string, object> ShopItem(int itemId, string currency, int price, int limit, params object[] rewards)
+    {
+        return new Dictionary<string, object> { { "item_id", itemId }, { "currency", currency }, { "price", price }, { "limit", limit }, { "rewards", rewards } };
     }
 
     static Dictionary<string, object> Ok(Dictionary<string, object> body)

@@ -39,6 +39,9 @@ public abstract class GameTest : IDisposable
         typeof(LoginFunc).GetField("_isLoginExecuting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(BattleHistoryFunc).GetField("_playingSendCoroutiune", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(BattleHistoryFunc).GetField("_history", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(ItemChangeHistory).GetField("_playingSendCoroutine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(ServerDataSyncFunc).GetField("_sending", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(ShopFunc).GetField("_shelfList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         MgrUserData.Clear();
         MgrUserValue.Clear();
         MgrUserText.Clear();

@@ -240,6 +240,37 @@ public class PagesTests : GameTest
         Assert.Equal(before + 1, MgrPersonalItem.GetItemNum(MgrPersonalItem.PersonalItemId.STAGE_ADD_ENERGY));
     }
 
+    // 期間限定: その日の商品がサーバから届いて棚に並び、1日に買える回数まで買うと売り切れ。同じ日なら再起動しても売り切れのまま
+    [Fact]
+    public void LimitedShelfSellsTheDaysItemUpToItsDailyLimit()
+    {
+        Begin();
+        ClearFirstStage();
+        GameTest.Run(new ApiRegNewUser().Execute());
+        GameTest.Run(MgrDailyData.Sync(TimeFunc.CurrentDateIndex));
+        AddItem(MgrPersonalItem.GetMItemStone(), 150);
+        int before = MgrPersonalItem.GetItemNum(MgrPersonalItem.PersonalItemId.STAGE_ADD_ENERGY);
+        OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
+        Assert.Contains("_titleText \"期間限定\"", UnityHost.Dump());
+        ShopItemPanel daily = UnityEngine.Object.FindObjectOfType<ShopItemPanel>(); // 期間限定のエネルギーパック (1日1回)
+        Assert.Equal("50", Text(daily, "_priceText"));
+
+        Click(daily);
+        Click("_buttonForStone");
+        Click("_baseButton");
+        Assert.Equal(100, MgrPersonalItem.stoneNum);
+        Assert.Equal(before + 1, MgrPersonalItem.GetItemNum(MgrPersonalItem.PersonalItemId.STAGE_ADD_ENERGY));
+        Assert.Equal("----", Text(daily, "_priceText"));
+        Assert.False(daily.GetComponent<Button>().enabled);
+        daily.OnTapped();
+        Assert.DoesNotContain("を購入します", UnityHost.Dump());
+
+        GameTest.Restart();
+        OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
+        Assert.Equal("----", Text(UnityEngine.Object.FindObjectOfType<ShopItemPanel>(), "_priceText"));
+        Assert.Equal(100, MgrPersonalItem.stoneNum);
+    }
+
     // 足りない時: 買い物もアップグレードも断られ、ダイアログが出て、何も減らない
     [Fact]
     public void BuyingOrUpgradingWithoutEnoughCurrencyIsRefused()

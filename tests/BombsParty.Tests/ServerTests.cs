@@ -48,12 +48,13 @@ public class ServerTests : GameTest
         Assert.True(MgrUserData.isRegistered);
     }
 
-    // 初回ログイン: 利用規約 → ユーザ登録 → ログインボーナス → 名前入力 (空の名前は断られる)
+    // 初回ログイン: 利用規約 → ユーザ登録 → ログインボーナス → 名前入力 (空の名前は断られる) → 未送信のリフレクターとアイテム増減の送信
     [Fact]
     public void FirstLoginRegistersGivesTheBonusAndSendsTheName()
     {
         Begin();
         int coin = MgrPersonalItem.coinNum, stone = MgrPersonalItem.stoneNum;
+        MgrReflector.AddReflector(MasterData.GetMReflector(2), 3);
 
         LoginFunc.StartLoginCoroutine(LoginFunc.Place.MAIN_PAGE);
         Assert.True(UnityHost.RunUntil(() => Shown("利用規約・プライバシーポリシーへの同意")));
@@ -82,6 +83,15 @@ public class ServerTests : GameTest
         Assert.Equal(stone + 10 + 100, MgrPersonalItem.stoneNum);
         Click("ＯＫ");
         Assert.True(UnityHost.RunUntil(() => PurchaseManager.IsInitialized()));
+
+        // 登録前に増えたリフレクターと、ボーナス・名前の報酬のアイテム増減がサーバに届く
+        var user = GameServerStandIn.GetUser(MgrUserData.userId);
+        Assert.True(UnityHost.RunUntil(() => user.reflectors.ContainsKey(2) && user.itemChanges.Count == 3));
+        Assert.Equal(3, user.reflectors[2].havingNum);
+        var bonusCoin = user.itemChanges.Values.Single(h => h.itemId == 2);
+        Assert.Equal(("LOGIN_BONUS", 500, coin + 500), (bonusCoin.reason, bonusCoin.changeNum, bonusCoin.afterNum));
+        Assert.Equal(new[] { 10, 100 }, user.itemChanges.Values.Where(h => h.itemId == 1).Select(h => h.changeNum));
+        Assert.Equal(3L, MgrUserValue.Get(UserValueKey.HIS_ITEM_CHANGE_SENDED_ID));
 
         // 同じ日にもう一度メイン画面に来てもボーナスは二度もらえない
         UnityHost.Run(1f);

@@ -1,4 +1,7 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using BombsParty.SaveData;
 using BombsParty.TempData;
 using UnityEngine;
 
@@ -17,6 +20,21 @@ public class ServerDataSyncFunc
 		TempDataFunc.SaveData(data);
 	}
 
+	// リフレクターを送信予約
+	public static void SetSendReflector(int reflectorId)
+	{
+		TempServerDataSync data = TempDataFunc.LoadData<TempServerDataSync>() ?? new TempServerDataSync();
+		if (data.reflectorIds == null)
+		{
+			data.reflectorIds = new List<int>();
+		}
+		if (!data.reflectorIds.Contains(reflectorId))
+		{
+			data.reflectorIds.Add(reflectorId);
+		}
+		TempDataFunc.SaveData(data);
+	}
+
 	// 未送信のデータがあれば送信
 	public static Coroutine CheckSendSyncData()
 	{
@@ -26,7 +44,7 @@ public class ServerDataSyncFunc
 		}
 
 		TempServerDataSync data = TempDataFunc.LoadData<TempServerDataSync>();
-		if (data == null || !data.purchasedStoneNum)
+		if (data == null || (!data.purchasedStoneNum && (data.reflectorIds == null || data.reflectorIds.Count == 0)))
 		{
 			return null;
 		}
@@ -38,7 +56,23 @@ public class ServerDataSyncFunc
 	private static IEnumerator SendSyncData(TempServerDataSync data)
 	{
 		ApiRequestBase api = new ApiRequestBase("sync_data");
-		api.AddParam("purchased_stone_num", MgrUserValue.Get(UserValueKey.PURCHASED_COIN_NUM, 0L));
+		if (data.purchasedStoneNum)
+		{
+			api.AddParam("purchased_stone_num", MgrUserValue.Get(UserValueKey.PURCHASED_COIN_NUM, 0L));
+		}
+		if (data.reflectorIds != null && data.reflectorIds.Count > 0)
+		{
+			// "ID:レベル:所持数:デッキ位置" をカンマ区切りで
+			StringBuilder reflectors = new StringBuilder();
+			foreach (int reflectorId in data.reflectorIds)
+			{
+				PReflector reflector = MgrReflector.Get(MasterData.GetMReflector(reflectorId));
+				if (reflector == null) continue;
+				if (reflectors.Length > 0) reflectors.Append(',');
+				reflectors.Append(reflector.reflectorId).Append(':').Append(reflector.level).Append(':').Append(reflector.havingNum).Append(':').Append(reflector.deckPosIndex);
+			}
+			api.AddParam("reflectors", reflectors);
+		}
 		yield return BackgroundThread.Start(api.Execute());
 
 		// 送信できたら予約を消す (失敗なら次回送信)

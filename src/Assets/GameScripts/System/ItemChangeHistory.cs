@@ -1,3 +1,4 @@
+using System.Collections;
 using BombsParty.SaveData;
 using UnityEngine;
 
@@ -52,11 +53,46 @@ public class ItemChangeHistory {
 		SaveDataFunc.SaveData(SaveDataKeyChain.H_ITEM_CHANGE, his.hisIndex, his);
 	}
 
+	static bool _playingSendCoroutine = false;
+
 	/// <summary>
 	/// 未送信の履歴を送信
-	/// (ゲームサーバに履歴を受けるAPIがないので、履歴は端末に残すだけ)
 	/// </summary>
 	public static Coroutine CheckSendResults() {
-		return null;
+		if(!MgrUserData.isRegistered || _playingSendCoroutine) {
+			return null;
+		}
+		_playingSendCoroutine = true;
+
+		return BackgroundThread.Start(_CheckSendResults());
+	}
+
+	static IEnumerator _CheckSendResults() {
+		int sendedId = (int)MgrUserValue.Get(UserValueKey.HIS_ITEM_CHANGE_SENDED_ID, 0L);
+		int createId = (int)MgrUserValue.Get(UserValueKey.HIS_ITEM_CHANGE_CREATE_ID, 0L);
+
+		for(int i = sendedId + 1; i <= createId; i++) {
+			HItemChange his = SaveDataFunc.LoadData<HItemChange>(SaveDataKeyChain.H_ITEM_CHANGE, i);
+			if(his == null) {
+				continue;
+			}
+			ApiRequestBase api = new ApiRequestBase("reg_item_change");
+			api.AddParam("his_index", his.hisIndex);
+			api.AddParam("reason", his.reason);
+			api.AddParam("target_ids", string.Join(",", his.targetIds ?? new int[0]));
+			api.AddParam("item_id", his.itemId);
+			api.AddParam("change_num", his.changeNum);
+			api.AddParam("after_num", his.afterNum);
+			api.AddParam("time", his.time);
+			yield return BackgroundThread.Start(api.Execute());
+
+			// 送信失敗したらここでストップ (次回送信)
+			if(!api.result) {
+				break;
+			}
+			MgrUserValue.Set(UserValueKey.HIS_ITEM_CHANGE_SENDED_ID, (long)i);
+		}
+
+		_playingSendCoroutine = false;
 	}
 }

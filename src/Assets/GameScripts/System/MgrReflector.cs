@@ -80,7 +80,7 @@ public class MgrReflector {
 
 	/// <summary>
 	/// データ更新
-	/// (端末への保存のみ。callServer のサーバ同期は ServerDataSyncFunc の担当)
+	/// (callServer ならサーバへの送信を予約する。送信は ServerDataSyncFunc の担当)
 	/// </summary>
 	public static void Update(PReflector data, bool callServer) {
 		CheckInit();
@@ -99,6 +99,10 @@ public class MgrReflector {
 		}
 
 		SaveDataFunc.SaveData<PReflector[], PReflectorArray>(SaveDataKeyChain.P_REFLECTOR_LIST, _array);
+
+		if(callServer) {
+			ServerDataSyncFunc.SetSendReflector(data.reflectorId);
+		}
 	}
 
 	/// <summary>

@@ -18,4 +18,5 @@ public enum UserValueKey {
 	HIS_STAGE_RESULT_SENDED_ID,	// 出撃履歴の送信済みID
 	HIS_ITEM_CHANGE_CREATE_ID,	// アイテム増減履歴の最新ID
 	TUTORIAL_TALK_READED,	// チュートリアル会話を読んだか (IDはTutorialLock)
+	HIS_ITEM_CHANGE_SENDED_ID,	// アイテム増減履歴の送信済みID
 }
