@@ -67,7 +67,6 @@ public class ServerDataSyncFunc
 			foreach (int reflectorId in data.reflectorIds)
 			{
 				PReflector reflector = MgrReflector.Get(MasterData.GetMReflector(reflectorId));
-				if (reflector == null) continue;
 				if (reflectors.Length > 0) reflectors.Append(',');
 				reflectors.Append(reflector.reflectorId).Append(':').Append(reflector.level).Append(':').Append(reflector.havingNum).Append(':').Append(reflector.deckPosIndex);
 			}
