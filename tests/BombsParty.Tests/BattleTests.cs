@@ -20,6 +20,10 @@ public class BattleTests : GameTest
         StageInfoFunc.SetCurrentStageInfo(StageInfoFunc.GetStageFileInfo(stageId));
         SceneManager.LoadScene(SceneLoader.BATTLE_PAGE);
         var field = UnityEngine.Object.FindObjectOfType<Field>();
+        // 出撃前の会話 (操作ガイドのあるもの) は飛ばす
+        if (UnityHost.RunUntil(() => TalkWindow.GetInstance() != null, 1)) {
+            GameObject.Find("SkipButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        }
         Assert.True(UnityHost.RunUntil(() => field.IsStarted() && !field.IsPlaying()));
         return field;
     }

@@ -342,7 +342,8 @@ public class TalkMotionGuide
 
 		return () =>
 		{
-			if (targetPanel.IsOpening())
+			// 開封されるまで
+			if (!targetPanel.IsEmpty())
 			{
 				return true;
 			}

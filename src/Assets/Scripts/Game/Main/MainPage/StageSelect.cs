@@ -317,6 +317,8 @@ public class StageSelect : MonoBehaviour, MainPageInterface {
             if (hasNextTalkFile) {
                 TalkWindow window = TalkFunc.CheckStartTalk(lastPanel.fileInfo, TalkFunc.TalkTiming.NEXT, true, null);
                 yield return new WaitWhile(() => { return window != null; });
+                // チュートリアル導線
+                TutorialFunc.CheckStartTutorialTalk();
             } else if (!MainCanvas.IsActive) {
                 OnTapPanel(nextPanel);
             }

@@ -22,6 +22,12 @@ public class TutorialFunc {
 		if( TalkWindow.GetInstance() != null ) {
 			return;
 		}
+		// ステージクリアの演出中 (次のステージの会話が終わってから)
+		PageSelecter pageSelecter = PageSelecter.GetInstance();
+		StageSelect stageSelect = pageSelecter == null ? null : (StageSelect)pageSelecter.GetMainPage( PageSelecter.PageIndex.STAGE_SELECT );
+		if( stageSelect != null && ! stageSelect.isStageSelectEnable ) {
+			return;
+		}
 
 		foreach( TutorialLock lockId in TUTORIAL_TALKS ) {
 			if( TutorialLockHelper.Locked( lockId ) ) {
@@ -36,8 +42,9 @@ public class TutorialFunc {
 				return;
 			}
 
-			MgrUserValue.Set( key, 1L );
-			TalkFunc.CheckStartTalk( GetTalkFileName( lockId ), 0, true, null );
+			if( TalkFunc.CheckStartTalk( GetTalkFileName( lockId ), 0, true, null ) != null ) {
+				MgrUserValue.Set( key, 1L );
+			}
 			return;
 		}
 	}
