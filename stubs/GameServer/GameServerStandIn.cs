@@ -1,7 +1,7 @@
 // Stand-in for the Bombs Party game server (not game code).
 // A small HTTP server on loopback only: keeps users, names, stage results and rankings, item change
-// histories and reflectors, hands out the daily login bonus, the day's shop items and the server time. The game's Api* classes talk to it
-// through UnityEngine.WWW (GET, answers in JSON: {"status":"ok",...} or {"status":"error","message":...}).
+// histories and reflectors, hands out the daily login bonus, the day's shop items and the server time.
+// The game's Api* classes talk to it through UnityEngine.WWW (GET, answers in JSON: {"status":"ok",...} or {"status":"error","message":...}).
 // Start it in-process: GameServerStandIn.Start("http://127.0.0.1:18080/") (saveFile keeps the data across runs).
 using System;
 using System.Collections.Generic;

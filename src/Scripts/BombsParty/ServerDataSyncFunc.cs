@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 using BombsParty.SaveData;
 using BombsParty.TempData;
 using UnityEngine;
@@ -44,7 +43,7 @@ public class ServerDataSyncFunc
 		}
 
 		TempServerDataSync data = TempDataFunc.LoadData<TempServerDataSync>();
-		if (data == null || (!data.purchasedStoneNum && (data.reflectorIds == null || data.reflectorIds.Count == 0)))
+		if (data == null || (!data.purchasedStoneNum && data.reflectorIds == null))
 		{
 			return null;
 		}
@@ -60,17 +59,16 @@ public class ServerDataSyncFunc
 		{
 			api.AddParam("purchased_stone_num", MgrUserValue.Get(UserValueKey.PURCHASED_COIN_NUM, 0L));
 		}
-		if (data.reflectorIds != null && data.reflectorIds.Count > 0)
+		if (data.reflectorIds != null)
 		{
 			// "ID:レベル:所持数:デッキ位置" をカンマ区切りで
-			StringBuilder reflectors = new StringBuilder();
+			List<string> reflectors = new List<string>();
 			foreach (int reflectorId in data.reflectorIds)
 			{
-				PReflector reflector = MgrReflector.Get(MasterData.GetMReflector(reflectorId));
-				if (reflectors.Length > 0) reflectors.Append(',');
-				reflectors.Append(reflector.reflectorId).Append(':').Append(reflector.level).Append(':').Append(reflector.havingNum).Append(':').Append(reflector.deckPosIndex);
+				PReflector r = MgrReflector.Get(MasterData.GetMReflector(reflectorId));
+				reflectors.Add(r.reflectorId + ":" + r.level + ":" + r.havingNum + ":" + r.deckPosIndex);
 			}
-			api.AddParam("reflectors", reflectors);
+			api.AddParam("reflectors", string.Join(",", reflectors));
 		}
 		yield return BackgroundThread.Start(api.Execute());
 

@@ -79,7 +79,7 @@ public class ItemChangeHistory {
 			ApiRequestBase api = new ApiRequestBase("reg_item_change");
 			api.AddParam("his_index", his.hisIndex);
 			api.AddParam("reason", his.reason);
-			api.AddParam("target_ids", string.Join(",", his.targetIds ?? new int[0]));
+			api.AddParam("target_ids", string.Join(",", his.targetIds));
 			api.AddParam("item_id", his.itemId);
 			api.AddParam("change_num", his.changeNum);
 			api.AddParam("after_num", his.afterNum);
