@@ -100,6 +100,25 @@ public class ServerTests : GameTest
         Assert.Equal(coin + 500, MgrPersonalItem.coinNum);
     }
 
+    // 同期の返事を待つ間に予約されたリフレクターは、送信が済んでも予約に残り、次の送信で届く
+    [Fact]
+    public void ReflectorReservedWhileSyncIsSendingIsSentNextTime()
+    {
+        Begin();
+        Register();
+        MgrReflector.AddReflector(MasterData.GetMReflector(2), 3);
+        Assert.NotNull(ServerDataSyncFunc.CheckSendSyncData());
+        MgrReflector.AddReflector(MasterData.GetMReflector(3), 1);
+        var user = GameServerStandIn.GetUser(MgrUserData.userId);
+        Assert.True(UnityHost.RunUntil(() => user.reflectors.ContainsKey(2)));
+        UnityHost.Run(1f);
+        Assert.False(user.reflectors.ContainsKey(3));
+
+        Assert.NotNull(ServerDataSyncFunc.CheckSendSyncData());
+        Assert.True(UnityHost.RunUntil(() => user.reflectors.ContainsKey(3), 5));
+        Assert.Equal(1, user.reflectors[3].havingNum);
+    }
+
     // ステージ結果がサーバに送られ、ランキングウィンドウにサーバの順位が出る
     [Fact]
     public void RankingWindowShowsTheServersRankingWithOwnResult()

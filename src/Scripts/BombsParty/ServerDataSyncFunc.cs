@@ -11,12 +11,16 @@ public class ServerDataSyncFunc
 {
 	private static bool _sending = false;
 
+	// 送信中に新たな予約があったか
+	private static bool _reserved = false;
+
 	// 課金石数を送信予約
 	public static void SetSendPurchasedStoneNum()
 	{
 		TempServerDataSync data = TempDataFunc.LoadData<TempServerDataSync>() ?? new TempServerDataSync();
 		data.purchasedStoneNum = true;
 		TempDataFunc.SaveData(data);
+		_reserved = true;
 	}
 
 	// リフレクターを送信予約
@@ -32,6 +36,7 @@ public class ServerDataSyncFunc
 			data.reflectorIds.Add(reflectorId);
 		}
 		TempDataFunc.SaveData(data);
+		_reserved = true;
 	}
 
 	// 未送信のデータがあれば送信
@@ -49,6 +54,7 @@ public class ServerDataSyncFunc
 		}
 
 		_sending = true;
+		_reserved = false;
 		return BackgroundThread.Start(SendSyncData(data));
 	}
 
@@ -72,8 +78,8 @@ public class ServerDataSyncFunc
 		}
 		yield return BackgroundThread.Start(api.Execute());
 
-		// 送信できたら予約を消す (失敗なら次回送信)
-		if (api.result)
+		// 送信できたら予約を消す (失敗か、送信中に予約が増えたなら次回送信)
+		if (api.result && !_reserved)
 		{
 			TempDataFunc.DeleteData(data);
 		}
