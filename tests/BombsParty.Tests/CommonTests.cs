@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -37,6 +38,22 @@ public class CommonTests : GameTest
         UnityHost.Run(0.2f);
         Assert.True(window == null);
         Assert.False(MainCanvas.IsActive);
+    }
+
+    // 止めるまで繰り返すループの付いたアニメのスキップ: 前のアニメは最後まで進み、ループは止まらずに続く (スキップが返らなくはならない)
+    [Fact]
+    public void SkipEndsTheAnimesBeforeAnEndlessLoopAndKeepsTheLoop()
+    {
+        Begin();
+        GameObject obj = new GameObject("bar");
+        MoveTo.Animate(obj, 1f, new Vector3(100f, 0f, 0f));
+        AnimeLoop.Animate(obj, -1, new AnimeBase[] { DelayTime.Create(1f), MoveTo.Create(1f, new Vector3(100f, 50f, 0f)) });
+
+        Assert.True(Task.Run(() => AnimeController.Get(obj).Skip()).Wait(5000));
+        Assert.Equal(new Vector3(100f, 0f, 0f), obj.transform.position);
+        Assert.True(AnimeController.IsRunning(obj));
+        UnityHost.Run(1.5f);
+        Assert.InRange(obj.transform.position.y, 5f, 45f);
     }
 
     static SoundSettingBar Bar(SoundSettingWindow window, string name)

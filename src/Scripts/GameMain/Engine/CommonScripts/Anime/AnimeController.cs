@@ -68,12 +68,17 @@ public class AnimeController : MonoBehaviour
 
     /// <summary>
     /// アニメを最後まで進める（演出スキップ）
+    /// 止めるまで繰り返すループには終わりが無いので、そこまで進めてループは続ける
     /// </summary>
     public void Skip()
     {
         while (_animeList.Count > 0)
         {
             AnimeBase anime = _animeList[0];
+            if ((anime is AnimeLoop) && ((AnimeLoop)anime).isEndless)
+            {
+                return;
+            }
             _animeList.RemoveAt(0);
             if (!_started)
             {

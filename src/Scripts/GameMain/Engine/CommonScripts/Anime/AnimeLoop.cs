@@ -16,6 +16,13 @@ public class AnimeLoop : AnimeBase
     private int _count;
 
     /// <summary>
+    /// 止めるまで繰り返すか
+    /// </summary>
+    public bool isEndless {
+        get { return _count < 0; }
+    }
+
+    /// <summary>
     /// 実行中のアニメ番号
     /// </summary>
     private int _index;
