@@ -19,7 +19,7 @@ public class MgrUserText {
 	}
 
 	static string MakeKey(UserTextKey key, string id) {
-		return (id != null && id.Length > 0) ? key.ToString() : (key + "-" + id);
+		return (id == null) ? key.ToString() : (key + "-" + id);
 	}
 
 	/// <summary>
@@ -60,7 +60,7 @@ public class MgrUserText {
 		string key = MakeKey(valueKey, DEFAULT_VALUE_ID);
 		CheckInit(key);
 
-		if(_map[key] == null) {
+		if(!_map.ContainsKey(key) || _map[key] == null) {
 			return defValue;
 		}
 		return _map[key].valueText;

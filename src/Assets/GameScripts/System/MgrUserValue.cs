@@ -59,7 +59,7 @@ public class MgrUserValue {
 		string key = MakeKey(valueKeyId);
 		CheckInit(key);
 
-		if(_map[key] == null) {
+		if(!_map.ContainsKey(key) || _map[key] == null) {
 			return defValue;
 		}
 		return _map[key].value;
