@@ -25,8 +25,14 @@ namespace BombsParty.TempData
 			}
 			catch( Exception e ){
 				TraceLog.Error(e);
-				ES2.Delete( key, settings );
-				ES2.Save<T>( data, key, settings );
+				try{
+					ES2.Delete( key, settings );
+					ES2.Save<T>( data, key, settings );
+					return true;
+				}
+				catch( Exception e2 ){
+					TraceLog.Error(e2);
+				}
 			}
 			return false;
 		}
