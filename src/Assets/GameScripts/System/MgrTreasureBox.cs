@@ -32,7 +32,6 @@ public class MgrTreasureBox {
 				} else {
 					DialogFunc.AddErrorFatal(e);
 				}
-				return;
 			}
 			if(_array == null) {
 				_array = new PTreasureBox[0];
