@@ -85,6 +85,75 @@ public class StageTests : GameTest
         Assert.Equal(PUserData.MAX_LIFE - 1, MgrUserData.Get().GetCurrentLife());
     }
 
+    // 出撃アイテム: アイテムの出るステージで選んだ 3 つ目のアイテムは、出す数の少ないステージを開くと外れ、出撃で使われない
+    [Fact]
+    public void ItemSelectedForAnotherStageIsNotUsedWhereItIsNotOffered()
+    {
+        Begin();
+        Clear("stage1-1", ScoreRank.B);
+        Clear("stage1-2", ScoreRank.B);
+        var rate = MgrPersonalItem.GetMItem(MgrPersonalItem.PersonalItemId.STAGE_ADD_DAMAGE_RATE);
+        MgrPersonalItem.AddItem(rate, 1, ItemChangeHistory.Reason.BOUGHT_SHOP_ITEM);
+        int rateNum = MgrPersonalItem.GetItemNum(rate);
+        // 1-3 をフィールドアイテムの出るステージにする (アイテムセットも選べる)
+        var stage3 = (StageEditInfo)StageInfoDatabase.GetCachedStageInfo(StageInfoFunc.GetStageFileInfo("stage1-3"));
+        var items = stage3.items;
+        stage3.items = new[] { new ItemData { itemId = 1, weight = 1 } };
+        try {
+            SceneManager.LoadScene(SceneLoader.MAIN_PAGE);
+            WaitScene(SceneLoader.MAIN_PAGE);
+            var page = StageSelectPage();
+            Tap(page.GetPanel(3));
+            UnityHost.Run(1.0f);
+            var buttons = page.confirmWindow.GetComponentsInChildren<StageItemButton>();
+            Assert.Equal(rate.itemId, buttons[2].mItem.itemId);
+            buttons[2].OnPointerClick(new PointerEventData());
+            Assert.True(buttons[2].selected);
+            page.confirmWindow.OnClose();
+            Assert.True(UnityHost.RunUntil(() => !page.confirmWindow.isOpen));
+
+            Tap(page.GetPanel(2));
+            UnityHost.Run(1.0f);
+            Assert.False(buttons[2].selected);
+            Assert.Equal(rate.itemId, buttons[1].mItem.itemId);
+            page.confirmWindow.buttonStart.onClick.Invoke();
+            WaitScene(SceneLoader.BATTLE_PAGE);
+            Assert.Equal("stage1-2", StageInfoFunc.GetCurrentStageInfo().stageId);
+            Assert.Equal(rateNum, MgrPersonalItem.GetItemNum(rate));
+        } finally {
+            stage3.items = items;
+        }
+    }
+
+    // 出撃アイテム: 選んだアイテムが出撃までになくなっていると、出撃せず、バッテリーも他のアイテムの使用の印も残らない
+    [Fact]
+    public void SelectedItemNoLongerOwnedStopsTheStartBeforeTheBattery()
+    {
+        Begin();
+        Clear("stage1-1", ScoreRank.B);
+        var energy = MgrPersonalItem.GetMItem(MgrPersonalItem.PersonalItemId.STAGE_ADD_ENERGY);
+        var rate = MgrPersonalItem.GetMItem(MgrPersonalItem.PersonalItemId.STAGE_ADD_DAMAGE_RATE);
+        MgrPersonalItem.AddItem(energy, 1, ItemChangeHistory.Reason.BOUGHT_SHOP_ITEM);
+        SceneManager.LoadScene(SceneLoader.MAIN_PAGE);
+        WaitScene(SceneLoader.MAIN_PAGE);
+
+        var page = StageSelectPage();
+        Tap(page.GetPanel(2));
+        UnityHost.Run(1.0f);
+        var buttons = page.confirmWindow.GetComponentsInChildren<StageItemButton>();
+        buttons[0].OnPointerClick(new PointerEventData());
+        buttons[1].OnPointerClick(new PointerEventData());
+        Assert.True(buttons[0].selected && buttons[1].selected);
+        MgrPersonalItem.AddItem(rate, -MgrPersonalItem.GetItemNum(rate), ItemChangeHistory.Reason.USE_ON_BATTLE);   // 出撃の前に使い切った
+
+        page.confirmWindow.buttonStart.onClick.Invoke();
+        UnityHost.Run(1.0f);
+        Assert.Contains(rate.name + "を所持していません", UnityHost.Dump());
+        Assert.Equal(SceneLoader.MAIN_PAGE, UnityHost.currentScene);
+        Assert.Equal(PUserData.MAX_LIFE, MgrUserData.Get().GetCurrentLife());
+        Assert.Equal(0L, MgrUserValue.Get(UserValueKeyHelper.WithId(UserValueKey.STAGE_ITEM_USE, energy.itemId)));
+    }
+
     // 2 章の最初はハート 60 個で開く: 1 章を全部 S でクリアしても 9 個なので鍵は掛かったまま、出撃できない
     [Fact]
     public void LockedStageStaysLocked()

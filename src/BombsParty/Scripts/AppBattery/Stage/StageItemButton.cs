@@ -66,6 +66,8 @@ public class StageItemButton : ExPointerHandler , IPointerClickHandler
 			_numIcon.gameObject.SetActive(false);
 			_itemImage.gameObject.SetActive(false);
 			_checkIcon.gameObject.SetActive(false);
+			_itemId = itemId;
+			_selected = false;
 			_num = 0;
 			return;
 		}

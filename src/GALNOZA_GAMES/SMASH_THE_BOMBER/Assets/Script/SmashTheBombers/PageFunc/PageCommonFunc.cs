@@ -85,6 +85,16 @@ public class PageCommonFunc {
             return;
         }
 
+        // 選んだアイテムを所持しているか
+        if( useItems != null ) {
+            foreach( var item in useItems ) {
+                if( MgrPersonalItem.GetItemNum(item) == 0 ) {
+					DialogFunc.AddNoticeDialog(item.name + "を所持していません");
+                    return;
+                }
+            }
+        }
+
         // スタミナを1消費
         bool succUseLife = MgrUserData.AddLife(-1);
         if( succUseLife == false ) {
@@ -163,12 +173,6 @@ public class PageCommonFunc {
 
         if( useItems != null ) {
             foreach( var item in useItems ) {
-
-                int itenNum = MgrPersonalItem.GetItemNum(item);
-                if( itenNum == 0 ) {
-					DialogFunc.AddNoticeDialog(item.name + "を所持していません");
-                    return;
-                }
                 var key = UserValueKeyHelper.WithId(UserValueKey.STAGE_ITEM_USE, item.itemId);
                 MgrUserValue.Set(key, (long)1);
             }
