@@ -86,6 +86,7 @@ public class BattleTests : GameTest
         Assert.Equal(90 * 20 + 30 * 200 + 90 * 10 + 3 * 2000 + score.objectScore + score.bonusScore, score.totalScore);
         Assert.Equal(1, MgrStageData.GetClearCount(fileInfo));
         Assert.Equal(score.totalScore, MgrStageData.GetHighScore(fileInfo));
+        Assert.Equal(3, BombsParty.TempData.TempDataFunc.LoadData<BombsParty.TempData.TempBattleResult>().restBombs);
     }
 
     // チュートリアルのエネルギー床 (1-1): 戦闘が始まると床ごとにその数のエネルギーが置かれ、最初の一発で勝てる
@@ -281,6 +282,61 @@ public class BattleTests : GameTest
 
         Assert.Equal(5, field.fieldObjects.GetFieldBlock<EnergyBlock>(3, 2).energy);
         Assert.Equal(1, MgrPersonalItem.GetItemNum(mItem));
+    }
+
+    // 二つの爆発が続けて同じ敵に当たり、合わせて耐久を削り切る: 撃破は一度だけ数えられる
+    [Fact]
+    public void TwoBlastsThatTogetherDefeatAnEnemyCountTheDefeatOnce()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        var enemy = Enemy(field, 4, 6);
+        field.FieldDamage(new FieldPoint(4, 6), 0, 20, false, FieldDamageEffect.Create(Ball.ExplodeType.EXPLODE3));
+        field.FieldDamage(new FieldPoint(4, 6), 0, 20, false, FieldDamageEffect.Create(Ball.ExplodeType.EXPLODE3));
+        UnityHost.Run(3f);
+
+        Assert.True(enemy == null);
+        Assert.Equal(30, field.battleScore.defeatDurability);
+        Assert.Equal(40, field.battleScore.damageValue);
+    }
+
+    // フィールドアイテム (パワーエナジー) がボールなしで壊されても (バリア床のように)、壊れる処理は最後まで進む
+    [Fact]
+    public void FieldItemBrokenWithoutTheBallIsRemoved()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        ((StageEditInfo)field.setting.GetStageInfo()).items = new[] { new ItemData { itemId = 2, weight = 1 } };
+        SetEnergies(field);
+        field.CreateRandomFieldItem(new FieldPoint(1, 1));
+        var item = field.fieldObjects.GetFieldBlock<FieldItemBlock>(1, 1);
+        Assert.Equal(2, item.GetMFieldItem().fieldItemId);
+
+        item.ForceDestroy();
+        UnityHost.Run(1f);
+        Assert.True(item == null);
+        Assert.Null(field.fieldObjects.GetFieldBlock<FieldItemBlock>(1, 1));
+    }
+
+    // 発射ボタン: 一発撃った次のターンも、引いたところで爆弾がチャージの構えになる
+    [Fact]
+    public void NextShotAfterAShotChargesTheBombAgain()
+    {
+        Begin();
+        var field = StartBattle("stage1-2");
+        SetEnergies(field);
+        Shoot(field);
+        WaitTurnEnd(field);
+        UnityHost.Run(1.1f);
+
+        var charge = Array.Find(field.ball.GetComponentsInChildren<ParticleSystem>(true), p => p.name == "Charge");
+        Assert.False(charge.IsAlive());
+        var gesture = field.ballTrriger.GetComponent<TransformGesture>();
+        Vector2 from = Camera.main.WorldToScreenPoint(gesture.transform.position);
+        gesture.Begin(from + new Vector2(0, -200));
+        Assert.True(charge.IsAlive());
+        gesture.End();
+        Assert.False(charge.IsAlive());
     }
 
     // エネルギーボタン: 切ると 1 のエネルギーの表示が消え、もう一度押すと出る

@@ -333,10 +333,10 @@ public abstract class BlockBase : MonoBehaviour
 
     private void DoEffect(TimingEffect effects, Ball ball) {
         if (effects == null) return;
-        if (effects.bonusComboNum > 0) {
+        if (effects.bonusComboNum > 0 && ball != null) {
             ball.AddEnergyWidhEffect(effects.bonusComboNum, transform);
         }
-        if (effects.bonusComboRate > 0) {
+        if (effects.bonusComboRate > 0 && ball != null) {
             ball.SetWaitActionForEnergyBonus(effects.bonusComboRate);
         }
         if (effects.bonusDraw > 0) {
@@ -345,10 +345,10 @@ public abstract class BlockBase : MonoBehaviour
         if (effects.bonusBomb > 0) {
             _field.restBombs += effects.bonusBomb;
         }
-        if (effects.bonusPenetrate > 0) {
+        if (effects.bonusPenetrate > 0 && ball != null) {
             ball.AddPenetrate(effects.bonusPenetrate);
         }
-        if (effects.bonusRange > 0) {
+        if (effects.bonusRange > 0 && ball != null) {
             ball.AddRangeWidhEffect(effects.bonusRange, transform);
         }
         if (effects.bonusEnergy > UnityEngine.Random.Range(0, 100)) {

@@ -153,6 +153,7 @@ public class EnemyBlock : BlockBase
         int decValue = Math.Min(damage, _durability);
         _durability -= damage;
         int dmgValue = damage;
+        int restValue = _durability;
 
         Action execute = () => {
             field.fieldEffects.AddEnemyDamageEffect(this, dmgValue);
@@ -162,7 +163,7 @@ public class EnemyBlock : BlockBase
             }
             _durabilityTextMesh.text = string.Format("{0:#,###}", _durability);
             
-            if (_durability <= 0) {
+            if (restValue <= 0) {
                 ForceDestroy();
                 int score = field.battleScore.AddDefeatDurability(_baseDurability);
                 field.fieldEffects.AddScoreEffect(this, score);

@@ -430,6 +430,7 @@ public class Field : FieldBase
 		BgmDefine.STAGE_CLEAR.Play();
 		yield return new WaitForSeconds(2.0f);
 
+		int clearRestBombs = restBombs;
 		while (restBombs > 0)
 		{
 			restBombs -= 1;
@@ -449,7 +450,7 @@ public class Field : FieldBase
 		if (fileInfo != null)
 		{
 			ScoreRank rank = _fieldSetting.GetStageInfo().CalcScoreRank(battleScore.totalScore);
-			StageInfoFunc.ClearStageBattle(fileInfo, restBombs, battleScore, rank);
+			StageInfoFunc.ClearStageBattle(fileInfo, clearRestBombs, battleScore, rank);
 			//バトル履歴終了
 			BattleHistoryFunc.CloseBattle( BattleResult.WIN, battleScore.totalScore );
 		}

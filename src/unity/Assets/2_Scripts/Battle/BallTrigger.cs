@@ -187,6 +187,7 @@ public class BallTrigger : MonoBehaviour
 
         if (_holding) {
             _field.StartBallShot(backSecond);
+            _holding = false;
 			_field.ball.SetHold(false);
             _field.TrrigerReadyEffects(false);
         } else {
