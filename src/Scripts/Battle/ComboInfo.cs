@@ -65,8 +65,8 @@ public class ComboInfo : MonoBehaviour
 		// コンボ演出...バウンド Scale 1.1 -> 1
 		if (_effTimeCombo > 0)
 		{
-			float q = Mathf.Max(0, _effTimeCombo / EFFECT_TIME);
 			_effTimeCombo -= Time.deltaTime;
+			float q = Mathf.Max(0, _effTimeCombo / EFFECT_TIME);
 			
 			float eff = (1 + EFFECT_SCALE * q );
 			_comboNumText.transform.localScale = _baseScaleCombo * eff;
@@ -75,8 +75,8 @@ public class ComboInfo : MonoBehaviour
 		// ダメージ演出...バウンド Scale 1.1 -> 1
 		if (_effTimeDamage > 0)
 		{
-			float q = Mathf.Max(0, _effTimeDamage / EFFECT_TIME);
 			_effTimeDamage -= Time.deltaTime;
+			float q = Mathf.Max(0, _effTimeDamage / EFFECT_TIME);
 			
 			float eff =(1 + EFFECT_SCALE * q );
 			_damageText.transform.localScale = _baseScaleDamage * eff;
@@ -85,8 +85,8 @@ public class ComboInfo : MonoBehaviour
 		// 消去範囲演出...バウンド Scale 1.1 -> 1
 		if (_effTimeRange > 0)
 		{
-			float q = Mathf.Max(0, _effTimeRange / EFFECT_TIME);
 			_effTimeRange -= Time.deltaTime;
+			float q = Mathf.Max(0, _effTimeRange / EFFECT_TIME);
 
 			float eff = (1 + EFFECT_SCALE * q );
 			_rangeText.transform.localScale = _baseScaleRange * eff;

@@ -48,7 +48,7 @@ public class GuideLine : MonoBehaviour {
             AnimatePoint pointPrev = null;
             foreach (var point in parent.animatePoints)
             {
-                if (point.time < currentTime){
+                if (pointPrev == null || point.time < currentTime){
                     pointPrev = point;
                     continue;
                 }

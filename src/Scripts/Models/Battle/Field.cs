@@ -2113,7 +2113,7 @@ public class Field : FieldBase
 			}
 			int count = 1;
 			FieldPoint toPoint = checkPoint;
-			checkPoint = FieldCalc.CalcNextPosition(p, fromDir);
+			checkPoint = FieldCalc.CalcNextPosition(checkPoint, fromDir);
 			while (IsAirOpenPoint(checkPoint))
 			{
 				++count;
