@@ -41,6 +41,7 @@ public abstract class GameTest : IDisposable
         typeof(BattleHistoryFunc).GetField("_history", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(ItemChangeHistory).GetField("_playingSendCoroutine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(ServerDataSyncFunc).GetField("_sending", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(ServerDataSyncFunc).GetField("_reserved", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(ShopFunc).GetField("_shelfList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         MgrUserData.Clear();
         MgrUserValue.Clear();
