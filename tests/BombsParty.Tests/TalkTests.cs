@@ -108,6 +108,26 @@ public class TalkTests : GameTest
         Assert.True(window == null);
     }
 
+    // 会話の最後が選択肢: 選んだ枝の会話を表示し、最後の一文はタップを待ってから終わる
+    [Fact]
+    public void AChoiceAtTheEndShowsTheChosenLinesAndWaitsForTheTap()
+    {
+        Begin();
+        var lines = new List<string> { "［登場：アンネ：右］", "［アンネ］", "どうしますか？", "［選択肢］", "［選択：行く］", "行きましょう！", "［選択：待つ］", "待ちましょう。", "［／選択肢］" };
+        var window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Talk/TalkWindow")).GetComponent<TalkWindow>();
+        window.InitTalkData("select", 1, lines, true, null);
+        UnityHost.Run(1f);
+        Tap(window);
+        UnityHost.Run(1f);
+        GameObject.Find("Select1").GetComponent<Button>().onClick.Invoke();
+        UnityHost.Run(3f);
+        Assert.Contains("_text \"行きましょう！\"", UnityHost.Dump());
+
+        Tap(window);
+        UnityHost.Run(3f);
+        Assert.True(window == null);
+    }
+
     // ユーザー設定: 名前を表示し、エネルギーボタンを隠す設定を切り替えると保存される
     [Fact]
     public void ConfigureWindowShowsTheNameAndSavesTheEnergySetting()

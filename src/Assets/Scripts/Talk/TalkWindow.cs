@@ -126,7 +126,7 @@ public class TalkWindow : MonoBehaviour, IPointerClickHandler
             return;
         }
         // 次の行を読む
-        while (_lines.Count > _readIndex) {
+        while (ReadNextLine(false) != null) {
             // 会話中の演出を進める
             if (CheckActionWait(0f)) {
                 return;
@@ -168,7 +168,7 @@ public class TalkWindow : MonoBehaviour, IPointerClickHandler
             }
         }
         // 会話が終了した場合は、ウインドウの表示が終わるのを待ってから抜けるようにする
-        if (_lines.Count <= _readIndex) {
+        if (!_waiting && ReadNextLine(false) == null) {
             _actionWaitingTime = 10000f;
             if (TalkFunc.IsBattleTalk(_textFileName)) {
                 ExitTalk();
