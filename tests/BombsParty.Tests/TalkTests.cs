@@ -108,6 +108,20 @@ public class TalkTests : GameTest
         Assert.True(window == null);
     }
 
+    // 登場の直後の会話行: 登場したキャラクターの名前で話す
+    [Fact]
+    public void AnActorWhoEntersSpeaksTheNextLine()
+    {
+        Begin();
+        var lines = new List<string> { "［登場：アンネ：右］", "［アンネ］", "こんにちは", "", "［登場：サラ：左］", "よろしくね", "" };
+        var window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Talk/TalkWindow")).GetComponent<TalkWindow>();
+        window.InitTalkData("enter", 1, lines, true, null);
+        UnityHost.Run(1f);
+        Tap(window);
+        UnityHost.Run(1f);
+        Assert.Matches("_nameText \"サラ\"\\n\\s*_text \"よろしくね\"", UnityHost.Dump());
+    }
+
     // 会話の最後が選択肢: 選んだ枝の会話を表示し、最後の一文はタップを待ってから終わる
     [Fact]
     public void AChoiceAtTheEndShowsTheChosenLinesAndWaitsForTheTap()

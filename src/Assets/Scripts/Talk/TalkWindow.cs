@@ -444,6 +444,7 @@ public class TalkWindow : MonoBehaviour, IPointerClickHandler
             Debug.LogError("ActorIndexOverFlow");
             return true;
         }
+        _actorIndex = newIndex;
         // 以前表示されていたモデルを非表示にする
         foreach (ActorModelBase model in _actors) {
             model.SetTalkActive(model.index == newIndex);
