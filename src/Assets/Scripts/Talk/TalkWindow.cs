@@ -96,7 +96,7 @@ public class TalkWindow : MonoBehaviour, IPointerClickHandler
     // 会話中の演出を進める。
     private bool CheckActionWait(float deltaTime) {
         if (_actionWaitingTime > 0f) {
-            _actionWaitingTime -= Time.deltaTime;
+            _actionWaitingTime -= deltaTime;
             return true;
         }
         // 会話演出関数を実行中は進めない
