@@ -142,6 +142,22 @@ public class TalkTests : GameTest
         Assert.True(window == null);
     }
 
+    // 案内メッセージ: 空の文でも吹き出しを開いてタップ待ちになる
+    [Fact]
+    public void GuideMessageOpensWithAnEmptyText()
+    {
+        Begin();
+        MgrUserData.UpdateMaxStageId("stage1-3");
+        SceneManager.LoadScene(SceneLoader.MAIN_PAGE);
+        UnityHost.Run(0.3f);
+        var guide = UnityEngine.Object.FindObjectOfType<GuideMessage>();
+        guide.Open(new GuideMessageSetting { charName = "サラ", feeling = "通常", text = "" });
+        UnityHost.Run(1f);
+        MsgWindowBase msg = guide.GetComponentInChildren<MsgWindowBase>();
+        Assert.Equal("", msg.transform.Find("_text").GetComponent<Text>().text);
+        Assert.True(msg.IsWaiting());
+    }
+
     // ユーザー設定: 名前を表示し、エネルギーボタンを隠す設定を切り替えると保存される
     [Fact]
     public void ConfigureWindowShowsTheNameAndSavesTheEnergySetting()

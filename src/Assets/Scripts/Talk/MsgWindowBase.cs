@@ -195,7 +195,7 @@ public abstract class MsgWindowBase : MonoBehaviour {
     // 描画の前処理
     _skipDisable = false;
     _skipped = false;
-    _totalTime = eventList[eventList.Count - 1].time;
+    _totalTime = eventList.Count > 0 ? eventList[eventList.Count - 1].time : 0;
     _textEvents = eventList.ToArray();
     _renderTime = 0;
     _text.text = string.Empty;
