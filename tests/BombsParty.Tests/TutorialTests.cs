@@ -98,4 +98,25 @@ public class TutorialTests : GameTest
         Assert.True(UnityHost.RunUntil(() => UnityHost.currentScene == SceneLoader.BATTLE_PAGE));
         Assert.Equal("stage1-2", StageInfoFunc.GetCurrentStageInfo().stageId);
     }
+
+    // 最初のコンテナのリフレクターが全部デッキに入り、強化もできないとき: 編成と強化のガイドは飛ばし、ステージ選択へのボタンは押せる
+    [Fact]
+    public void DeckTutorialWithNothingToOrganizeOrUpgradeLeadsOnToStageSelect()
+    {
+        GameTest.Begin("tutorial-deck");
+        StageInfoFunc.ClearStageBattle(StageInfoFunc.GetStageFileInfo("stage1-1"), 1, new BattleScore(), ScoreRank.A);
+        MgrUserValue.Set(UserValueKeyHelper.WithId(UserValueKey.TUTORIAL_TALK_READED, (int)TutorialLock.MENU_CONTAINER), 1L);
+        MgrReflector.AddReflector(MasterData.GetMReflectorList()[0], 1);
+        SceneManager.LoadScene(SceneLoader.MAIN_PAGE);
+        Assert.True(UnityHost.RunUntil(() => TalkWindow.GetInstance() != null));
+        GameObject.Find("SkipButton").GetComponent<Button>().onClick.Invoke();
+        var selecter = PageSelecter.GetInstance();
+
+        ToGuide();
+        Press(selecter.GetMenuTransform(PageSelecter.PageIndex.REFLECTOR));
+        ToGuide();
+        Assert.True(selecter.GetMenuTransform(PageSelecter.PageIndex.STAGE_SELECT).GetComponent<Button>().enabled);
+        Press(selecter.GetMenuTransform(PageSelecter.PageIndex.STAGE_SELECT));
+        Assert.True(UnityHost.RunUntil(() => selecter.IsSelected(PageSelecter.PageIndex.STAGE_SELECT)));
+    }
 }

@@ -435,6 +435,10 @@ public class TalkMotionGuide
 				break;
 			}
 		}
+		if (targetPanel == null)
+		{
+			return null;
+		}
 
 		PageSelecter pageSelecter = PageSelecter.GetInstance();
 		if (pageSelecter != null)
@@ -539,6 +543,10 @@ public class TalkMotionGuide
 				targetPanel = panel;
 				break;
 			}
+		}
+		if (targetPanel == null)
+		{
+			return null;
 		}
 
 		PageSelecter pageSelecter = PageSelecter.GetInstance();
