@@ -74,12 +74,12 @@ public abstract class ActorModelBase : MonoBehaviour {
 	}
 
 	public void Initialize( string displayName, ActorSettingMap.ActorSetting setting ) {
+		_initialized = true;
 		gameObject.SetActive(true);
 		_actorSetting = setting;
 		_displayName = displayName;
 		_image.color = Color.white;
 		_feeling = string.Empty;
-		_initialized = true;
 	}
 
 	public void SetFeeling( string feeling ) {
