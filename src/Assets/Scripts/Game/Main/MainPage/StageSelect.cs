@@ -291,7 +291,8 @@ public class StageSelect : MonoBehaviour, MainPageInterface {
             yield return new WaitForSeconds(0.3f);
             var mLock = MasterData.GetMStageLock(nextPanel.fileInfo.stageId);
             bool isLocked = mLock != null && !mLock.IsOpen();
-            if (!isLocked) {
+            // 最後のステージでは次のパネルが今いるパネルなので動かない
+            if (!isLocked && nextPanel != lastPanel) {
                 Vector3 posFrom = _curPosIcon.transform.AsRectTransform().anchoredPosition;
                 Vector3 posTo = nextPanel.rectTransform.anchoredPosition;
                 Vector3 posDiff = posTo - posFrom;
