@@ -170,6 +170,36 @@ public class PagesTests : GameTest
         Assert.Equal(coins, MgrPersonalItem.coinNum);
     }
 
+    // 格納庫: 通信できないうちに開くと警告だけが出る。通信が戻ってから開き直すとコンテナが並ぶ
+    [Fact]
+    public void TreasureBoxPageListsContainersOnceTheNetworkIsBack()
+    {
+        Begin();
+        foreach (string stageId in new[] { "stage1-1", "stage1-2", "stage1-3" }) {
+            StageInfoFunc.ClearStageBattle(StageInfoFunc.GetStageFileInfo(stageId), 1, new BattleScore(), ScoreRank.A);
+            TempDataFunc.DeleteData(TempDataFunc.LoadData<TempBattleResult>());
+        }
+        string serverUrl = ApiRequestBase.API_SERVER_URL;
+        ApiRequestBase.API_SERVER_URL = "http://127.0.0.1:1/";
+        GameTest.Run(TimeFunc.SyncTime(true));
+        Assert.False(TimeFunc.IsEnable);
+        var page = OpenMainPage<TreasureBoxPage>(PageSelecter.PageIndex.GACHA);
+        Assert.Contains("ネットワークへの接続が必要です", UnityHost.Dump());
+        Assert.Empty(page.panelList);
+
+        ApiRequestBase.API_SERVER_URL = serverUrl;
+        GameTest.Run(TimeFunc.SyncTime(true));
+        Assert.True(TimeFunc.IsEnable);
+        var selecter = PageSelecter.GetInstance();
+        foreach (var index in new[] { PageSelecter.PageIndex.STAGE_SELECT, PageSelecter.PageIndex.GACHA }) {
+            selecter.GetMenuTransform(index).GetComponent<Button>().onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => selecter.IsSelected(index)));
+            UnityHost.Run(0.5f);
+        }
+        Assert.DoesNotContain("ネットワークへの接続が必要です", UnityHost.Dump());
+        Assert.Equal("ステキなコンテナ", Text(page.panelList[0], "_nameText"));
+    }
+
     // (8) 編成: デッキ外のリフレクターをドラッグでデッキに入れ、別のリフレクターをアップグレードする。再起動しても残る
     [Fact]
     public void DeckChangeAndUpgradeAreKept()

@@ -39,7 +39,8 @@ public class TreasureBoxPage : MonoBehaviour, MainPageInterface {
     public IEnumerator SwitchToActive() {
         if (!_initialized) {
             yield return UpdateListView();
-            _initialized = true;
+            // 通信できずに一覧を作れなかったときは、次に開いたときに作り直す
+            _initialized = !_warningPanel.gameObject.activeSelf;
         }
     }
     
