@@ -200,6 +200,30 @@ public class PagesTests : GameTest
         Assert.Equal("ステキなコンテナ", Text(page.panelList[0], "_nameText"));
     }
 
+    // ダイアログ: 開いたまま文を変えると配置し直すが、ボタンと報酬は増えない
+    [Fact]
+    public void DialogTextChangeKeepsItsButtonsAndRewards()
+    {
+        Begin();
+        ClearFirstStage();
+        OpenMainPage<StageSelect>(PageSelecter.PageIndex.STAGE_SELECT);
+        DialogWindow yesNo = DialogFunc.AddDialogYesNo("確認", "よろしいですか？", null);
+        DialogWindow reward = DialogFunc.AddRewardDialog("初回クリア特典", string.Empty, new System.Collections.Generic.List<RewardResult> {
+            new RewardResult(new RewardData(RewardType.PERSONAL_ITEM, 1, 100)),
+            new RewardResult(new RewardData(RewardType.PERSONAL_ITEM, 2, 10)),
+        });
+        UnityHost.Run(0.5f);
+        for (int i = 0; i < 2; i++) {
+            yesNo.text = "本当によろしいですか？";
+            reward.text = "おめでとうございます";
+            UnityHost.Run(0.5f);
+        }
+        Assert.Contains("本当によろしいですか？", UnityHost.Dump());
+        Assert.Equal(2, yesNo.GetComponentsInChildren<DialogButton>().Length);
+        Assert.Equal(2, reward.GetComponentsInChildren<DialogReward>().Length);
+        Assert.Single(reward.GetComponentsInChildren<DialogButton>());
+    }
+
     // (8) 編成: デッキ外のリフレクターをドラッグでデッキに入れ、別のリフレクターをアップグレードする。再起動しても残る
     [Fact]
     public void DeckChangeAndUpgradeAreKept()

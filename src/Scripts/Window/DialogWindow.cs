@@ -52,6 +52,9 @@ public class DialogWindow : DialogWindowBase
 
 	List<RectTransform> _children = new List<RectTransform>();
 
+	// 配置で増やした報酬とボタンの複製 (配置し直す前に消す)
+	List<GameObject> _copies = new List<GameObject>();
+
 	bool _dirty = false;
 
 	public string text
@@ -135,6 +138,8 @@ image.texture = (sprite == null) ? null : sprite.texture;
 
 	void Relayout()
 	{
+		foreach(GameObject copy in _copies) Destroy(copy);
+		_copies.Clear();
 		_baseReward.gameObject.SetActive(false);
 
 		HeaderImageSetting();
@@ -267,6 +272,7 @@ image.texture = (sprite == null) ? null : sprite.texture;
 		else
 		{
 			GameObject instObj = GameObject.Instantiate(baseObj.gameObject) as GameObject;
+			_copies.Add(instObj);
 			instObj.transform.SetParent(_baseReward.transform.parent);
 			instObj.transform.localScale = _baseReward.transform.localScale;
 			instObj.transform.position = _baseReward.transform.position;
@@ -322,6 +328,7 @@ image.texture = (sprite == null) ? null : sprite.texture;
 			if(count > 0)
 			{
 				target = GameObject.Instantiate(_baseButton.gameObject) as GameObject;
+				_copies.Add(target);
 				target.transform.SetParent(_baseButton.transform.parent);
 			}
 			
