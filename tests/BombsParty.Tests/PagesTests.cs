@@ -325,6 +325,22 @@ public class PagesTests : GameTest
         Assert.Equal(100, MgrPersonalItem.stoneNum);
     }
 
+    // 期間限定: その日のデータが届く前に開いたショップにも、届いた後に開き直せば期間限定の棚が並ぶ
+    [Fact]
+    public void LimitedShelfAppearsOnceTheDaysDataArrives()
+    {
+        Begin();
+        ClearFirstStage();
+        GameTest.Run(new ApiRegNewUser().Execute());
+        OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
+        Assert.DoesNotContain("_titleText \"期間限定\"", UnityHost.Dump());
+
+        GameTest.Run(MgrDailyData.Sync(TimeFunc.CurrentDateIndex));
+        OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
+        Assert.Contains("_titleText \"期間限定\"", UnityHost.Dump());
+        Assert.Equal("50", Text(UnityEngine.Object.FindObjectOfType<ShopItemPanel>(), "_priceText"));
+    }
+
     // 足りない時: 買い物もアップグレードも断られ、ダイアログが出て、何も減らない
     [Fact]
     public void BuyingOrUpgradingWithoutEnoughCurrencyIsRefused()

@@ -42,6 +42,7 @@ public class ShopFunc
 
     //----- シェルフ取得 -----//
     private static List<ShopShelfItems> _shelfList;
+    private static int _shelfDateIndex; // 棚を作ったときのその日のデータの日付 (なければ 0)
     public static List<ShopShelfItems> GetShelfList()
     {
         CheckInitShelfs();
@@ -62,7 +63,8 @@ public class ShopFunc
     //----- 確認・初期化 -----//
     private static void CheckInitShelfs()
     {
-        if (_shelfList != null) return;
+        // その日のデータが届いたときや日付が変わったときは作り直す
+        if (_shelfList != null && _shelfDateIndex == (MgrDailyData.Get() == null ? 0 : TimeFunc.CurrentDateIndex)) return;
 
         List<ShopShelfItems> shelfList = new List<ShopShelfItems>();
 
@@ -124,6 +126,7 @@ public class ShopFunc
         }
 
         _shelfList = shelfList;
+        _shelfDateIndex = (dailyData == null ? 0 : dailyData.dateIndex);
     }
 
     public static bool ResolveStorePurchase(ProductDefine product)
