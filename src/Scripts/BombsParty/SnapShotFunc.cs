@@ -25,9 +25,11 @@ public class SnapShotFunc
     {
         yield return new WaitForEndOfFrame();
 
-        int sHeight = Screen.height;
-        int sWidth = (Screen.height * SNAP_SHOT_WIDTH / SNAP_SHOT_HEIGHT);
+        // 750:1334 より縦長の画面では幅に合わせて上下の中央を撮る
+        int sHeight = Mathf.Min(Screen.height, Screen.width * SNAP_SHOT_HEIGHT / SNAP_SHOT_WIDTH);
+        int sWidth = (sHeight * SNAP_SHOT_WIDTH / SNAP_SHOT_HEIGHT);
         float sX = (Screen.width - sWidth) / 2f;
+        float sY = (Screen.height - sHeight) / 2f;
 
         //カメラのスクリーンロード または スクリーンのサイズが変わっている
         if (_tmpTexture == null || _tmpTexture.width != sWidth || _tmpTexture.height != sHeight)
@@ -36,7 +38,7 @@ public class SnapShotFunc
             _tmpTexture = new Texture2D(sWidth, sHeight, TextureFormat.RGB24, false);
         }
 
-        _tmpTexture.ReadPixels(new Rect(sX, 0, sWidth, sHeight), 0, 0, false);
+        _tmpTexture.ReadPixels(new Rect(sX, sY, sWidth, sHeight), 0, 0, false);
         _tmpTexture.Apply();
     }
     
