@@ -127,8 +127,9 @@ public class ScrollObjectHandler
 
 		//近似式で十分だろう
 		// localRotationが７９０度とかだとバグる可能性
-		float aw2 = Mathf.Abs(Mathf.Cos(t.localRotation.z)) * t.sizeDelta.x * t.localScale.x;
-		float ah2 = Mathf.Abs(Mathf.Sin(t.localRotation.z)) * t.sizeDelta.y * t.localScale.y;
+		float angle = t.localEulerAngles.z * Mathf.Deg2Rad;
+		float aw2 = Mathf.Abs(Mathf.Sin(angle)) * t.sizeDelta.x * t.localScale.x;
+		float ah2 = Mathf.Abs(Mathf.Cos(angle)) * t.sizeDelta.y * t.localScale.y;
 		return t.anchoredPosition3D.y + 0.5f * Mathf.Max(aw2, ah2);
 	}
 
@@ -140,8 +141,9 @@ public class ScrollObjectHandler
 			return float.MinValue;
 		}
 
-		float aw2 = Mathf.Abs(Mathf.Cos(t.localRotation.z)) * t.sizeDelta.x * t.localScale.x;
-		float ah2 = Mathf.Abs(Mathf.Sin(t.localRotation.z)) * t.sizeDelta.y * t.localScale.y;
+		float angle = t.localEulerAngles.z * Mathf.Deg2Rad;
+		float aw2 = Mathf.Abs(Mathf.Sin(angle)) * t.sizeDelta.x * t.localScale.x;
+		float ah2 = Mathf.Abs(Mathf.Cos(angle)) * t.sizeDelta.y * t.localScale.y;
 		return t.anchoredPosition3D.y - 0.5f * Mathf.Max(aw2, ah2);
 	}
 
