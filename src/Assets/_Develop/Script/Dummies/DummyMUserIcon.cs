@@ -35,7 +35,7 @@ public class DummyMUserIcon
 		AddData(dataList, "item08", "アイテム8", "Sprites/FieldItems/FieldItem0002", 0.35f, 0.50f, 0.49f);
 		AddData(dataList, "item09", "アイテム9", "Sprites/FieldItems/FieldItem0003", 0.40f, 0.50f, 0.50f);
 		AddData(dataList, "item10", "アイテム10", "Sprites/FieldItems/FieldItem0004", 0.40f, 0.50f, 0.50f);
-		AddData(dataList, "jack1", "ジャック_通常", "Sprites/Actors/jack_happy", 0.35f, 0.48f, 0.90f);
+		AddData(dataList, "jack1", "ジャック_通常", "Sprites/Actors/jack_normal", 0.35f, 0.48f, 0.90f);
 		AddData(dataList, "jack2", "ジャック_通常", "Sprites/Actors/jack_normal", 0.35f, 0.48f, 0.90f);
 		AddData(dataList, "jack3", "ジャック_喜び", "Sprites/Actors/jack_happy", 0.35f, 0.48f, 0.90f);
 		AddData(dataList, "jack4", "ジャック_怒り", "Sprites/Actors/jack_anger_bashful", 0.35f, 0.48f, 0.90f);
