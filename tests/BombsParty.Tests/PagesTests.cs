@@ -170,6 +170,60 @@ public class PagesTests : GameTest
         Assert.Equal(coins, MgrPersonalItem.coinNum);
     }
 
+    // 格納庫: 通信できないうちに開くと警告だけが出る。通信が戻ってから開き直すとコンテナが並ぶ
+    [Fact]
+    public void TreasureBoxPageListsContainersOnceTheNetworkIsBack()
+    {
+        Begin();
+        foreach (string stageId in new[] { "stage1-1", "stage1-2", "stage1-3" }) {
+            StageInfoFunc.ClearStageBattle(StageInfoFunc.GetStageFileInfo(stageId), 1, new BattleScore(), ScoreRank.A);
+            TempDataFunc.DeleteData(TempDataFunc.LoadData<TempBattleResult>());
+        }
+        string serverUrl = ApiRequestBase.API_SERVER_URL;
+        ApiRequestBase.API_SERVER_URL = "http://127.0.0.1:1/";
+        GameTest.Run(TimeFunc.SyncTime(true));
+        Assert.False(TimeFunc.IsEnable);
+        var page = OpenMainPage<TreasureBoxPage>(PageSelecter.PageIndex.GACHA);
+        Assert.Contains("ネットワークへの接続が必要です", UnityHost.Dump());
+        Assert.Empty(page.panelList);
+
+        ApiRequestBase.API_SERVER_URL = serverUrl;
+        GameTest.Run(TimeFunc.SyncTime(true));
+        Assert.True(TimeFunc.IsEnable);
+        var selecter = PageSelecter.GetInstance();
+        foreach (var index in new[] { PageSelecter.PageIndex.STAGE_SELECT, PageSelecter.PageIndex.GACHA }) {
+            selecter.GetMenuTransform(index).GetComponent<Button>().onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => selecter.IsSelected(index)));
+            UnityHost.Run(0.5f);
+        }
+        Assert.DoesNotContain("ネットワークへの接続が必要です", UnityHost.Dump());
+        Assert.Equal("ステキなコンテナ", Text(page.panelList[0], "_nameText"));
+    }
+
+    // ダイアログ: 開いたまま文を変えると配置し直すが、ボタンと報酬は増えない
+    [Fact]
+    public void DialogTextChangeKeepsItsButtonsAndRewards()
+    {
+        Begin();
+        ClearFirstStage();
+        OpenMainPage<StageSelect>(PageSelecter.PageIndex.STAGE_SELECT);
+        DialogWindow yesNo = DialogFunc.AddDialogYesNo("確認", "よろしいですか？", null);
+        DialogWindow reward = DialogFunc.AddRewardDialog("初回クリア特典", string.Empty, new System.Collections.Generic.List<RewardResult> {
+            new RewardResult(new RewardData(RewardType.PERSONAL_ITEM, 1, 100)),
+            new RewardResult(new RewardData(RewardType.PERSONAL_ITEM, 2, 10)),
+        });
+        UnityHost.Run(0.5f);
+        for (int i = 0; i < 2; i++) {
+            yesNo.text = "本当によろしいですか？";
+            reward.text = "おめでとうございます";
+            UnityHost.Run(0.5f);
+        }
+        Assert.Contains("本当によろしいですか？", UnityHost.Dump());
+        Assert.Equal(2, yesNo.GetComponentsInChildren<DialogButton>().Length);
+        Assert.Equal(2, reward.GetComponentsInChildren<DialogReward>().Length);
+        Assert.Single(reward.GetComponentsInChildren<DialogButton>());
+    }
+
     // (8) 編成: デッキ外のリフレクターをドラッグでデッキに入れ、別のリフレクターをアップグレードする。再起動しても残る
     [Fact]
     public void DeckChangeAndUpgradeAreKept()
@@ -269,6 +323,22 @@ public class PagesTests : GameTest
         OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
         Assert.Equal("----", Text(UnityEngine.Object.FindObjectOfType<ShopItemPanel>(), "_priceText"));
         Assert.Equal(100, MgrPersonalItem.stoneNum);
+    }
+
+    // 期間限定: その日のデータが届く前に開いたショップにも、届いた後に開き直せば期間限定の棚が並ぶ
+    [Fact]
+    public void LimitedShelfAppearsOnceTheDaysDataArrives()
+    {
+        Begin();
+        ClearFirstStage();
+        GameTest.Run(new ApiRegNewUser().Execute());
+        OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
+        Assert.DoesNotContain("_titleText \"期間限定\"", UnityHost.Dump());
+
+        GameTest.Run(MgrDailyData.Sync(TimeFunc.CurrentDateIndex));
+        OpenMainPage<ShopItemListPage>(PageSelecter.PageIndex.SHOP);
+        Assert.Contains("_titleText \"期間限定\"", UnityHost.Dump());
+        Assert.Equal("50", Text(UnityEngine.Object.FindObjectOfType<ShopItemPanel>(), "_priceText"));
     }
 
     // 足りない時: 買い物もアップグレードも断られ、ダイアログが出て、何も減らない
