@@ -126,7 +126,7 @@ public class ScrollObjectHandler
 		}
 
 		//近似式で十分だろう
-		// localRotationが７９０度とかだとバグる可能性
+		// 回転は localEulerAngles.z (度) から
 		float angle = t.localEulerAngles.z * Mathf.Deg2Rad;
 		float aw2 = Mathf.Abs(Mathf.Sin(angle)) * t.sizeDelta.x * t.localScale.x;
 		float ah2 = Mathf.Abs(Mathf.Cos(angle)) * t.sizeDelta.y * t.localScale.y;
