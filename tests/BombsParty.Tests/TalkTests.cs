@@ -26,6 +26,14 @@ public class TalkTests : GameTest
         owner.transform.Find(button).GetComponent<Button>().onClick.Invoke();
     }
 
+    // 会話ファイルの代わりに行を渡して会話ウィンドウを開く (TalkFunc.CheckStartTalk と同じ作り方)
+    static TalkWindow OpenTalk(string name, List<string> lines)
+    {
+        var window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Talk/TalkWindow")).GetComponent<TalkWindow>();
+        window.InitTalkData(name, 1, lines, true, null);
+        return window;
+    }
+
     // 会話: クリア後の会話をタップで最後まで読む (通信のキャラクター、叫び、選択肢、ポップアップ、退場を通る)
     [Fact]
     public void ClearedTalkPlaysToItsEndByTaps()
@@ -93,8 +101,7 @@ public class TalkTests : GameTest
     {
         Begin();
         var lines = new List<string> { "［登場：アンネ：左］", "［アンネ：おどる：喜び］", "こんにちは", "", "［ふしぎ：右］", "さようなら" };
-        var window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Talk/TalkWindow")).GetComponent<TalkWindow>();
-        window.InitTalkData("unknown", 1, lines, true, null);
+        var window = OpenTalk("unknown", lines);
         UnityHost.Run(1f);
         Assert.Contains("_text \"こんにちは\"", UnityHost.Dump());
         Assert.Equal("operator_happy", GameObject.Find("Actor0").transform.Find("_image").GetComponent<Image>().sprite.name);
@@ -114,8 +121,7 @@ public class TalkTests : GameTest
     {
         Begin();
         var lines = new List<string> { "［登場：アンネ：右］", "［アンネ］", "こんにちは", "", "［登場：サラ：左］", "よろしくね", "" };
-        var window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Talk/TalkWindow")).GetComponent<TalkWindow>();
-        window.InitTalkData("enter", 1, lines, true, null);
+        var window = OpenTalk("enter", lines);
         UnityHost.Run(1f);
         Tap(window);
         UnityHost.Run(1f);
@@ -128,8 +134,7 @@ public class TalkTests : GameTest
     {
         Begin();
         var lines = new List<string> { "［登場：アンネ：右］", "［アンネ］", "どうしますか？", "［選択肢］", "［選択：行く］", "行きましょう！", "［選択：待つ］", "待ちましょう。", "［／選択肢］" };
-        var window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Talk/TalkWindow")).GetComponent<TalkWindow>();
-        window.InitTalkData("select", 1, lines, true, null);
+        var window = OpenTalk("select", lines);
         UnityHost.Run(1f);
         Tap(window);
         UnityHost.Run(1f);
