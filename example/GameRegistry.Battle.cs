@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using TouchScript.Gestures;
@@ -14,7 +13,7 @@ public static partial class GameRegistry
         // BattlePrefab / BattlePrefabCache
         UnityHost.RegisterPrefab(BattlePrefab.BALL.path, () => UnityHost.Create<Ball>("Ball").gameObject);
         UnityHost.RegisterPrefab(BattlePrefab.ALICE_BOMB.path, BuildAliceBomb);
-        UnityHost.RegisterPrefab(BattlePrefab.SPARK.path, () => BattleParticle("Spark", true));
+        UnityHost.RegisterPrefab(BattlePrefab.SPARK.path, () => CreateParticle("Spark", true));
         UnityHost.RegisterPrefab(BattlePrefab.ADD_ENERGY_EFFECT.path, () => new GameObject("AddEnergyEffect"));
         UnityHost.RegisterPrefab(BattlePrefab.ADD_RANGE_EFFECT.path, () => new GameObject("AddRangeEffect"));
         UnityHost.RegisterPrefab(BattlePrefab.CARD_GATE.path, () => {
@@ -27,7 +26,7 @@ public static partial class GameRegistry
         });
         UnityHost.RegisterPrefab(BattlePrefab.CARD_BLOCK.path, () => {
             var block = UnityHost.Create<CardBlock>("CardBlock");
-            BattleSetField(block, "_boxTextures", new Texture2D[4]);   // レア度 N, R, SR, WR の箱
+            SetField(block, "_boxTextures", new Texture2D[4]);   // レア度 N, R, SR, WR の箱
             return block.gameObject;
         });
         UnityHost.RegisterPrefab(BattlePrefab.ITEM_GATE.path, () => UnityHost.Create<BattleItem>("ItemGate").gameObject);
@@ -57,17 +56,16 @@ public static partial class GameRegistry
         foreach (string path in new[] { "Animation/EnemyEmission", "Animation/Enemy/BossLanding", "Animation/Enemy/EnemyJump",
                                         "Particle/ChangeSmoke", "Animation/MissionClear", "Animation/MissionClearFire" }) {
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            UnityHost.RegisterPrefab(path, () => BattleParticle(name, true));
+            UnityHost.RegisterPrefab(path, () => CreateParticle(name, true));
         }
         foreach (string path in new[] { "Animation/Warning/Warning", "Particle/MiniHanabi" }) {
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            UnityHost.RegisterPrefab(path, () => BattleParticle(name, false));
+            UnityHost.RegisterPrefab(path, () => CreateParticle(name, false));
         }
         // 呼び出し側が消す演出 (FieldEffectFunc, FieldGridEffect)
         foreach (string name in new[] { "ReflectorEmission", "FirePillar", "GimmickBreak", "GimmickHit", "WaterVapor", "Paralyze",
                                         "Explode2", "Explode3", "Explode4", "ExplodeClearBonus", "ThunderFloor" }) {
-            string objName = name;
-            UnityHost.RegisterPrefab("Animation/" + name, () => new GameObject(objName));
+            UnityHost.RegisterPrefab("Animation/" + name, () => new GameObject(name));
         }
 
         // ギミックのモデル (BattleModelCache: MGimmick.modelFormat と耐久値から)
@@ -75,8 +73,7 @@ public static partial class GameRegistry
                                         "Obstacle3_1", "CoreBlock", "Mine1", "Mine2", "Mine3", "Warp3D", "Detonator", "FloatMine",
                                         "TresureBox", "IceBlock1", "IceBlock2", "Pipe_I", "Pipe_L", "ForbiddenFloor", "BarrierMachine",
                                         "Mirror", "ClearBomb", "Missile" }) {
-            string objName = name;
-            UnityHost.RegisterPrefab("Model/Gimmicks/" + name, () => new GameObject(objName));
+            UnityHost.RegisterPrefab("Model/Gimmicks/" + name, () => new GameObject(name));
         }
         UnityHost.RegisterPrefab("Model/Gimmicks/MoveFloor", () => UnityHost.Create<BlockAnimation.MoveFloor>("MoveFloor").gameObject);
         UnityHost.RegisterPrefab("Model/Gimmicks/SpringFloor", () => UnityHost.Create<BlockAnimation.JumpFloor>("SpringFloor").gameObject);
@@ -109,7 +106,7 @@ public static partial class GameRegistry
 
         // Field を指す参照 (ホストが作った別の Field の代わりにこの Field)
         var trigger = field.ballTrriger;
-        BattleFixField(trigger, field);
+        ReplaceField(trigger, field);
         trigger.name = "BallTrigger";
         trigger.gameObject.AddComponent<TransformGesture>();
         trigger.gameObject.AddComponent<TapGesture>();
@@ -117,17 +114,17 @@ public static partial class GameRegistry
         trigger.gameObject.AddComponent<ReleaseGesture>();
 
         var itemButton = field.itemButton;
-        BattleFixField(itemButton, field);
+        ReplaceField(itemButton, field);
         itemButton.name = "ItemButton";
-        CommonButton(itemButton.gameObject, itemButton.OnClicked);
+        AddButton(itemButton.gameObject, itemButton.OnClicked);
 
         var energyButton = field.energyButton;
-        BattleFixField(energyButton, field);
+        ReplaceField(energyButton, field);
         energyButton.name = "EnergyButton";
-        CommonButton(energyButton.gameObject, energyButton.OnClicked);
+        AddButton(energyButton.gameObject, energyButton.OnClicked);
 
         var backButton = UnityHost.Create<BattleBackButton>("BackButton", canvas);
-        BattleFixField(backButton, field);
+        ReplaceField(backButton, field);
 
         // 勝利条件のアイコン (VictoryConditions の数)
         field.transform.GetComponentInChildren<VictoryCondNum>(true).condSprites = new Sprite[System.Enum.GetValues(typeof(VictoryConditions)).Length];
@@ -160,7 +157,7 @@ public static partial class GameRegistry
     }
 
     // パーティクルの演出 (autoDestroy なら再生が終わると消える)
-    static GameObject BattleParticle(string name, bool autoDestroy)
+    static GameObject CreateParticle(string name, bool autoDestroy)
     {
         var effect = new GameObject(name);
         effect.AddComponent<ParticleSystem>();
@@ -171,18 +168,12 @@ public static partial class GameRegistry
     }
 
     // ホストが field の参照先として作った子を消し、シーンの Field を入れる
-    static void BattleFixField(Component owner, Field field)
+    static void ReplaceField(Component owner, Field field)
     {
         var made = owner.transform.Find("_field");
         if (made != null) {
             Object.DestroyImmediate(made.gameObject);
         }
-        BattleSetField(owner, "_field", field);
-    }
-
-    // シーンやプレハブのファイルが持つ値を、コンポーネントの [SerializeField] に入れる
-    static void BattleSetField(Component owner, string field, object value)
-    {
-        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+        SetField(owner, "_field", field);
     }
 }

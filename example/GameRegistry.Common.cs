@@ -19,9 +19,9 @@ public static partial class GameRegistry
             window.transform.Find("_text").gameObject.AddComponent<ContentSizeFitter>();
             window.transform.Find("_closeButton").GetComponent<Button>().onClick.AddListener(window.OnClickCloseButton);
             var button = window.GetComponentInChildren<DialogButton>(true);
-            CommonButton(button.gameObject, button.OnButtonClick);
+            AddButton(button.gameObject, button.OnButtonClick);
             var stone = window.GetComponentInChildren<DialogButtonStone>(true);
-            CommonButton(stone.gameObject, stone.OnButtonClick);
+            AddButton(stone.gameObject, stone.OnButtonClick);
             return window.gameObject;
         });
 
@@ -37,14 +37,14 @@ public static partial class GameRegistry
 
         UnityHost.RegisterPrefab("Prefabs/Parts/SoundSettingWindow", () => {
             var window = UnityHost.Create<SoundSettingWindow>("SoundSettingWindow");
-            CommonButton(new GameObject("ButtonDecide"), window.OnClickDecide).transform.SetParent(window.transform, false);
-            CommonButton(new GameObject("ButtonCancel"), window.OnClickCancel).transform.SetParent(window.transform, false);
+            AddButton(new GameObject("ButtonDecide"), window.OnClickDecide).transform.SetParent(window.transform, false);
+            AddButton(new GameObject("ButtonCancel"), window.OnClickCancel).transform.SetParent(window.transform, false);
             return window.gameObject;
         });
     }
 
     // Unity のボタンのように、押されたら onClick の処理を呼ぶ
-    static Button CommonButton(GameObject obj, UnityAction onClick)
+    static Button AddButton(GameObject obj, UnityAction onClick)
     {
         var button = obj.AddComponent<Button>();
         button.onClick.AddListener(onClick);

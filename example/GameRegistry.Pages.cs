@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using BombsParty.Page.BattleResult;
@@ -19,16 +18,16 @@ public static partial class GameRegistry
 
         // リフレクター
         UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorFrame", () => UnityHost.Create<ReflectorFrame>("ReflectorFrame").gameObject);
-        UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorParams", () => PagesWindow(PagesParamWindow<ReflectorParams>("ReflectorParams"), false));
-        UnityHost.RegisterPrefab("Prefabs/Parts/UpgradeConfirm", () => PagesWindow(PagesParamWindow<UpgradeConfirm>("UpgradeConfirm"), true));
+        UnityHost.RegisterPrefab("Prefabs/Parts/ReflectorParams", () => AddWindowButtons(CreateParamWindow<ReflectorParams>("ReflectorParams"), false));
+        UnityHost.RegisterPrefab("Prefabs/Parts/UpgradeConfirm", () => AddWindowButtons(CreateParamWindow<UpgradeConfirm>("UpgradeConfirm"), true));
         UnityHost.RegisterPrefab("Prefabs/Parts/DeckChangeWindow", BuildDeckChangeWindow);
         UnityHost.RegisterPrefab("Prefabs/Parts/DeckInfoWindow", () => {
             var window = UnityHost.Create<DeckInfoWindow>("DeckInfoWindow");
-            PagesSetField(window, "_widthSpan", 170);
-            PagesSetField(window, "_heightSpan", 200);
+            SetField(window, "_widthSpan", 170);
+            SetField(window, "_heightSpan", 200);
             var slot = window.transform.Find("_base").GetComponent<DeckReflectorRegular>();
-            CommonButton(slot.gameObject, slot.OnSelect);
-            return PagesWindow(window, true);
+            AddButton(slot.gameObject, slot.OnSelect);
+            return AddWindowButtons(window, true);
         });
 
         // コンテナ
@@ -38,7 +37,7 @@ public static partial class GameRegistry
                 window.transform.Find("_fixNumTexts" + i).SetParent(window.transform.Find("_fixFrame"), false);
             }
             window.transform.Find("_warningText").SetParent(window.transform.Find("_warningFrame"), false);
-            return PagesWindow(window, false);
+            return AddWindowButtons(window, false);
         });
         UnityHost.RegisterPrefab("Prefabs/Gacha/GachaOpenWindow", () => {
             var window = UnityHost.Create<GachaOpenWindow>("GachaOpenWindow");
@@ -54,30 +53,30 @@ public static partial class GameRegistry
         UnityHost.defaultArrayLength = 2;
         var page = UnityHost.Create<BattleResultPage>("BattleResultPage", canvas.transform);
         UnityHost.defaultArrayLength = 3;
-        PagesSetField(page, "_rankImageSprites", PagesSprites("Sprites/BattleResult/Rank", 4));
+        SetField(page, "_rankImageSprites", LoadSpritesFromOne("Sprites/BattleResult/Rank", 4));
         page.transform.Find("_buttonNext").GetComponent<Button>().onClick.AddListener(page.OnNext);
         page.transform.Find("_buttonRetry").GetComponent<Button>().onClick.AddListener(page.OnRetry);
-        CommonButton(new GameObject("ButtonScoreDetails"), page.OnScoreDetails).transform.SetParent(page.transform, false);
-        CommonButton(new GameObject("ButtonDeckDetails"), page.OnDeckDetails).transform.SetParent(page.transform, false);
-        CommonButton(new GameObject("ButtonTwitter"), page.OnClickTwitter).transform.SetParent(page.transform, false);
-        CommonButton(new GameObject("ButtonFacebook"), page.OnClickFacebook).transform.SetParent(page.transform, false);
+        AddButton(new GameObject("ButtonScoreDetails"), page.OnScoreDetails).transform.SetParent(page.transform, false);
+        AddButton(new GameObject("ButtonDeckDetails"), page.OnDeckDetails).transform.SetParent(page.transform, false);
+        AddButton(new GameObject("ButtonTwitter"), page.OnClickTwitter).transform.SetParent(page.transform, false);
+        AddButton(new GameObject("ButtonFacebook"), page.OnClickFacebook).transform.SetParent(page.transform, false);
         var reward = page.transform.Find("_rewardInfo").GetComponent<RewardInfoFrame>();
         reward.transform.Find("_button").GetComponent<Button>().onClick.AddListener(reward.OnUnlock);
         reward.transform.Find("_buttonText").SetParent(reward.transform.Find("_button"), false);
-        PagesRanking(page.transform.Find("_ranking"));
+        BuildRanking(page.transform.Find("_ranking"));
     }
 
     // 投稿用の画像 (リザルトの写し)
     static GameObject BuildBattleResultImage()
     {
         var image = UnityHost.Create<BattleResultImage>("BattleResultImage");
-        PagesSetField(image, "_renderTexture", new RenderTexture());
-        PagesRanking(image.transform.Find("_ranking"));
+        SetField(image, "_renderTexture", new RenderTexture());
+        BuildRanking(image.transform.Find("_ranking"));
         return image.gameObject;
     }
 
     // ランキングの表示は読み込みが終わるまで隠れている
-    static void PagesRanking(Transform ranking)
+    static void BuildRanking(Transform ranking)
     {
         var view = ranking.Find("_rankingView");
         foreach (var name in new[] { "_ranking1", "_ranking2", "_ranking3", "_rankingMine" }) {
@@ -90,12 +89,12 @@ public static partial class GameRegistry
     static GameObject BuildDeckOrganizePage()
     {
         var page = UnityHost.Create<DeckOrganizePage>("DeckOrganizePage");
-        PagesSetField(page, "_widthSpan", 170);
-        PagesSetField(page, "_heightSpan", 200);
+        SetField(page, "_widthSpan", 170);
+        SetField(page, "_heightSpan", 200);
         var panel = page.transform.Find("_panelBase").GetComponent<DeckReflectorPanel>();
-        PagesReplace(panel, "_page", page);
-        CommonButton(panel.gameObject, panel.OnSelect);
-        CommonButton(new GameObject("ButtonDeckInfo"), page.OnClickDeckInfo).transform.SetParent(page.transform, false);
+        ReplaceChildWith(panel, "_page", page);
+        AddButton(panel.gameObject, panel.OnSelect);
+        AddButton(new GameObject("ButtonDeckInfo"), page.OnClickDeckInfo).transform.SetParent(page.transform, false);
         return page.gameObject;
     }
 
@@ -103,11 +102,11 @@ public static partial class GameRegistry
     static GameObject BuildTreasureBoxPage()
     {
         var page = UnityHost.Create<TreasureBoxPage>("TreasureBoxPage");
-        PagesSetField(page, "_heightSpan", 200);
+        SetField(page, "_heightSpan", 200);
         var panel = page.transform.Find("_panelBase").GetComponent<TreasureBoxPanel>();
-        CommonButton(panel.gameObject, panel.OnSelect);
+        AddButton(panel.gameObject, panel.OnSelect);
         var extra = page.transform.Find("_panelFailedBox").GetComponent<TreasureBoxPanelExtra>();
-        CommonButton(extra.gameObject, extra.OnSelect);
+        AddButton(extra.gameObject, extra.OnSelect);
         extra.gameObject.SetActive(false);
         page.transform.Find("_warningText").SetParent(page.transform.Find("_warningPanel"), false);
         return page.gameObject;
@@ -117,23 +116,23 @@ public static partial class GameRegistry
     static GameObject BuildItemShopPage()
     {
         var page = UnityHost.Create<ShopItemListPage>("ItemShopPage");
-        PagesSetField(page, "_heightSpan", 40);
+        SetField(page, "_heightSpan", 40);
         var content = UnityHost.Create<RectTransform>("Content", page.transform);
         foreach (var name in new[] { "_frameLimited", "_frameBase" }) {
             var frame = page.transform.Find(name).GetComponent<ShopItemFrame>();
             frame.transform.SetParent(content, false);
             ((RectTransform)frame.transform).sizeDelta = new Vector2(700, 300);
-            PagesSetField(frame, "_baseY", 80);
-            PagesSetField(frame, "_heightSpan", 220);
-            PagesSetField(frame, "_widthSpan", 220);
-            PagesSetField(frame, "_colsPerLine", 3);
+            SetField(frame, "_baseY", 80);
+            SetField(frame, "_heightSpan", 220);
+            SetField(frame, "_widthSpan", 220);
+            SetField(frame, "_colsPerLine", 3);
             var panel = frame.transform.Find("_panelBase").GetComponent<ShopItemPanel>();
-            CommonButton(panel.gameObject, panel.OnTapped);
+            AddButton(panel.gameObject, panel.OnTapped);
         }
         var links = page.transform.Find("_infoLinks");
         links.SetParent(content, false);
-        CommonButton(new GameObject("ButtonTokushoho"), page.OnClickLinkToTokushoho).transform.SetParent(links, false);
-        CommonButton(new GameObject("ButtonShikin"), page.OnClickLinkToShikin).transform.SetParent(links, false);
+        AddButton(new GameObject("ButtonTokushoho"), page.OnClickLinkToTokushoho).transform.SetParent(links, false);
+        AddButton(new GameObject("ButtonShikin"), page.OnClickLinkToShikin).transform.SetParent(links, false);
         return page.gameObject;
     }
 
@@ -148,18 +147,18 @@ public static partial class GameRegistry
             rt.anchoredPosition = i == 0 ? new Vector2(0, 300) : new Vector2(-330 + 132 * i, -100);
             window.panels[i].name = "DeckPanel" + i;
         }
-        return PagesWindow(window, false);
+        return AddWindowButtons(window, false);
     }
 
     // メイン画面の格納庫メニュー: 次に開錠が終わるコンテナの残り時間
-    static void PagesMenuTreasureBoxInfo(PageSelecter selecter)
+    static void BuildMenuTreasureBoxInfo(PageSelecter selecter)
     {
         var info = UnityHost.Create<MenuTreasureBoxInfo>("MenuTreasureBoxInfo", selecter.GetMenuTransform(PageSelecter.PageIndex.GACHA));
         info.transform.Find("_timeText").SetParent(info.transform.Find("_timePanel"), false);
     }
 
     // リフレクターの詳細 (反射回数などの欄は値が二つまで)
-    static T PagesParamWindow<T>(string name) where T : DialogWindowBase
+    static T CreateParamWindow<T>(string name) where T : DialogWindowBase
     {
         UnityHost.defaultArrayLength = 2;
         var window = UnityHost.Create<T>(name);
@@ -168,24 +167,24 @@ public static partial class GameRegistry
     }
 
     // ウィンドウのボタン (DialogButton などは押されると OnButtonClick)。閉じるボタンのあるものは OnClickCloseButton
-    static GameObject PagesWindow(DialogWindowBase window, bool withClose)
+    static GameObject AddWindowButtons(DialogWindowBase window, bool withClose)
     {
         foreach (var button in window.GetComponentsInChildren<DialogButton>(true)) {
-            CommonButton(button.gameObject, button.OnButtonClick);
+            AddButton(button.gameObject, button.OnButtonClick);
         }
         foreach (var button in window.GetComponentsInChildren<DialogButtonStone>(true)) {
-            CommonButton(button.gameObject, button.OnButtonClick);
+            AddButton(button.gameObject, button.OnButtonClick);
         }
         foreach (var button in window.GetComponentsInChildren<DialogButtonTimeShorten>(true)) {
-            CommonButton(button.gameObject, button.OnButtonClick);
+            AddButton(button.gameObject, button.OnButtonClick);
         }
         if (withClose) {
-            CommonButton(new GameObject("ButtonClose"), window.OnClickCloseButton).transform.SetParent(window.transform, false);
+            AddButton(new GameObject("ButtonClose"), window.OnClickCloseButton).transform.SetParent(window.transform, false);
         }
         return window.gameObject;
     }
 
-    static Sprite[] PagesSprites(string path, int num)
+    static Sprite[] LoadSpritesFromOne(string path, int num)
     {
         var sprites = new Sprite[num];
         for (int i = 0; i < num; i++) {
@@ -195,16 +194,10 @@ public static partial class GameRegistry
     }
 
     // ホストが作った field の子の代わりに、プレハブの中の別のオブジェクトを参照させる
-    static void PagesReplace(Component owner, string field, Component value)
+    static void ReplaceChildWith(Component owner, string field, Component value)
     {
         var old = owner.transform.Find(field);
         if (old != null) Object.DestroyImmediate(old.gameObject);
-        PagesSetField(owner, field, value);
-    }
-
-    // シーンやプレハブのファイルが持つ値を、コンポーネントの [SerializeField] に入れる
-    static void PagesSetField(Component owner, string field, object value)
-    {
-        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+        SetField(owner, field, value);
     }
 }

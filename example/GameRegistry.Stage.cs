@@ -12,7 +12,7 @@ public static partial class GameRegistry
         UnityHost.RegisterScene(SceneLoader.TOP_PAGE, () => {
             var canvas = UnityHost.Create<Canvas>("Canvas");
             var top = UnityHost.Create<TopPage>("TopPage", canvas.transform);
-            CommonButton(new GameObject("TouchScreen"), top.OnStart).transform.SetParent(canvas.transform, false);
+            AddButton(new GameObject("TouchScreen"), top.OnStart).transform.SetParent(canvas.transform, false);
         });
 
         // メイン画面: 下のメニュー四つでページを切り替える
@@ -31,10 +31,10 @@ public static partial class GameRegistry
                 var menu = selecter.GetMenuTransform((PageSelecter.PageIndex)(i + 1));
                 menu.name = names[i];
                 menu.gameObject.AddComponent<Image>();
-                CommonButton(menu.gameObject, actions[i]);
+                AddButton(menu.gameObject, actions[i]);
                 UnityHost.Create<Text>("Text", menu).text = names[i];
             }
-            PagesMenuTreasureBoxInfo(selecter);
+            BuildMenuTreasureBoxInfo(selecter);
         });
 
         // ページ (PageSelecter.GetPagePrefabName)
@@ -58,10 +58,10 @@ public static partial class GameRegistry
         page.transform.Find("_roadImage").gameObject.SetActive(false);
 
         // ステージパネルの元 (StageSelect が複製して並べる)
-        var panel = StageReplace<StagePanel>(page, "_stagePanelBase");
+        var panel = ReplaceChild<StagePanel>(page, "_stagePanelBase");
         Object.DestroyImmediate(panel.transform.Find("_stageSelect").gameObject);
-        StageSetField(panel, "_stageSelect", page);
-        StageSetField(panel, "_panelSprites", StageSprites("Sprites/StageSelect/StagePanel", 10));
+        SetField(panel, "_stageSelect", page);
+        SetField(panel, "_panelSprites", LoadSprites("Sprites/StageSelect/StagePanel", 10));
         for (int i = 0; i < 3; i++) {
             panel.transform.Find("_rankImages" + i).SetParent(panel.transform.Find("_rankPanel"), false);
         }
@@ -70,13 +70,13 @@ public static partial class GameRegistry
         // ステージ確認ウィンドウ: ステージ、アイテム、バッテリー
         var confirm = page.confirmWindow;
         confirm.tag = TagName.StageConfirmWindow.ToString();
-        StageSetField(confirm, "_victoryCondSprites", StageSprites("Sprites/StageSelect/VictoryCond", 5));
+        SetField(confirm, "_victoryCondSprites", LoadSprites("Sprites/StageSelect/VictoryCond", 5));
         confirm.buttonStart.onClick.AddListener(confirm.OnStart);
         confirm.buttonClose.onClick.AddListener(confirm.OnClose);
         confirm.transform.Find("_buttonScenario").GetComponent<Button>().onClick.AddListener(confirm.OnScenario);
         confirm.transform.Find("_buttonVictoryCond").GetComponent<Button>().onClick.AddListener(confirm.OnClickVictoryCond);
-        CommonButton(new GameObject("ButtonRanking"), confirm.OnClickRanking).transform.SetParent(confirm.transform, false);
-        CommonButton(new GameObject("ButtonDeckInfo"), confirm.OnClickDeckInfo).transform.SetParent(confirm.transform, false);
+        AddButton(new GameObject("ButtonRanking"), confirm.OnClickRanking).transform.SetParent(confirm.transform, false);
+        AddButton(new GameObject("ButtonDeckInfo"), confirm.OnClickDeckInfo).transform.SetParent(confirm.transform, false);
         int arrayLength = UnityHost.defaultArrayLength;
         UnityHost.defaultArrayLength = BombsParty.SaveData.PUserData.MAX_LIFE;
         UnityHost.Create<StageBattery>("StageBattery", confirm.transform);
@@ -110,7 +110,7 @@ public static partial class GameRegistry
     }
 
     // スプライトの並び (絵は空の代役)
-    static Sprite[] StageSprites(string path, int num)
+    static Sprite[] LoadSprites(string path, int num)
     {
         var sprites = new Sprite[num];
         for (int i = 0; i < num; i++) {
@@ -120,18 +120,18 @@ public static partial class GameRegistry
     }
 
     // ホストが作った field の子を、コンポーネント T の付いた同じ名前の子に差し替える
-    static T StageReplace<T>(Component owner, string field) where T : Component
+    static T ReplaceChild<T>(Component owner, string field) where T : Component
     {
         var old = owner.transform.Find(field);
         var made = UnityHost.Create<T>(field, owner.transform);
         var info = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-        StageSetField(owner, field, info.FieldType == typeof(GameObject) ? (object)made.gameObject : made);
+        SetField(owner, field, info.FieldType == typeof(GameObject) ? (object)made.gameObject : made);
         if (old != null) Object.DestroyImmediate(old.gameObject);
         return made;
     }
 
     // シーンやプレハブのファイルが持つ参照を、コンポーネントの [SerializeField] に入れる
-    static void StageSetField(Component owner, string field, object value)
+    static void SetField(Component owner, string field, object value)
     {
         owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
     }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,27 +10,26 @@ public static partial class GameRegistry
         UnityHost.RegisterPrefab(TalkFunc.PREFAB_PROROGUE_WINDOW, BuildPrologueWindow);
 
         // 会話中の操作ガイド (TalkMotionGuide): 指の動きの絵だけ
-        foreach (string motion in new[] { "SwipeDown", "SwipeUp", "SingleTap", "SingleTapForCanvas" }) {
-            string name = motion;
+        foreach (string name in new[] { "SwipeDown", "SwipeUp", "SingleTap", "SingleTapForCanvas" }) {
             UnityHost.RegisterPrefab("Prefabs/Tutorial/" + name, () => UnityHost.Create<Image>(name).gameObject);
         }
 
         UnityHost.RegisterPrefab("Prefabs/Parts/ConfigureWindow", () => {
             var window = UnityHost.Create<ConfigureWindow>("ConfigureWindow");
             window.transform.Find("_toggleEnergy").GetComponent<Toggle>().onValueChanged.AddListener(isOn => window.OnToggleEnergy());
-            TalkButton(window, "ButtonChangeName", window.OnClickChangeName);
-            TalkButton(window, "ButtonTos", window.OnClickTos);
-            TalkButton(window, "ButtonPrivacyPolicy", window.OnClickPrivacyPolicy);
-            TalkButton(window, "ButtonCredit", window.OnClickCredit);
-            TalkButton(window, "ButtonClose", window.OnClickCloseButton);
+            AddChildButton(window, "ButtonChangeName", window.OnClickChangeName);
+            AddChildButton(window, "ButtonTos", window.OnClickTos);
+            AddChildButton(window, "ButtonPrivacyPolicy", window.OnClickPrivacyPolicy);
+            AddChildButton(window, "ButtonCredit", window.OnClickCredit);
+            AddChildButton(window, "ButtonClose", window.OnClickCloseButton);
             return window.gameObject;
         });
 
         UnityHost.RegisterPrefab("Prefabs/Parts/HelpWindow", () => {
             var window = UnityHost.Create<HelpWindow>("HelpWindow");
-            TalkButton(window, "ButtonLeft", window.OnButtonLeft);
-            TalkButton(window, "ButtonRight", window.OnButtonRight);
-            TalkButton(window, "ButtonClose", window.OnClickCloseButton);
+            AddChildButton(window, "ButtonLeft", window.OnButtonLeft);
+            AddChildButton(window, "ButtonRight", window.OnButtonRight);
+            AddChildButton(window, "ButtonClose", window.OnClickCloseButton);
             return window.gameObject;
         });
     }
@@ -55,31 +53,31 @@ public static partial class GameRegistry
             actors[i] = UnityHost.Create<ActorModel>("Actor" + i, actorParent);
         }
         actors[3] = UnityHost.Create<ActorModelCall>("ActorCall", actorParent);
-        TalkSetField(window, "_actors", actors);
+        SetField(window, "_actors", actors);
 
-        TalkSetField(window, "_msgWindowLeft", UnityHost.Create<MsgWindow>("MsgWindowLeft", window.transform));
-        TalkSetField(window, "_msgWindowRight", UnityHost.Create<MsgWindow>("MsgWindowRight", window.transform));
-        TalkSetField(window, "_msgWindowShout", UnityHost.Create<MsgWindowShout>("MsgWindowShout", window.transform));
+        SetField(window, "_msgWindowLeft", UnityHost.Create<MsgWindow>("MsgWindowLeft", window.transform));
+        SetField(window, "_msgWindowRight", UnityHost.Create<MsgWindow>("MsgWindowRight", window.transform));
+        SetField(window, "_msgWindowShout", UnityHost.Create<MsgWindowShout>("MsgWindowShout", window.transform));
 
         var select = window.transform.Find("_selectMode");
         int num = 0;
         foreach (SelectButton button in select.GetComponentsInChildren<SelectButton>(true)) {
             button.name = "Select" + (++num);
-            CommonButton(button.gameObject, button.OnTapped);
+            AddButton(button.gameObject, button.OnTapped);
         }
 
         var popup = window.transform.Find("_popup");
         popup.name = "Popup";
         UnityHost.Create<Image>("Image", popup);
-        CommonButton(popup.gameObject, popup.GetComponent<TalkPopup>().OnClick);
+        AddButton(popup.gameObject, popup.GetComponent<TalkPopup>().OnClick);
 
         window.transform.Find("_highlight").gameObject.AddComponent<Image>();
 
         var skip = window.transform.Find("_skipButton");
         skip.name = "SkipButton";
         Object.DestroyImmediate(skip.Find("_talkWindow").gameObject);
-        TalkSetField(skip.GetComponent<SkipButton>(), "_talkWindow", window);
-        CommonButton(skip.gameObject, skip.GetComponent<SkipButton>().OnTapped);
+        SetField(skip.GetComponent<SkipButton>(), "_talkWindow", window);
+        AddButton(skip.gameObject, skip.GetComponent<SkipButton>().OnTapped);
 
         // 画面の部品はキャンバスの下 (ゲームの処理待ちではキャンバスごと隠れる)
         foreach (string part in new[] { "_bgImage", "_effectLayer", "Actors", "_highlight",
@@ -98,7 +96,7 @@ public static partial class GameRegistry
         // 画面に散らす黒い汚れ (プレハブの外の絵)
         var garbage = UnityHost.Create<Image>("Garbage");
         Object.DestroyImmediate(window.transform.Find("_effectGarbage").gameObject);
-        TalkSetField(window, "_effectGarbage", garbage.gameObject);
+        SetField(window, "_effectGarbage", garbage.gameObject);
         return window.gameObject;
     }
 
@@ -106,32 +104,20 @@ public static partial class GameRegistry
     static SettingMenu BuildSettingMenu(Transform parent)
     {
         var menu = UnityHost.Create<SettingMenu>("SettingMenu", parent);
-        TalkSetField(menu, "_openHeight", 400f);
-        TalkSetField(menu, "_closeHeight", 80f);
+        SetField(menu, "_openHeight", 400f);
+        SetField(menu, "_closeHeight", 80f);
         var open = menu.transform.Find("_openButton");
         open.name = "ButtonSettingOpen";
         open.GetComponent<Button>().onClick.AddListener(menu.OnClickOpen);
-        TalkButton(menu, "ButtonUserSetting", menu.OnClickUserSetting);
-        TalkButton(menu, "ButtonHelp", menu.OnClickHelp);
-        TalkButton(menu, "ButtonSoundSetting", menu.OnClickSoundSetting);
-        TalkButton(menu, "ButtonExit", menu.OnClickExit);
+        AddChildButton(menu, "ButtonUserSetting", menu.OnClickUserSetting);
+        AddChildButton(menu, "ButtonHelp", menu.OnClickHelp);
+        AddChildButton(menu, "ButtonSoundSetting", menu.OnClickSoundSetting);
+        AddChildButton(menu, "ButtonExit", menu.OnClickExit);
         return menu;
     }
 
-    static void TalkButton(Component owner, string name, UnityEngine.Events.UnityAction onClick)
+    static void AddChildButton(Component owner, string name, UnityEngine.Events.UnityAction onClick)
     {
-        CommonButton(new GameObject(name), onClick).transform.SetParent(owner.transform, false);
-    }
-
-    // プレハブのファイルが持つ参照を、コンポーネントの [SerializeField] に入れる
-    static void TalkSetField(Component owner, string field, object value)
-    {
-        for (var type = owner.GetType(); type != null; type = type.BaseType) {
-            var info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (info != null) {
-                info.SetValue(owner, value);
-                return;
-            }
-        }
+        AddButton(new GameObject(name), onClick).transform.SetParent(owner.transform, false);
     }
 }

@@ -79,7 +79,7 @@ public class PagesTests : GameTest
         }
     }
 
-    // (6) 勝った後のリザルト: ステージ、スコア、ランク、コンテナ、初回クリア報酬、ランキング、スコア詳細、投稿、次へ
+    // 勝った後のリザルト: ステージ、スコア、ランク、コンテナ、初回クリア報酬、ランキング、スコア詳細、投稿、次へ
     [Fact]
     public void BattleResultShowsScoreRankRewardsAndRanking()
     {
@@ -121,7 +121,7 @@ public class PagesTests : GameTest
         Assert.True(UnityHost.RunUntil(() => UnityHost.currentScene == SceneLoader.MAIN_PAGE));
     }
 
-    // (7) 格納庫: 開錠を始め、時間が過ぎたら開封して中身を得る。別の箱はストーンで時短して今すぐ開く。再起動しても残る
+    // 格納庫: 開錠を始め、時間が過ぎたら開封して中身を得る。別の箱はストーンで時短して今すぐ開く。再起動しても残る
     [Fact]
     public void TreasureBoxOpensAfterItsTimeAndShortensWithStones()
     {
@@ -224,7 +224,7 @@ public class PagesTests : GameTest
         Assert.Single(reward.GetComponentsInChildren<DialogButton>());
     }
 
-    // (8) 編成: デッキ外のリフレクターをドラッグでデッキに入れ、別のリフレクターをアップグレードする。再起動しても残る
+    // 編成: デッキ外のリフレクターをドラッグでデッキに入れ、別のリフレクターをアップグレードする。再起動しても残る
     [Fact]
     public void DeckChangeAndUpgradeAreKept()
     {
@@ -265,7 +265,7 @@ public class PagesTests : GameTest
         Assert.Equal(60, MgrPersonalItem.coinNum);
     }
 
-    // (9) ショップ: 棚と商品が並び、ストーンで買った品が増える。再起動しても残る
+    // ショップ: 棚と商品が並び、ストーンで買った品が増える。再起動しても残る
     [Fact]
     public void ShopBuysAnItemWithStones()
     {
