@@ -108,7 +108,7 @@ public class ContainerWindow : DialogWindowBase
 
 		_refNumText.text = string.Format("x{0}", _setting.mBox.rewardNum);
 
-		float posY = -284;
+		float posY = -MARGIN_TOP;
 		posY = FixFrameSetting(posY, _setting.mBox);
 		posY = TimeSetting(posY);
 		posY = WarningTextSetting(posY, _setting.warningText);

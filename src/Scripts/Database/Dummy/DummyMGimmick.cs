@@ -83,7 +83,7 @@ public class DummyMGimmick
         list.Add( gimmick );
 
         gimmick = new MGimmick();
-        gimmick.gimmickId=6;
+        gimmick.gimmickId=GIMMICK_ID_ROSE;
         gimmick.name = "白バラ";
         gimmick.durability=1;
         gimmick.modelFormat = "Obstacle3_{0}";
@@ -194,7 +194,7 @@ public class DummyMGimmick
         gimmick.modelFormat = "BlockMaker";
         gimmick.gimmickType = GimmickType.GIMMICK_MAKER_SHOT;
         gimmick.isRotatable = true;
-        gimmick.targetId = 6;
+        gimmick.targetId = GIMMICK_ID_ROSE;
         gimmick.score = INVALID_BLOCK_SCORE;
         list.Add( gimmick );
 

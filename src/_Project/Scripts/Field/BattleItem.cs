@@ -213,7 +213,7 @@ public class BattleItem : ExPointerHandler, IDragHandler, IBeginDragHandler, IEn
             return;
         }
         RecalcEnablePoints();
-        var dragPos = (Vector2)eventData.position + CardBlock.DRAG_ICON_DIFF;
+        var dragPos = eventData.position + CardBlock.DRAG_ICON_DIFF;
         _dragPosition = _field.setting.GetWorldPosition(dragPos);
         var iconPrefab = BattlePrefabCache.Get(BattlePrefab.MARKER);
         _dragIcon = Instantiate(iconPrefab, _dragPosition, Quaternion.identity) as GameObject;
@@ -226,7 +226,7 @@ public class BattleItem : ExPointerHandler, IDragHandler, IBeginDragHandler, IEn
 
     public void OnDrag(PointerEventData eventData) {
         if(_dragIcon != null) {
-            var dragPos = (Vector2)eventData.position + CardBlock.DRAG_ICON_DIFF;
+            var dragPos = eventData.position + CardBlock.DRAG_ICON_DIFF;
             _dragPosition = _field.setting.GetWorldPosition(dragPos);
             var point = _field.setting.GetNearFieldPoint(_dragPosition);
             if(_field.setting.IsOutOfField(point.x, point.y) || !IsEnablePoint(point)) {
