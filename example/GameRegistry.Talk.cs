@@ -7,7 +7,7 @@ public static partial class GameRegistry
     static void RegisterTalk()
     {
         UnityHost.RegisterPrefab("Prefabs/Talk/TalkWindow", BuildTalkWindow);
-        UnityHost.RegisterPrefab(TalkFunc.PREFAB_PROROGUE_WINDOW, BuildPrologueWindow);
+        UnityHost.RegisterPrefab(TalkFunc.PREFAB_PROLOGUE_WINDOW, BuildPrologueWindow);
 
         // 会話中の操作ガイド (TalkMotionGuide): 指の動きの絵だけ
         foreach (string name in new[] { "SwipeDown", "SwipeUp", "SingleTap", "SingleTapForCanvas" }) {

@@ -37,7 +37,7 @@ public abstract class GameTest : IDisposable
     {
         UnityHost.Reset();
         typeof(LoginFunc).GetField("_isLoginExecuting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        typeof(BattleHistoryFunc).GetField("_playingSendCoroutiune", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(BattleHistoryFunc).GetField("_playingSendCoroutine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(BattleHistoryFunc).GetField("_history", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(ItemChangeHistory).GetField("_playingSendCoroutine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(ServerDataSyncFunc).GetField("_sending", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);

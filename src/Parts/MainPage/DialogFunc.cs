@@ -18,7 +18,7 @@ public class DialogFunc
 	/// <summary>
 	/// 準備中のダイアログを表示する
 	/// </summary>
-	public static DialogWindow AddDialogCommingSoon()
+	public static DialogWindow AddDialogComingSoon()
 	{
 		return AddNoticeDialog("Comming Soon", "現在、準備中です。しばらくお待ちください。");
 	}

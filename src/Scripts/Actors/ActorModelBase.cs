@@ -91,11 +91,11 @@ public abstract class ActorModelBase : MonoBehaviour {
 		_feeling = feeling;
 		var path = "Sprites/Actors/" + actorName + "_" + feeling;
 		var spr = Resources.Load<Sprite>(path);
-		var color_tmp = new Color(1,1,1,0);
+		var colorClear = new Color(1,1,1,0);
 		var color = Color.white;
 		if(spr){
 			if( _switchImage != null ) {
-				_image.color = color_tmp;
+				_image.color = colorClear;
 				EaseOut.Animate( _image.gameObject, ColorTo.Create( FADE_ANIME_TIME, color ) );
 
 				if( !first ) {
@@ -104,7 +104,7 @@ public abstract class ActorModelBase : MonoBehaviour {
 					_switchImage.SetNativeSize();
 					_switchImage.rectTransform.pivot = imagePivot;
 					_switchImage.rectTransform.anchoredPosition = _imagePosition + imageOffset;
-					EaseIn.Animate( _switchImage.gameObject, ColorTo.Create( FADE_ANIME_TIME, color_tmp ) );
+					EaseIn.Animate( _switchImage.gameObject, ColorTo.Create( FADE_ANIME_TIME, colorClear ) );
 				}
 			}
 			_image.sprite = spr;

@@ -334,7 +334,7 @@ public abstract class BlockBase : MonoBehaviour
     private void DoEffect(TimingEffect effects, Ball ball) {
         if (effects == null) return;
         if (effects.bonusComboNum > 0 && ball != null) {
-            ball.AddEnergyWidhEffect(effects.bonusComboNum, transform);
+            ball.AddEnergyWithEffect(effects.bonusComboNum, transform);
         }
         if (effects.bonusComboRate > 0 && ball != null) {
             ball.SetWaitActionForEnergyBonus(effects.bonusComboRate);
@@ -349,7 +349,7 @@ public abstract class BlockBase : MonoBehaviour
             ball.AddPenetrate(effects.bonusPenetrate);
         }
         if (effects.bonusRange > 0 && ball != null) {
-            ball.AddRangeWidhEffect(effects.bonusRange, transform);
+            ball.AddRangeWithEffect(effects.bonusRange, transform);
         }
         if (effects.bonusEnergy > UnityEngine.Random.Range(0, 100)) {
             _field.AddRandomFieldEnergyWithJump(this.fieldPoint, 0, 5);

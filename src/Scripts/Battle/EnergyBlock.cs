@@ -126,9 +126,9 @@ public class EnergyBlock : BlockBase
         if (_energy == MAX_ENERGY) {
             SeDefine.GET_FIELD_ITEM.Play();
         }
-        ball.AddEnergyWidhEffect(_energy, transform);
+        ball.AddEnergyWithEffect(_energy, transform);
         if (_energy >= 5) {
-            ball.AddRangeWidhEffect(1, transform);
+            ball.AddRangeWithEffect(1, transform);
         }
         SetDisable();
     }

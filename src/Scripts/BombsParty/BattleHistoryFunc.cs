@@ -102,7 +102,7 @@ public class BattleHistoryFunc {
 		
 		if(!TutorialLockHelper.Locked(TutorialLock.CONTAINER_UNLOCK))
 		{
-			var boxParam = MasterData.GetMTreasureBox(5);
+			var boxParam = MasterData.GetMTreasureBox(DummyMTreasureBox.MISSION_FAILD_BOX_ID);
 			MgrTreasureBox.AddTreasureBox(boxParam);
 		}
 	}
@@ -140,17 +140,17 @@ public class BattleHistoryFunc {
 	
 	
 	
-	private static bool _playingSendCoroutiune = false;
+	private static bool _playingSendCoroutine = false;
 	
 	public static Coroutine CheckSendResults() {
 		if(!MgrUserData.isRegistered) {
 			return null;
 		}
 		
-		if(_playingSendCoroutiune) {
+		if(_playingSendCoroutine) {
 			return null;
 		}
-		_playingSendCoroutiune = true;
+		_playingSendCoroutine = true;
 		
 		return BackgroundThread.Start(_CheckSendResults());
 	}
@@ -176,9 +176,9 @@ public class BattleHistoryFunc {
 			}
 			
 			// 送信成功していたらカウントを進める
-			MgrUserValue.Set(UserValueKey.HIS_STAGE_RESULT_SENDED_ID, (long)i);
+			MgrUserValue.Set(UserValueKey.HIS_STAGE_RESULT_SENDED_ID, i);
 		}
 		
-		_playingSendCoroutiune = false;
+		_playingSendCoroutine = false;
 	}
 }

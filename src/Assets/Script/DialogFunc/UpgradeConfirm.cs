@@ -65,7 +65,7 @@ public class UpgradeConfirm : DialogWindowBase {
         _btnUpgrade.SetSetting(btnSetting);
 
         UpdateLevelInfo(data);
-        UpdateDuralibityInfo(data);
+        UpdateDurabilityInfo(data);
         UpdateDamageBonusInfo(data);
         UpdateSkillInfo(data);
     }
@@ -79,7 +79,7 @@ public class UpgradeConfirm : DialogWindowBase {
     }
 
 
-    private void UpdateDuralibityInfo( BombsParty.SaveData.PReflector data ) {
+    private void UpdateDurabilityInfo( BombsParty.SaveData.PReflector data ) {
         var mData = data.mData;
         int lv = data.level;
         int lvNext = data.level + 1;

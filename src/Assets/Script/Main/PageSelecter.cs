@@ -36,7 +36,7 @@ public class PageSelecter : MonoBehaviour {
     private const float CHANGE_TIME = 0.6f;
     private const float PAGE_SPAN = 750;
     
-    private MainPageInterface[] _pageTransforms = new MainPageInterface[ System.Enum.GetNames( typeof( PageIndex ) ).Length ];
+    private MainPageInterface[] _pages = new MainPageInterface[ System.Enum.GetNames( typeof( PageIndex ) ).Length ];
 
     //--------------------------------
 
@@ -74,7 +74,7 @@ public class PageSelecter : MonoBehaviour {
     void Start() {
         // シナリオ再生時インデックスの削除
         // 戦闘～シナリオ再生中に異常にアプリが終了した場合のため
-        MgrUserValue.Set(UserValueKey.SCENARIO_PLAY, (long)0);
+        MgrUserValue.Set(UserValueKey.SCENARIO_PLAY, 0);
 
         // 最初は演出を行わずに現れる
         WaitingWindow.Show();
@@ -130,7 +130,7 @@ public class PageSelecter : MonoBehaviour {
     public MainPageInterface GetMainPage( PageIndex index ) {
         if( index == PageIndex.INVALID ) return null;
 
-        return _pageTransforms[(int)index];
+        return _pages[(int)index];
     }
 
     public IEnumerator LoadMainPageAsync( PageIndex index ) {
@@ -149,7 +149,7 @@ public class PageSelecter : MonoBehaviour {
         // ページ幅分ずれた座標に配置する
         transform.anchoredPosition3D = new Vector3( ((int)index - 1) * PAGE_SPAN, 0, 0 );
 
-        _pageTransforms[(int)index] = obj.GetComponent<MainPageInterface>();
+        _pages[(int)index] = obj.GetComponent<MainPageInterface>();
     }
 
     public RectTransform GetMenuTransform( PageIndex index ) {

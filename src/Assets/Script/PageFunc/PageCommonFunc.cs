@@ -174,7 +174,7 @@ public class PageCommonFunc {
         if( useItems != null ) {
             foreach( var item in useItems ) {
                 var key = UserValueKeyHelper.WithId(UserValueKey.STAGE_ITEM_USE, item.itemId);
-                MgrUserValue.Set(key, (long)1);
+                MgrUserValue.Set(key, 1);
             }
         }
 
@@ -340,8 +340,7 @@ public class PageCommonFunc {
             return null;
         }
 
-        var window = GachaOpenWindow.Show( pTreasureBox.mData, resultList.ToArray() );
-        return window;
+        return GachaOpenWindow.Show( pTreasureBox.mData, resultList.ToArray() );
     }
 
     //--------------------------------

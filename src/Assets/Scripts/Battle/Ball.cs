@@ -314,7 +314,7 @@ public class Ball : MonoBehaviour
                 return;
             }
             int bonus = (comboNum * _waitActionEnergyBonus / 100);
-            AddEnergyWidhEffect(bonus, transform);
+            AddEnergyWithEffect(bonus, transform);
             _field.fieldEffects.AddBonusEnergyEffect(transform.position, bonus);
             _waitActionEnergyBonus = 0;
         }
@@ -468,9 +468,9 @@ public class Ball : MonoBehaviour
                 // 対象外ブロックにあたった場合など進行方向が不変の場合
                 // パネル移動せず演出のみ実行する
                 var spark = BattlePrefabCache.Get(BattlePrefab.SPARK);
-                float prefAngle = FieldCalc.GetDirectionAngle(prevDir);
+                float prevAngle = FieldCalc.GetDirectionAngle(prevDir);
                 Vector3 effectPosition = field.setting.GetGridPosition(_ballPos.x, _ballPos.y, 0.3f) + (Vector3)ballDeviation * FRICTION_RADIUS;
-                Quaternion quaternion = Quaternion.Euler(0, 0, prefAngle);
+                Quaternion quaternion = Quaternion.Euler(0, 0, prevAngle);
                 Instantiate(spark, effectPosition, quaternion);
 
                 if (lastDir == _ballDir)
@@ -522,8 +522,7 @@ public class Ball : MonoBehaviour
         }
 
         // 減速率
-        float decTime = DECELERATE_TIME;
-        float deceleRate = Mathf.Max(0, Mathf.Min((hitCheckTime - VALID_COMBO_TIME) / decTime, 1f));
+        float deceleRate = Mathf.Max(0, Mathf.Min((hitCheckTime - VALID_COMBO_TIME) / DECELERATE_TIME, 1f));
 
         // ビューの停止判定、時間によって停止させる
         if (hitCheckTime > VALID_COMBO_TIME) {
@@ -861,7 +860,7 @@ public class Ball : MonoBehaviour
         _onBlowOff = false;
     }
 
-    public void AddEnergyWidhEffect(int value, Transform origin) {
+    public void AddEnergyWithEffect(int value, Transform origin) {
         Vector3 posOnBoard = _field.comboInfo.comboText.transform.position;
         Vector3 posOnDepth = TransformCalc.CalcTargetDepthPosition(posOnBoard, 0);
         
@@ -876,7 +875,7 @@ public class Ball : MonoBehaviour
                         });
     }
 
-    public void AddRangeWidhEffect(int value, Transform origin) {
+    public void AddRangeWithEffect(int value, Transform origin) {
         Vector3 posOnBoard = _field.comboInfo.rangeText.transform.position;
         Vector3 posOnDepth = TransformCalc.CalcTargetDepthPosition(posOnBoard, 0);
 

@@ -166,12 +166,12 @@ public class BallTrigger : MonoBehaviour
         Vector3 posVec3 = _triggerTransform.anchoredPosition3D;
         float mag = (_posDefaultVec3 - posVec3).magnitude;
 
-        bool holdy = (mag > ENABLE_DRAG_MAG);
+        bool hold = (mag > ENABLE_DRAG_MAG);
 
-        if (holdy != _holding) {
-            _holding = holdy;
-            _field.ball.SetHold(holdy);
-            _field.TrrigerReadyEffects(holdy);
+        if (hold != _holding) {
+            _holding = hold;
+            _field.ball.SetHold(hold);
+            _field.TrrigerReadyEffects(hold);
         }
     }
     

@@ -125,9 +125,9 @@ public class StageRandom : StageInfoBase
 
 		enemies = new EnemyData[enemyNum];
 		for( int i = 0 ; i < enemyNum ; i++ ){
-			var peach = RandomUtils.RandomRemove( blocks );
+			var enemyPoint = RandomUtils.RandomRemove( blocks );
 			var ene = new EnemyData() ;
-			ene.point = new Vector2(peach.x,peach.y);
+			ene.point = new Vector2(enemyPoint.x,enemyPoint.y);
 			ene.enemyId = UnityEngine.Random.Range(1,6);
 			enemies[i] = ene;
 		}
@@ -140,9 +140,9 @@ public class StageRandom : StageInfoBase
 		int gimNum = 5;
 		gimmicks = new GimmickData[gimNum];
 		for( int i = 0 ; i < gimNum ; i++ ){
-			var orange = RandomUtils.RandomRemove( blocks );
+			var gimmickPoint = RandomUtils.RandomRemove( blocks );
 			var data = new GimmickData();
-			data.point = new FieldPoint(orange.x,orange.y);
+			data.point = new FieldPoint(gimmickPoint.x,gimmickPoint.y);
 			data.gimmickId = UnityEngine.Random.Range( 1, 6 );
 			data.dir = (Direction)UnityEngine.Random.Range( 1, 5 );
 			gimmicks[i] = data;
@@ -154,10 +154,10 @@ public class StageRandom : StageInfoBase
 				attr[y,x] = 1;
 			}
 		}
-		var rock = (int)(blocks.Count * 0.2f);
-		for( int i = 0 ; i < rock ; i++ ){
-			var mr = RandomUtils.RandomRemove( blocks );
-			attr[mr.y,mr.x] = 0;
+		var rockNum = (int)(blocks.Count * 0.2f);
+		for( int i = 0 ; i < rockNum ; i++ ){
+			var rockPoint = RandomUtils.RandomRemove( blocks );
+			attr[rockPoint.y,rockPoint.x] = 0;
 		}
 
 		items = new ItemData[0];

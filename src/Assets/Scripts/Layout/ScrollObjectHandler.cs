@@ -159,7 +159,7 @@ public class ScrollObjectHandler
 
 	//次状態に更新
 	//変化がまばらなことは無視する方針でいく
-	public void SetPosition(float pos, float fazy)
+	public void SetPosition(float pos, float margin)
 	{
 		//準備ができていなければスキップ
 		if(_topDataArray == null)
@@ -167,8 +167,8 @@ public class ScrollObjectHandler
 			return;
 		}
 		
-		float from = pos - fazy;
-		float to = pos + fazy;
+		float from = pos - margin;
+		float to = pos + margin;
 
 		//to -> from -> toの順がベスト
 		//逆の場合には最大でも１フレーム初期化コストが掛かってるので

@@ -21,7 +21,7 @@ public class PrologueWindow : MonoBehaviour, IPointerClickHandler {
   private float  _nextGarbageCreate = 0;
 
   public static PrologueWindow Show(List<string> texts, System.Action callback) {
-    var prefab = Resources.Load< GameObject >(TalkFunc.PREFAB_PROROGUE_WINDOW);
+    var prefab = Resources.Load< GameObject >(TalkFunc.PREFAB_PROLOGUE_WINDOW);
     var obj = GameObject.Instantiate(prefab);
     var ret = obj.GetComponent<PrologueWindow>();
     ret.Init(texts, callback);

@@ -181,7 +181,7 @@ public class TalkFunc
     //==========================================
     // 定数定義
     private static string PREFAB_TALK_WINDOW = "Prefabs/Talk/TalkWindow";
-    public static string PREFAB_PROROGUE_WINDOW = "Prefabs/Talk/PrologueWindow";
+    public static string PREFAB_PROLOGUE_WINDOW = "Prefabs/Talk/PrologueWindow";
 
     /// <summary>
     /// トーク開始判定、条件を満たしていればトークウインドウ生成

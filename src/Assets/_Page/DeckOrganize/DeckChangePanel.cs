@@ -15,7 +15,7 @@ public class DeckChangePanel : MonoBehaviour
     private DeckChangeWindow _window;
     private DeckChangePanel _changePanel;
     private int _tmpPosIndex;
-    readonly Vector2 DRUG_OFFSET = new Vector2(0, 100);
+    readonly Vector2 DRAG_OFFSET = new Vector2(0, 100);
 
     public RectTransform rectTransform
     {
@@ -68,7 +68,7 @@ public class DeckChangePanel : MonoBehaviour
     public void OnDrag(PointerEventData eventData)
     {
         Vector2 pos = TransformCalc.ScreePointToCanvasPosition(_canvas, eventData.position);
-        this.rectTransform.anchoredPosition = pos + DRUG_OFFSET;
+        this.rectTransform.anchoredPosition = pos + DRAG_OFFSET;
         Debug.Log(pos);
 
         DeckChangePanel nearPanel = _window.GetNearPanel(this);

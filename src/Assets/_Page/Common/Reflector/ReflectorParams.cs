@@ -195,7 +195,7 @@ public class ReflectorParams : DialogWindowBase
         this.UpdateUpgradeButton();
 
         // 耐久
-        this.UpdateDuralibityInfo(pData);
+        this.UpdateDurabilityInfo(pData);
 
         // ダメージボーナス
         this.UpdateDamageBonusInfo(pData);
@@ -293,7 +293,7 @@ public class ReflectorParams : DialogWindowBase
     /// <summary>
     /// 耐久性
     /// </summary>
-    private void UpdateDuralibityInfo(PReflector data)
+    private void UpdateDurabilityInfo(PReflector data)
     {
         UpgradeParamGroup param = _paramDurability;
         param.label = "反射回数";
@@ -322,7 +322,7 @@ public class ReflectorParams : DialogWindowBase
         param.paramInfos[0].gameObject.SetActive(false);
         param.paramInfos[1].gameObject.SetActive(false);
 
-        if (effect == null || effect.type == 0)
+        if (effect == null || effect.type == BlockEffectType.NONE)
         {
             param.SetExpl(null);
             param.iconImage.gameObject.SetActive(false);

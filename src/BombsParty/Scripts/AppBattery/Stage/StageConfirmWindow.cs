@@ -79,8 +79,7 @@ public class StageConfirmWindow : MonoBehaviour
 	public bool isAnimate
 	{
 		get{
-			GameObject go = gameObject;
-			return AnimeController.IsRunning(go);
+			return AnimeController.IsRunning(gameObject);
 		}
 	}
 
@@ -166,9 +165,9 @@ public class StageConfirmWindow : MonoBehaviour
 			if (!enableScenario)
 			{
 				//すでに読んだ事がなくて＆事前シナリオがあるなら有効ということにしよう
-				bool isNeverReaded = MgrStageData.IsBeforeScenarioReaded(fileInfo);
+				bool isBeforeScenarioReaded = MgrStageData.IsBeforeScenarioReaded(fileInfo);
 				bool isExistScenario = TalkFunc.CheckExistTalkFile(fileInfo, TalkFunc.TalkTiming.BEFORE);
-				enableScenario = (isNeverReaded && isExistScenario);
+				enableScenario = (isBeforeScenarioReaded && isExistScenario);
 			}
 
 			if (enableScenario)
