@@ -362,7 +362,7 @@ public class TalkHighlightTarget
 
             info.target = GetFieldBlock<EnergyBlock>((EnergyBlock block) => 
             {
-                return block.energy >= 5;
+                return block.energy >= EnergyBlock.MAX_ENERGY;
             });
 
             info.sprite = Resources.Load<Sprite>("Sprites/Extra/WhiteHole");

@@ -24,13 +24,13 @@ public class DummyMEnemy
         AddData( list,  2, "Trey（トレイ）",        1,1,  60, 0 );
         AddData( list,  3, "Cater（ケイト）",        1,1,  60, 1 );
         AddData( list,  4, "Cinque（シンク）",        1,1,  90, 2 );
-        AddData( list,  5, "Sice（サイス）",        1,1,  90, 0, BrokenSummonEnemy(1,0,1));
+        AddData( list,  5, "Sice（サイス）",        1,1,  90, 0, BrokenSummonEnemy(ENEMY_ID_DEUCE,0,1));
 
 							   //固体ID,表示名,幅,高さ,耐久力,移動可能回数,追加効果
         AddData( list,  6, "Seven（セブン）",       1,1,  90, 0, blockBomb );
         AddData( list,  7, "Eight（エイト）",       1,1, 240, 0 );
         AddData( list,  8, "Nine（ナイン）",       1,1,  90, 1, blockBomb );
-        AddData( list,  9, "Ten（テン）",         1,1, 120, 0, BrokenSummonGimmick(6,1,3) );
+        AddData( list,  9, "Ten（テン）",         1,1, 120, 0, BrokenSummonGimmick(DummyMGimmick.GIMMICK_ID_ROSE,1,3) );
 
 							   //固体ID,表示名,幅,高さ,耐久力,移動可能回数,追加効果
         AddData( list, 10, "Ace（エース）",       2,2, 900, 2 );
@@ -45,7 +45,7 @@ public class DummyMEnemy
         AddData( list, 17, "ハートの女王", 3,3,2000, 0 );
         AddData( list, 18, "ハートのジャック（偽）", 2,2,1000, 0 );
         AddData( list, 19, "グリフォン",   3,3,1200, 0, blockMove, MoveDestruction(1) );
-        AddData( list, 20, "クラブのジャック", 2,2,2000, 0, TurnEndSummonGimmick(82,1,12) );
+        AddData( list, 20, "クラブのジャック", 2,2,2000, 0, TurnEndSummonGimmick(DummyMGimmick.GIMMICK_ID_ICE_BLOCK,1,12) );
         AddData( list, 21, "ダイヤのジャック", 2,2,2000, 0, blockBomb );
         AddData( list, 22, "スペードのジャック", 2,2,2000, 0, blockMove, MoveDestruction(2) );
         AddData( list, 23, "ハートのジャック",   3,3,2500, 0, blockSmash );

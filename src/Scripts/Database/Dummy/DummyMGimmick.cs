@@ -327,7 +327,7 @@ public class DummyMGimmick
         gimmick.durability=1;
         gimmick.modelFormat = "Mirror";
         gimmick.gimmickType = GimmickType.ENEMY_MAKER;
-        gimmick.targetId = 1;
+        gimmick.targetId = DummyMEnemy.ENEMY_ID_DEUCE;
         gimmick.score = 500;
         list.Add( gimmick );
 

@@ -122,7 +122,7 @@ public class BattleItem : ExPointerHandler, IDragHandler, IBeginDragHandler, IEn
         var succeed = false;
 
         if(_itemId == MgrPersonalItem.PersonalItemId.BATTLE_ADD_ENERGY) {
-            var block = _field.SetFieldEnergy(point, 5);
+            var block = _field.SetFieldEnergy(point, EnergyBlock.MAX_ENERGY);
             if(block != null) {
                 SeDefine.CREATE_ENERGY.Play();
                 FieldEffectFunc.AddFieldEffect("Animation/EnemyEmission", _field.fieldObjectsTransform, block.transform.position);
