@@ -192,8 +192,8 @@ public class SaveDataTests : GameTest
     public void ExtraBoxWithoutOpeningTimeIsFinishedAtOnce()
     {
         Begin();
-        Send(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILD_BOX_ID, 1, ItemChangeHistory.Reason.STAGE_FAILED);
-        Send(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILD_BOX_ID, 1, ItemChangeHistory.Reason.STAGE_FAILED);
+        Send(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILED_BOX_ID, 1, ItemChangeHistory.Reason.STAGE_FAILED);
+        Send(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILED_BOX_ID, 1, ItemChangeHistory.Reason.STAGE_FAILED);
         GameTest.Restart();
         PTreasureBox[] extra = MgrTreasureBox.GetArrayExtra();
         Assert.Single(extra);

@@ -162,7 +162,7 @@ public class StageTests : GameTest
         Clear("stage1-1", ScoreRank.S);
         Clear("stage1-2", ScoreRank.S);
         Clear("stage1-3", ScoreRank.S);
-        Assert.Equal(9, StageInfoFunc.GetTotalRankHart());
+        Assert.Equal(9, StageInfoFunc.GetTotalRankHeart());
 
         SceneManager.LoadScene(SceneLoader.MAIN_PAGE);
         WaitScene(SceneLoader.MAIN_PAGE);
@@ -182,7 +182,7 @@ public class StageTests : GameTest
 
         // もう一度 S でクリアしてもハートは増えず、開かないまま
         Clear("stage1-3", ScoreRank.S);
-        Assert.Equal(9, StageInfoFunc.GetTotalRankHart());
+        Assert.Equal(9, StageInfoFunc.GetTotalRankHeart());
         Assert.False(MasterData.GetMStageLock("stage2-1").IsOpen());
     }
 }

@@ -102,7 +102,7 @@ public class BattleHistoryFunc {
 		
 		if(!TutorialLockHelper.Locked(TutorialLock.CONTAINER_UNLOCK))
 		{
-			var boxParam = MasterData.GetMTreasureBox(DummyMTreasureBox.MISSION_FAILD_BOX_ID);
+			var boxParam = MasterData.GetMTreasureBox(DummyMTreasureBox.MISSION_FAILED_BOX_ID);
 			MgrTreasureBox.AddTreasureBox(boxParam);
 		}
 	}

@@ -7,34 +7,34 @@ public class MainCanvas : MonoBehaviour {
 
     public static bool IsActive {
         get {
-            return _statiMainCanvas != null && _statiMainCanvas._invalidLayer != null && _statiMainCanvas._invalidLayer.gameObject.activeSelf;
+            return _staticMainCanvas != null && _staticMainCanvas._invalidLayer != null && _staticMainCanvas._invalidLayer.gameObject.activeSelf;
         }
     }
-    private static MainCanvas _statiMainCanvas = null;
+    private static MainCanvas _staticMainCanvas = null;
 
     public static MainCanvas GetMainCanvas() {
 
-        if(_statiMainCanvas == null) {
-            GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/MainCanvas");
-            GameObject prefab = Instantiate(obj) as GameObject;
-            Canvas canvas = prefab.GetComponent<Canvas>();
+        if(_staticMainCanvas == null) {
+            GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/MainCanvas");
+            GameObject obj = Instantiate(prefab);
+            Canvas canvas = obj.GetComponent<Canvas>();
             canvas.worldCamera = Camera.main;
             canvas.planeDistance = 4f;
-            _statiMainCanvas = prefab.GetComponent<MainCanvas>();
-            _statiMainCanvas._canvas = canvas;
+            _staticMainCanvas = obj.GetComponent<MainCanvas>();
+            _staticMainCanvas._canvas = canvas;
         }
 
-        return _statiMainCanvas;
+        return _staticMainCanvas;
     }
 
     public static RectTransform GetLastSiblingTransform() {
-        if(_statiMainCanvas == null) {
+        if(_staticMainCanvas == null) {
             return null;
         }
 
         RectTransform prevComp = null;
 
-        foreach(RectTransform child in _statiMainCanvas.transform) {
+        foreach(RectTransform child in _staticMainCanvas.transform) {
             prevComp = child;
         }
 
@@ -42,11 +42,11 @@ public class MainCanvas : MonoBehaviour {
     }
 
     public static T GetChildComponent<T>() {
-        if( _statiMainCanvas == null) {
+        if( _staticMainCanvas == null) {
             return default(T);
         }
 
-        foreach(RectTransform child in _statiMainCanvas.transform) {
+        foreach(RectTransform child in _staticMainCanvas.transform) {
             var comp = child.GetComponent<T>();
             if(comp != null) {
                 return comp;

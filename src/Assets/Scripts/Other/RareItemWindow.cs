@@ -14,16 +14,16 @@ public class RareItemWindow : MonoBehaviour, IPointerClickHandler {
         yield return request;
 
         GameObject prefab = request.asset as GameObject;
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
         obj.transform.SetParent( canvas.transform );
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale = Vector3.one;
         obj.transform.SetAsLastSibling();
 
-        RareItemWindow windowFunc = obj.GetComponent<RareItemWindow>();
-        windowFunc.Open( reward, modalCancel );
+        RareItemWindow window = obj.GetComponent<RareItemWindow>();
+        window.Open( reward, modalCancel );
 
-        yield return new WaitWhile(() => windowFunc != null);
+        yield return new WaitWhile(() => window != null);
     }
 
     public void Open( RewardResult reward, Action callback ) {

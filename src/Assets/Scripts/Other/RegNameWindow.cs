@@ -25,17 +25,17 @@ public class RegNameWindow : DialogWindowBase {
         MainCanvas canvas = MainCanvas.GetMainCanvas();
         Action modalCancel = canvas.AddInvalidLayer();
 
-        GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/RegNameWindow");
-        GameObject prefab = Instantiate(obj) as GameObject;
-        prefab.transform.SetParent(canvas.transform);
-        prefab.transform.localPosition = Vector3.zero;
-        prefab.transform.localScale = Vector3.one;
-        prefab.transform.SetAsLastSibling();
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/RegNameWindow");
+        GameObject obj = Instantiate(prefab);
+        obj.transform.SetParent(canvas.transform);
+        obj.transform.localPosition = Vector3.zero;
+        obj.transform.localScale = Vector3.one;
+        obj.transform.SetAsLastSibling();
 
-        RegNameWindow wariwindow = prefab.GetComponent<RegNameWindow>();
-        wariwindow.Open( modalCancel, succCallback );
+        RegNameWindow window = obj.GetComponent<RegNameWindow>();
+        window.Open( modalCancel, succCallback );
 
-        return wariwindow;
+        return window;
     }
 
     public void Open( Action callback, Action succCallback ) {

@@ -38,15 +38,15 @@ public class ScoreRankingWindow : DialogWindowBase {
         MainCanvas canvas = MainCanvas.GetMainCanvas();
         System.Action modalCancel = canvas.AddInvalidLayer();
 
-        GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/ScoreRankingWindow");
-        GameObject prefab = Instantiate(obj) as GameObject;
-        prefab.transform.SetParent(canvas.transform);
-        prefab.transform.localPosition = Vector3.zero;
-        prefab.transform.localScale = Vector3.one;
-        prefab.transform.SetAsLastSibling();
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/ScoreRankingWindow");
+        GameObject obj = Instantiate(prefab);
+        obj.transform.SetParent(canvas.transform);
+        obj.transform.localPosition = Vector3.zero;
+        obj.transform.localScale = Vector3.one;
+        obj.transform.SetAsLastSibling();
 
-        ScoreRankingWindow wariwindow = prefab.GetComponent<ScoreRankingWindow>();
-        wariwindow.Open( info , modalCancel );
+        ScoreRankingWindow window = obj.GetComponent<ScoreRankingWindow>();
+        window.Open( info , modalCancel );
     }
 
     public void Open( StageFileInfo fileInfo, System.Action callback ) {

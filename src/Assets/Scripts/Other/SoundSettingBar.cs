@@ -45,7 +45,7 @@ public class SoundSettingBar : MonoBehaviour, IPointerDownHandler, IDragHandler,
         _barPointer.anchoredPosition3D = pos;
     }
 
-    public void SetDicideCallback( System.Action func ) {
+    public void SetDecideCallback( System.Action func ) {
         _decideCallback = func;
     }
 

@@ -19,15 +19,15 @@ public class SoundSettingWindow : DialogWindowBase {
         MainCanvas canvas = MainCanvas.GetMainCanvas();
         System.Action modalCancel = canvas.AddInvalidLayer();
 
-        GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/SoundSettingWindow");
-        GameObject prefab = Instantiate(obj) as GameObject;
-        prefab.transform.SetParent(canvas.transform);
-        prefab.transform.localPosition = Vector3.zero;
-        prefab.transform.localScale = Vector3.one;
-        prefab.transform.SetAsLastSibling();
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/SoundSettingWindow");
+        GameObject obj = Instantiate(prefab);
+        obj.transform.SetParent(canvas.transform);
+        obj.transform.localPosition = Vector3.zero;
+        obj.transform.localScale = Vector3.one;
+        obj.transform.SetAsLastSibling();
 
-        SoundSettingWindow wariwindow = prefab.GetComponent<SoundSettingWindow>();
-        wariwindow.Open( modalCancel );
+        SoundSettingWindow window = obj.GetComponent<SoundSettingWindow>();
+        window.Open( modalCancel );
     }
 
     public void Open( System.Action callback ) {
@@ -38,7 +38,7 @@ public class SoundSettingWindow : DialogWindowBase {
         } );
 
         _barSe.value = GetCurrentSeVolume();
-        _barSe.SetDicideCallback( () => {
+        _barSe.SetDecideCallback( () => {
             SeDefine.BUTTON_OK.Play();
         } );
         _barSe.SetChangeCallback( ( float rate ) => {

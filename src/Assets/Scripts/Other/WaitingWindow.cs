@@ -11,7 +11,7 @@ public class WaitingWindow {
         _hideCallback = canvas.AddInvalidLayer();
 
         GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/LoadingParts");
-        GameObject loading = Object.Instantiate(obj) as GameObject;
+        GameObject loading = Object.Instantiate(obj);
         loading.transform.SetParent(canvas.transform);
         loading.transform.localPosition = Vector3.zero;
         loading.transform.localScale = Vector3.one;

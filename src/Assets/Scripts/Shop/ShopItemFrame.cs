@@ -28,7 +28,7 @@ public class ShopItemFrame : MonoBehaviour
 
 	private List<ShopItemPanel> _panelList;
 
-	private RectTransform _rectTramsform;
+	private RectTransform _rectTransform;
 	private Vector3 _defaultSize;
 
 
@@ -39,9 +39,9 @@ public class ShopItemFrame : MonoBehaviour
 
 		_panelList = new List<ShopItemPanel>();
 
-		_rectTramsform = transform as RectTransform;
+		_rectTransform = transform as RectTransform;
 
-		_defaultSize = _rectTramsform.sizeDelta;
+		_defaultSize = _rectTransform.sizeDelta;
 	}
 
 	public IEnumerator SetShopShelfItems(ShopFunc.ShopShelfItems items)
@@ -86,6 +86,6 @@ public class ShopItemFrame : MonoBehaviour
 
 		var size = _defaultSize;
 		size.y += _heightSpan * (rows - 1);
-		_rectTramsform.sizeDelta = size;
+		_rectTransform.sizeDelta = size;
 	}
 }

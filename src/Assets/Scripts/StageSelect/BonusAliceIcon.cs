@@ -185,7 +185,7 @@ public class BonusAliceIcon : MonoBehaviour, IPointerClickHandler
 				continue;
 			}
 
-			dic.Add(mReward, (float)mReward.weight);
+			dic.Add(mReward, mReward.weight);
 		}
 
 		if (dic.Count == 0)

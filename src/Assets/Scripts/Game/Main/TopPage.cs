@@ -70,7 +70,7 @@ public class TopPage : MonoBehaviour {
         }
         _time = (_time + Time.deltaTime) % TIME_SPAN;
         var alpha = (Math.Abs(_time / TIME_SPAN * 2 - 1) * 0.7f + 0.3f);
-        _touchScreenImage.color = new Color(1, 1, 1, (float)alpha);
+        _touchScreenImage.color = new Color(1, 1, 1, alpha);
     }
 
     public void OnStart() {

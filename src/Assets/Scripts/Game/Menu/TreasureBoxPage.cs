@@ -59,7 +59,7 @@ public class TreasureBoxPage : MonoBehaviour, MainPageInterface {
         PTreasureBox[] boxes = MgrTreasureBox.GetArrayExtra();
         for (int i = 0 ; i < boxes.Length; ++i) {
             var data = boxes[i];
-            if (data.treasureBoxId == 5) {
+            if (data.treasureBoxId == DummyMTreasureBox.MISSION_FAILED_BOX_ID) {
                 _panelFailedBox.SetTreasureBox(data);
             } else {
                 if (data.stateIndex == PTreasureBox.StateIndex.PENDING) {

@@ -13,12 +13,12 @@ public class DummyMTreasureBox
 	/// <summary>
 	/// ミッション失敗用ガチャID
 	/// </summary>
-	public const int MISSION_FAILD_BOX_ID = 5;
+	public const int MISSION_FAILED_BOX_ID = 5;
 
 	/// <summary>
 	/// ミッション失敗用報酬数
 	/// </summary>
-	public const int MISSION_FAILD_BOX_NUM = 1;
+	public const int MISSION_FAILED_BOX_NUM = 1;
 
 	/// <summary>
 	/// ガチャ情報を作成

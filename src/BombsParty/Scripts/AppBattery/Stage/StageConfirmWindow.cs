@@ -148,7 +148,7 @@ public class StageConfirmWindow : MonoBehaviour
 		_invalidFilter.gameObject.SetActive(!enable);
 		if(!enable)
 		{
-			_invalidInfo.text = string.Format("{0}/{1}",StageInfoFunc.GetTotalRankHart(),mLock.openRankNum);
+			_invalidInfo.text = string.Format("{0}/{1}",StageInfoFunc.GetTotalRankHeart(),mLock.openRankNum);
 		}
 
 		//ストーリーボタンの有効化

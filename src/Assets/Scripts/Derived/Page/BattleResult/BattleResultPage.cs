@@ -359,17 +359,17 @@ namespace BombsParty.Page.BattleResult
         {
             SeDefine.BUTTON_SELECT.Play();
 
-            var _score = _result.score;
+            var score = _result.score;
 
             string msg = string.Empty;
-            msg += "敵撃破　　　　　：<b>"             + string.Format("{0:#,##0}", _score.defeatScore )       + "</b>\n";
-            msg += "最大コンボ数　　：<b>"             + string.Format("{0:#,##0}", _score.maxComboScore )     + "</b>\n";
-            msg += "合計ダメージ　　：<b>"             + string.Format("{0:#,##0}", _score.damageScore )       + "</b>\n";
-            msg += "オブジェクト破壊：<b>"             + string.Format("{0:#,##0}", _score.objectScore )       + "</b>\n";
-            msg += "残りボム　　　　：<b>"             + string.Format("{0:#,##0}", _score.bombsScore )        + "</b>\n";
-            msg += "デッキボーナス　：<b>"             + string.Format("{0:#,##0}", _score.bonusScore )        + "</b>\n";
+            msg += "敵撃破　　　　　：<b>"             + string.Format("{0:#,##0}", score.defeatScore )       + "</b>\n";
+            msg += "最大コンボ数　　：<b>"             + string.Format("{0:#,##0}", score.maxComboScore )     + "</b>\n";
+            msg += "合計ダメージ　　：<b>"             + string.Format("{0:#,##0}", score.damageScore )       + "</b>\n";
+            msg += "オブジェクト破壊：<b>"             + string.Format("{0:#,##0}", score.objectScore )       + "</b>\n";
+            msg += "残りボム　　　　：<b>"             + string.Format("{0:#,##0}", score.bombsScore )        + "</b>\n";
+            msg += "デッキボーナス　：<b>"             + string.Format("{0:#,##0}", score.bonusScore )        + "</b>\n";
             msg += "\n";
-            msg += "合計　　　　　　：<b>"             + string.Format("{0:#,##0}", _score.totalScore  )       + "</b>\n";
+            msg += "合計　　　　　　：<b>"             + string.Format("{0:#,##0}", score.totalScore  )       + "</b>\n";
  
             DialogFunc.AddBigDataDialog("スコア詳細", msg);
         }

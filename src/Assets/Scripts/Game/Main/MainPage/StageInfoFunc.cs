@@ -110,7 +110,7 @@ public static class StageInfoFunc
 	/// <summary>
 	/// 全ステージの最高ランクのハートの合計 (C:0 B:1 A:2 S:3)
 	/// </summary>
-	public static int GetTotalRankHart()
+	public static int GetTotalRankHeart()
 	{
 		int total = 0;
 		foreach (StageFileInfo info in GetStageFileInfoList())
@@ -219,7 +219,7 @@ public static class StageInfoFunc
 		{
 			return null;
 		}
-		RewardData reward = new RewardData(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILD_BOX_ID, DummyMTreasureBox.MISSION_FAILD_BOX_NUM);
+		RewardData reward = new RewardData(RewardType.TREASURE_BOX, DummyMTreasureBox.MISSION_FAILED_BOX_ID, DummyMTreasureBox.MISSION_FAILED_BOX_NUM);
 		return RewardFunc.SendReward(reward, ItemChangeHistory.Reason.STAGE_FAILED);
 	}
 }

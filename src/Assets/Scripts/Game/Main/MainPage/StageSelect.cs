@@ -146,7 +146,7 @@ public class StageSelect : MonoBehaviour, MainPageInterface {
             return v;
         };
 
-        _heartNum.text = string.Format("{0:000}/{1:000}", StageInfoFunc.GetTotalRankHart(), maxStageIndex * 3);
+        _heartNum.text = string.Format("{0:000}/{1:000}", StageInfoFunc.GetTotalRankHeart(), maxStageIndex * 3);
 
         bool findMaxStage = false;
         StagePanel curPanel = null;

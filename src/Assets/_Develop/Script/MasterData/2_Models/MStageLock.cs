@@ -18,7 +18,7 @@ public class MStageLock
 	/// </summary>
 	/// <returns> true:ステージ開放 false:ステージ未開放 </returns>
 	public bool IsOpen() {
-		return (openRankNum <= StageInfoFunc.GetTotalRankHart() );
+		return (openRankNum <= StageInfoFunc.GetTotalRankHeart() );
 	}
 
 }
