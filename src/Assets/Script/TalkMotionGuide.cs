@@ -72,7 +72,7 @@ public class TalkMotionGuide
 		return fieldObj.GetComponent<Field>();
 	}
 
-	static RectTransform CreateGuideImage(Canvas rt, string guideName)
+	static RectTransform CreateGuideImage(Canvas canvas, string guideName)
 	{
 		GameObject obj = new GameObject(
 			"guideImage",
@@ -82,10 +82,10 @@ public class TalkMotionGuide
 		Image img = obj.GetComponent<Image>();
 		img.sprite = Resources.Load<Sprite>("Sprites/Extra/" + guideName);
 		img.raycastTarget = false;
-		RectTransform frt = obj.GetComponent<RectTransform>();
+		RectTransform rt = obj.GetComponent<RectTransform>();
 		// MainUI以下に召喚
-		frt.SetParent(rt.transform);
-		return frt;
+		rt.SetParent(canvas.transform);
+		return rt;
 	}
 
 	static GameObject AddMotionPrefab(Canvas canvas, string motionName, GameObject objFrom = null, Vector2 offsetFrom = new Vector2(), Quaternion rotation = new Quaternion())
@@ -99,7 +99,7 @@ public class TalkMotionGuide
 				calcedWorldPos) + offsetFrom;
 		}
 		GameObject mPrefab = Resources.Load<GameObject>("Prefabs/Tutorial/" + motionName);
-		GameObject motion = GameObject.Instantiate(mPrefab) as GameObject;
+		GameObject motion = GameObject.Instantiate(mPrefab);
 		RectTransform rt = (RectTransform)motion.transform;
 		rt.SetParent(canvas.transform);
 		rt.localScale = Vector3.one;

@@ -16,6 +16,6 @@ public class RewardData {
 	public RewardData() {}
 
 	public static RewardData createStoneReward(int num) {
-		return new RewardData( RewardType.PERSONAL_ITEM, 1, num );
+		return new RewardData( RewardType.PERSONAL_ITEM, (int)MgrPersonalItem.PersonalItemId.WONDER_STONE, num );
 	}
 }

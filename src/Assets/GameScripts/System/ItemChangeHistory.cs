@@ -90,7 +90,7 @@ public class ItemChangeHistory {
 			if(!api.result) {
 				break;
 			}
-			MgrUserValue.Set(UserValueKey.HIS_ITEM_CHANGE_SENDED_ID, (long)i);
+			MgrUserValue.Set(UserValueKey.HIS_ITEM_CHANGE_SENDED_ID, i);
 		}
 
 		_playingSendCoroutine = false;

@@ -209,7 +209,7 @@ public class MgrTreasureBox {
 	/// </summary>
 	public static PTreasureBox AddRandomTreasureBox(bool isFirstClear) {
 		if(MgrReflector.GetArrayCount() == 0) {
-			MTreasureBox mData = MasterData.GetMTreasureBox(2);
+			MTreasureBox mData = MasterData.GetMTreasureBox(DummyMTreasureBox.TUTORIAL_BOX_ID);
 			return MgrTreasureBox.AddTreasureBox(mData);
 		}
 

@@ -67,10 +67,10 @@ public class BonusAliceIcon : MonoBehaviour, IPointerClickHandler
 		_startTime = Time.time + RandomUtils.RandomBetween(RANDOM_TIME_FROM,
 			RANDOM_TIME_TO);
 
-		var nearPos   = nearPanel.transform as RectTransform;
-		var thisPos   = transform         as RectTransform;
+		var nearRect   = nearPanel.transform as RectTransform;
+		var thisRect   = transform         as RectTransform;
 
-		Vector2 basePos = nearPos.anchoredPosition3D;
+		Vector2 basePos = nearRect.anchoredPosition3D;
 		// x/y を左右下上に反転
 		var flip_x    = RandomUtils.RandomBool(0.5f) ? -1 : 1;
 		var randomY   = flip_x * RandomUtils.RandomBetween(RANDOM_Y_FROM, RANDOM_Y_TO);
@@ -81,9 +81,9 @@ public class BonusAliceIcon : MonoBehaviour, IPointerClickHandler
 
 		_iconImage.color = Color.clear;
 
-		thisPos.SetParent(nearPanel.transform.parent.parent);
-		thisPos.anchoredPosition3D = basePos;
-		thisPos.anchoredPosition   = _posFrom;
+		thisRect.SetParent(nearPanel.transform.parent.parent);
+		thisRect.anchoredPosition3D = basePos;
+		thisRect.anchoredPosition   = _posFrom;
 	}
 
 	private void Update()
@@ -121,8 +121,8 @@ public class BonusAliceIcon : MonoBehaviour, IPointerClickHandler
 			_iconImage.color = new Color(1f, 1f, 1f, alpha);
 		}
 
-		var posThis = transform as RectTransform;
-		posThis.anchoredPosition = _posFrom + time * (_posTo - _posFrom) +
+		var rect = transform as RectTransform;
+		rect.anchoredPosition = _posFrom + time * (_posTo - _posFrom) +
 			Vector2.up * Mathf.Sin(TotalTime * Mathf.PI) * RANDOM_TIME_TO;
 	}
 

@@ -74,8 +74,8 @@ public abstract class MsgWindowBase : MonoBehaviour {
         events.Add(new Newline(time));
       }
 
-      char chat = chars[i];
-      if (chat == '(' && (i + 1) < (chars.Length) && chars[i + 1] == '@') {
+      char letter = chars[i];
+      if (letter == '(' && (i + 1) < (chars.Length) && chars[i + 1] == '@') {
         // 演出系コマンドを解析
         i += 2;
         string param = string.Empty;
@@ -138,7 +138,7 @@ public abstract class MsgWindowBase : MonoBehaviour {
       {
         var evt = new AddText();
         evt.time = time;
-        evt.text = chat.ToString();
+        evt.text = letter.ToString();
         events.Add(evt);
       }
 

@@ -39,7 +39,6 @@ public class MenuTreasureBoxInfo : MonoBehaviour {
 
     void UpdatePerSecond() {
         if (_nextBox != null && _timePanel.gameObject.activeSelf) {
-            DateTime timeCurrent = TimeFunc.CurrentTime;
             DateTime timeOpenEnd = TimeFunc.ToDateTime(_nextBox.openEndTime);
 
             TimeSpan timeSpan = timeOpenEnd - TimeFunc.CurrentTime;

@@ -121,7 +121,7 @@ public class MReflector
 	/// <returns></returns>
 	public bool IsChangeOnField()
 	{
-		return reflectorId == 13;
+		return reflectorId == DummyMReflector.ID_OF_CHANGE_ON_FIELD;
 	}
 
 	/// <summary>
