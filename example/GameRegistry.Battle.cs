@@ -105,7 +105,7 @@ public static partial class GameRegistry
         }
 
         // Field を指す参照 (ホストが作った別の Field の代わりにこの Field)
-        var trigger = field.ballTrriger;
+        var trigger = field.ballTrigger;
         ReplaceField(trigger, field);
         trigger.name = "BallTrigger";
         trigger.gameObject.AddComponent<TransformGesture>();

@@ -43,7 +43,7 @@ public class BattleTests : GameTest
     static void Shoot(Field field)
     {
         int bombs = field.restBombs;
-        field.ballTrriger.GetComponent<TransformGesture>().Drag(new Vector2(0, -200));
+        field.ballTrigger.GetComponent<TransformGesture>().Drag(new Vector2(0, -200));
         Assert.Equal(bombs - 1, field.restBombs);
     }
 
@@ -331,7 +331,7 @@ public class BattleTests : GameTest
 
         var charge = Array.Find(field.ball.GetComponentsInChildren<ParticleSystem>(true), p => p.name == "Charge");
         Assert.False(charge.IsAlive());
-        var gesture = field.ballTrriger.GetComponent<TransformGesture>();
+        var gesture = field.ballTrigger.GetComponent<TransformGesture>();
         Vector2 from = Camera.main.WorldToScreenPoint(gesture.transform.position);
         gesture.Begin(from + new Vector2(0, -200));
         Assert.True(charge.IsAlive());

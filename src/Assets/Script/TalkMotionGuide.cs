@@ -119,7 +119,7 @@ public class TalkMotionGuide
 			DialogFunc.AddErrorDialog("Field Not Found.");
 			return null;
 		}
-		GameObject fieldSensor = field.ballTrriger.gameObject;
+		GameObject fieldSensor = field.ballTrigger.gameObject;
 		GameObject guide = AddMotionPrefab(field.frontCanvas, "SwipeDown", fieldSensor, new Vector2(0.0f, 80.0f), Quaternion.identity);
 		return () =>
 		{
@@ -146,7 +146,7 @@ public class TalkMotionGuide
 			DialogFunc.AddErrorDialog("Field Not Found.");
 			return null;
 		}
-		GameObject guide = AddMotionPrefab(field.frontCanvas, "SingleTap", field.ballTrriger.gameObject, new Vector2(0.0f, 60.0f), Quaternion.identity);
+		GameObject guide = AddMotionPrefab(field.frontCanvas, "SingleTap", field.ballTrigger.gameObject, new Vector2(0.0f, 60.0f), Quaternion.identity);
 		Direction dir = field.guideDir;
 		return () =>
 		{

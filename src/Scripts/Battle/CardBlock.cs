@@ -143,7 +143,7 @@ public class CardBlock : BlockBase
     protected override void OnBroken (Ball ball)
     {
         // デッキに戻す
-        if (!field.ExistRefrectorOnField(_reflectorId)) {
+        if (!field.ExistReflectorOnField(_reflectorId)) {
             field.battleDeck.Charge (_reflectorId);
         }
 

@@ -127,7 +127,7 @@ public class EnergyBlock : BlockBase
             SeDefine.GET_FIELD_ITEM.Play();
         }
         ball.AddEnergyWithEffect(_energy, transform);
-        if (_energy >= 5) {
+        if (_energy >= MAX_ENERGY) {
             ball.AddRangeWithEffect(1, transform);
         }
         SetDisable();

@@ -74,7 +74,7 @@ public class ExpBar : MonoBehaviour {
 		float value = (_valueTo - _valueFrom) * _progress + _valueFrom;
 
 		Vector2 size = _maskSize;
-		size.x *= Mathf.Min(1, (float)value / _maxValue);
+		size.x *= Mathf.Min(1, value / _maxValue);
 		_mask.rectTransform.sizeDelta = size;
 		_mask.gameObject.SetActive(false);
 		_mask.gameObject.SetActive(true);

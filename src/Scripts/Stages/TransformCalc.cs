@@ -35,7 +35,7 @@ public static class TransformCalc
 	/// <summary>
 	/// スクリーン座標を Canvas 上の座標(中心原点)に変換
 	/// </summary>
-	public static Vector2 ScreePointToCanvasPosition(Canvas canvas, Vector2 screenPos)
+	public static Vector2 ScreenPointToCanvasPosition(Canvas canvas, Vector2 screenPos)
 	{
 		Vector2 position;
 		RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, screenPos, canvas.worldCamera, out position);
@@ -48,6 +48,6 @@ public static class TransformCalc
 	public static Vector2 WorldPositionToCanvasPosition(Canvas canvas, Vector3 worldPos)
 	{
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
-		return ScreePointToCanvasPosition(canvas, screenPos);
+		return ScreenPointToCanvasPosition(canvas, screenPos);
 	}
 }

@@ -171,7 +171,7 @@ public class BallTrigger : MonoBehaviour
         if (hold != _holding) {
             _holding = hold;
             _field.ball.SetHold(hold);
-            _field.TrrigerReadyEffects(hold);
+            _field.TriggerReadyEffects(hold);
         }
     }
     
@@ -189,7 +189,7 @@ public class BallTrigger : MonoBehaviour
             _field.StartBallShot(backSecond);
             _holding = false;
 			_field.ball.SetHold(false);
-            _field.TrrigerReadyEffects(false);
+            _field.TriggerReadyEffects(false);
         } else {
             // エネルギーボタンが有効なら消さない
             if (!_field.energyButton.isButtonOn) {

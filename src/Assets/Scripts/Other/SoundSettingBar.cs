@@ -56,7 +56,7 @@ public class SoundSettingBar : MonoBehaviour, IPointerDownHandler, IDragHandler,
     private void UpdatePoint( PointerEventData eventData ) {
         Canvas canvas = MainCanvas.GetMainCanvas().canvas;
         Vector2 screenPos = eventData.position;
-        Vector2 position = TransformCalc.ScreePointToCanvasPosition( canvas, screenPos );
+        Vector2 position = TransformCalc.ScreenPointToCanvasPosition( canvas, screenPos );
         float value = Mathf.Max( 0f, Mathf.Min( 1f, ( position.x + _width * 0.5f ) / _width ) );
         SetValue( value );
         if( _changeCallback != null ) {

@@ -67,7 +67,7 @@ public class DeckChangePanel : MonoBehaviour
 
     public void OnDrag(PointerEventData eventData)
     {
-        Vector2 pos = TransformCalc.ScreePointToCanvasPosition(_canvas, eventData.position);
+        Vector2 pos = TransformCalc.ScreenPointToCanvasPosition(_canvas, eventData.position);
         this.rectTransform.anchoredPosition = pos + DRAG_OFFSET;
         Debug.Log(pos);
 

@@ -77,8 +77,8 @@ public class GimmickBlock : BlockBase
 	{
 		_gimmickData = data;
 		
-		_durability = (int)_gimmickData.durability;
-		_direction	= (Direction)_gimmickData.dir;
+		_durability = _gimmickData.durability;
+		_direction	= _gimmickData.dir;
 		_isImmortal	= (_durability <= 0);
 
 		_gimmickAction = CreateGimmickAction(_gimmickData.mGimmick.gimmickType);
@@ -294,20 +294,20 @@ public class GimmickBlock : BlockBase
 		///--------------------------
 		// 削除終了アクションを作成
 		///--------------------------
-		System.Action destoryFunc = () =>
+		System.Action destroyFunc = () =>
 		{
 			Destroy(gameObject);
 		};
 		///--------------------------
 		// 削除アニメーションあり判定
 		///--------------------------
-		bool breakAnime = _gimmickAction.BreakAnimation(destroyType, destoryFunc);
+		bool breakAnime = _gimmickAction.BreakAnimation(destroyType, destroyFunc);
 		if (breakAnime == false) {
 			///--------------------------
 			// ブロック削除エフェクト
 			///--------------------------
 			FieldEffectFunc.AddGimmickBreakEffect(gameObject);
-			destoryFunc();
+			destroyFunc();
 		}
 		
 		///--------------------------

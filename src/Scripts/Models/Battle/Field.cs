@@ -12,7 +12,7 @@ public class Field : FieldBase
 {
 	#region public-const-field
 	private const float GATE_EFF_TIME = 0.3f;
-	private const float EMISSION_FFECT_TIME = 1f;
+	private const float EMISSION_EFFECT_TIME = 1f;
 	public const int MAX_CARD_NUM = 3;
 	private const int CONTINUE_REC_NUM = 3;
 	public const float BLOW_OFF_OBJ_SPEED_RATE = 0.08f;
@@ -157,7 +157,7 @@ public class Field : FieldBase
 		get { return _itemButton; }
 	}
 
-	public BallTrigger ballTrriger
+	public BallTrigger ballTrigger
 	{
 		get { return _ballTrigger; }
 	}
@@ -469,7 +469,7 @@ public class Field : FieldBase
 
 		// create take bonus bomb
 		GimmickData data = new GimmickData();
-		data.gimmickId = 1001;
+		data.gimmickId = DummyMGimmick.GIMMICK_ID_BONUS_BOMBS;
 		data.point = point;
 		data.dir = Direction.NONE;
 		GimmickBlock bomb = AddGimmickObject(data);
@@ -515,7 +515,7 @@ public class Field : FieldBase
 		Action retryAction = () => {
 			Func<bool> function = () => {
 				// ミッション失敗 => アリスボム回数を増やして再開可能
-				_restBombs.value += 3;
+				_restBombs.value += CONTINUE_REC_NUM;
 				BattleHistoryFunc.UpdateRestBombs( _restBombs.value );
 				
 				//バトル履歴保存
@@ -551,8 +551,8 @@ public class Field : FieldBase
 			setting.buttons.Add(btn);
 		}
 
-		DialogWindow func = DialogFunc.AddDialog(setting);
-		yield return new WaitUntil(() => func == null);
+		DialogWindow window = DialogFunc.AddDialog(setting);
+		yield return new WaitUntil(() => window == null);
 	}
 
 	public void StageClearFailed(BattleResult result)
@@ -1063,7 +1063,7 @@ public class Field : FieldBase
 	#region Card
 	private int GetEmptyGateIndex()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < MAX_CARD_NUM; i++)
 		{
 			if (_cardArray[i] == null)
 			{
@@ -1118,7 +1118,7 @@ public class Field : FieldBase
 
 	private void RemovePlacedCards()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < MAX_CARD_NUM; i++)
 		{
 			Card card = _cardArray[i];
 			if (card == null)
@@ -1140,7 +1140,7 @@ public class Field : FieldBase
 		}
 	}
 
-	public bool ExistRefrectorOnField(int reflectorId)
+	public bool ExistReflectorOnField(int reflectorId)
 	{
 		foreach(Card card in _cardArray)
 		{
@@ -1624,11 +1624,11 @@ public class Field : FieldBase
 		foreach (int value in values)
 		{
 			FieldPoint point = null;
-			foreach (List<FieldPoint> posLinst in lists)
+			foreach (List<FieldPoint> posList in lists)
 			{
-				if (posLinst.Count > 0)
+				if (posList.Count > 0)
 				{
-					point = RandomUtils.RandomRemove(posLinst);
+					point = RandomUtils.RandomRemove(posList);
 					break;
 				}
 			}
@@ -1995,7 +1995,7 @@ public class Field : FieldBase
 				continue;
 			}
 
-			bool reverse = gimmick.gimmickData.gimmickId == 33; // #9371
+			bool turnRight = gimmick.gimmickData.gimmickId == DummyMGimmick.GIMMICK_ID_ROTATE_RIGHT; // #9371
 
 			FieldPoint point = gimmick.fieldPoint;
 
@@ -2018,7 +2018,7 @@ public class Field : FieldBase
 				{
 					continue;
 				}
-				other.RotateDir(effTime, FieldCalc.CalcNextDirection(other.dir, reverse));
+				other.RotateDir(effTime, FieldCalc.CalcNextDirection(other.dir, turnRight));
 				maxEffTime = effTime;
 			}
 		}
@@ -2134,9 +2134,8 @@ public class Field : FieldBase
 
 			float eff = count * moveTime;
 
-			Vector3 pos = fromPos;
 			Vector3 posTo = obj.transform.position;
-			obj.transform.position = pos;
+			obj.transform.position = fromPos;
 			MoveTo.Animate(obj, eff, posTo);
 			RemoveFieldEnergyAndItem(gb);
 
@@ -2171,9 +2170,9 @@ public class Field : FieldBase
 				{
 					int x2 = x - nearPoint.x;
 					int y2 = y - nearPoint.y;
-					bool b1 = x2 < 0 || w <= x2;
-					bool b2 = y2 < 0 || h <= y2;
-					if (b1 && b2)
+					bool outsideX = x2 < 0 || w <= x2;
+					bool outsideY = y2 < 0 || h <= y2;
+					if (outsideX && outsideY)
 					{
 						continue;
 					}
@@ -2716,10 +2715,10 @@ public class Field : FieldBase
 		{
 			float pX = p.point.x + (w - 1) * 0.5f;
 			float pY = p.point.y + (h - 1) * 0.5f;
-			Vector3 dir = _fieldSetting.GetGridPosition(pX, pY);
+			Vector3 toPos = _fieldSetting.GetGridPosition(pX, pY);
 			Vector3 jump = new Vector3(0f, MOVE_JUMP_DIST, 0f);
 			CallFunc.Animate(go, () => { SeDefine.ENEMY_MOVE.Play(); });
-			JumpTo.Animate(go, MOVE_JUMP_TIME, dir, jump);
+			JumpTo.Animate(go, MOVE_JUMP_TIME, toPos, jump);
 			time += MOVE_JUMP_TIME;
 			if (isDestruction)
 			{
@@ -2873,16 +2872,16 @@ public class Field : FieldBase
 		if (motion == StraightMotionType.MOVE)
 		{
 
-			Vector3 min = toPos - fromPos;
-			Vector3 ahedT = fromPos - min / min.magnitude * 0.25f;
-			float moveT = min.magnitude * 0.1f + 0.3f;
+			Vector3 moveVec = toPos - fromPos;
+			Vector3 windUpPos = fromPos - moveVec / moveVec.magnitude * 0.25f;
+			float moveT = moveVec.magnitude * 0.1f + 0.3f;
 
 			float jumpTime = 0.1f;
 
 			//Round
 			DelayTime.Animate(go, delayTime);
 			CallFunc.Animate(go, () => { SeDefine.ENEMY_MOVE_ST.PlayLoop(); });
-			JumpTo.Animate(go, jumpTime, ahedT, new Vector3(0f, 0.1f, 0f));
+			JumpTo.Animate(go, jumpTime, windUpPos, new Vector3(0f, 0.1f, 0f));
 			EaseIn.Animate(go, MoveTo.Create(moveT, toPos));
 			CallFunc.Animate(go, () => {
 				SeDefine.ENEMY_MOVE_ST.Stop();
@@ -2901,8 +2900,8 @@ public class Field : FieldBase
 		}
 		else if (motion == StraightMotionType.BLOW_OFF)
 		{
-			Vector3 min = toPos - fromPos;
-			float animTime = min.magnitude * BLOW_OFF_OBJ_SPEED_RATE;
+			Vector3 moveVec = toPos - fromPos;
+			float animTime = moveVec.magnitude * BLOW_OFF_OBJ_SPEED_RATE;
 
 			// Round
 			DelayTime.Animate(go, delayTime);
@@ -2928,8 +2927,8 @@ public class Field : FieldBase
 	{
 		int columns = _fieldSetting.cols;
 		int rows = _fieldSetting.rows;
-		List<FieldPoint>[] lists = new List<FieldPoint>[6];
-		for (int i = 0; i <= 5; i++)
+		List<FieldPoint>[] lists = new List<FieldPoint>[EnergyBlock.MAX_ENERGY + 1];
+		for (int i = 0; i <= EnergyBlock.MAX_ENERGY; i++)
 		{
 			lists[i] = new List<FieldPoint>();
 		}
@@ -3217,10 +3216,9 @@ public class Field : FieldBase
 			itemBlock.Initialize(this);
 		}
 
-		float effTime = MOVE_JUMP_DIST;
 
 		FieldEffectFunc.AddFieldEffect("Animation/EnemyEmission", this.fieldObjectsTransform, itemObj.transform.position);
-		return effTime;
+		return MOVE_JUMP_DIST;
 	}
 	#endregion // Status_Item
 
@@ -3379,7 +3377,7 @@ public class Field : FieldBase
 		}
 	}
 
-	public void TrrigerReadyEffects(bool enable)
+	public void TriggerReadyEffects(bool enable)
 	{
 		if( enable )
 		{
@@ -3594,9 +3592,9 @@ public class Field : FieldBase
 	#region Interface_TransformGesture
 	private Vector2 GetTouchPositionOnCanvas(object sender)
 	{
-		TouchScript.Gestures.TransformGesture transform = sender as TouchScript.Gestures.TransformGesture;
-		Vector2 pos = transform.ScreenPosition;
-		return TransformCalc.ScreePointToCanvasPosition(_frontCanvas, pos);
+		TouchScript.Gestures.TransformGesture gesture = sender as TouchScript.Gestures.TransformGesture;
+		Vector2 pos = gesture.ScreenPosition;
+		return TransformCalc.ScreenPointToCanvasPosition(_frontCanvas, pos);
 	}
 
 	private void OnTapped(object sender, System.EventArgs e)
@@ -3633,8 +3631,8 @@ public class Field : FieldBase
 		_touchStart = GetTouchPositionOnCanvas(sender);
 		_touchMove = _touchStart;
 
-		TouchScript.Gestures.TransformGesture transform = sender as TouchScript.Gestures.TransformGesture;
-		Vector2 screenPos = transform.ScreenPosition;
+		TouchScript.Gestures.TransformGesture gesture = sender as TouchScript.Gestures.TransformGesture;
+		Vector2 screenPos = gesture.ScreenPosition;
 		_touchTargetPos = _fieldSetting.GetWorldPosition(screenPos);
 		_guideArrow.gameObject.SetActive(false);
 		_dragging = true;
@@ -3667,7 +3665,7 @@ public class Field : FieldBase
 			float scale = Mathf.Max(minScale, Mathf.Min(1.0f, _cameraRotater.transform.localScale.z / deltaScale));
 			_cameraRotater.transform.localScale = Vector3.one * scale;
 
-			float ratio = (float)Math.Min(1, (1 - scale) / minScale);
+			float ratio = Math.Min(1, (1 - scale) / minScale);
 			Vector3 vecDiff = _touchTargetPos - _cameraRotaterBase;
 			Vector3 targetVecDiff = vecDiff * ratio + _cameraRotaterBase;
 			_cameraRotater.transform.position = targetVecDiff;
