@@ -27,7 +27,7 @@ public class HelpWindow : DialogWindowBase
 		MainCanvas canvas = MainCanvas.GetMainCanvas();
 		Action callback = canvas.AddInvalidLayer();
 		GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/HelpWindow");
-		var ui = GameObject.Instantiate(obj) as GameObject;
+		var ui = GameObject.Instantiate(obj);
 		ui.transform.SetParent(canvas.transform);
 		ui.transform.localPosition = Vector3.zero;
 		ui.transform.localScale = Vector3.one;

@@ -95,9 +95,9 @@ public class BattleDeck
 		///-----------------------------------------------
 		// デッキ効果が有効な場合にはデフォルトの値から増減
 		///-----------------------------------------------
-		foreach (PReflector ve in _fullList)
+		foreach (PReflector reflector in _fullList)
 		{
-			BlockEffect effect = ve.blockEffect;
+			BlockEffect effect = reflector.blockEffect;
 			if (effect == null)
 				continue;
 			
@@ -156,12 +156,12 @@ public class BattleDeck
 	/// <param name="reflectorId">リフレクターID</param>
 	public bool Charge(int reflectorId)
 	{
-		foreach (PReflector idata in _fullList)
+		foreach (PReflector reflector in _fullList)
 		{
 			// 指定されたリフレクターの発見方法
-			if (idata.reflectorId == reflectorId)
+			if (reflector.reflectorId == reflectorId)
 			{
-				_restList.Add(idata);
+				_restList.Add(reflector);
 				return true;
 			}
 		}

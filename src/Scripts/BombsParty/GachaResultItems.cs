@@ -26,7 +26,7 @@ public class GachaResultItems : MonoBehaviour
         _baseItem.gameObject.SetActive(false);
         foreach (RewardResult result in results)
         {
-            GameObject obj = Instantiate(_baseItem.gameObject) as GameObject;
+            GameObject obj = Instantiate(_baseItem.gameObject);
             obj.transform.SetParent(list.transform);
             obj.transform.localScale = Vector3.one;
             obj.SetActive(true);

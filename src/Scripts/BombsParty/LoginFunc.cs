@@ -120,11 +120,11 @@ public class LoginFunc
         // 最終ログイン時刻変更
         if (TimeFunc.IsEnable)
         {
-            DateTime _lastLoginTime = MgrUserData.lastLoginTime;
+            DateTime lastLoginTime = MgrUserData.lastLoginTime;
             DateTime current = TimeFunc.CurrentTime;
 
-            bool isSameHour = TimeFunc.IsSameHour(current, _lastLoginTime);
-            bool isSameDay = TimeFunc.IsSameDay(current, _lastLoginTime);
+            bool isSameHour = TimeFunc.IsSameHour(current, lastLoginTime);
+            bool isSameDay = TimeFunc.IsSameDay(current, lastLoginTime);
 
             //1時間に1回だけ更新
             if (!isSameHour)

@@ -28,7 +28,7 @@ public class ProgressWindow : MonoBehaviour
         System.Action invalidLayerCancel = canvas.AddInvalidLayer();
 
         GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/ProgressWindow");
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
         obj.transform.SetParent(canvas.transform);
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale = Vector3.one;

@@ -7,18 +7,18 @@ public class SnapShotFunc
     public const int SNAP_SHOT_WIDTH = 750;
     public const int SNAP_SHOT_HEIGHT = 1334;
 
-    private static Texture2D _tmpTexture = null;
+    private static Texture2D _lastTexture = null;
     public static void ClearTexture()
     {
-        if (_tmpTexture != null)
+        if (_lastTexture != null)
         {
-            UnityEngine.Object.Destroy(_tmpTexture);
-            _tmpTexture = null;
+            UnityEngine.Object.Destroy(_lastTexture);
+            _lastTexture = null;
         }
     }
     public static Texture2D GetLastTexture()
     {
-        return _tmpTexture;
+        return _lastTexture;
     }
 
     public static IEnumerator DoSnapShot()
@@ -32,20 +32,20 @@ public class SnapShotFunc
         float sY = (Screen.height - sHeight) / 2f;
 
         //カメラのスクリーンロード または スクリーンのサイズが変わっている
-        if (_tmpTexture == null || _tmpTexture.width != sWidth || _tmpTexture.height != sHeight)
+        if (_lastTexture == null || _lastTexture.width != sWidth || _lastTexture.height != sHeight)
         {
             ClearTexture();
-            _tmpTexture = new Texture2D(sWidth, sHeight, TextureFormat.RGB24, false);
+            _lastTexture = new Texture2D(sWidth, sHeight, TextureFormat.RGB24, false);
         }
 
-        _tmpTexture.ReadPixels(new Rect(sX, sY, sWidth, sHeight), 0, 0, false);
-        _tmpTexture.Apply();
+        _lastTexture.ReadPixels(new Rect(sX, sY, sWidth, sHeight), 0, 0, false);
+        _lastTexture.Apply();
     }
     
     public static void SaveSnapShot(string fileName)
     {
-        byte[] w = _tmpTexture.EncodeToPNG();
+        byte[] png = _lastTexture.EncodeToPNG();
         string path = Application.temporaryCachePath + "/" + fileName;
-        File.WriteAllBytes(path, w);
+        File.WriteAllBytes(path, png);
     }
 }

@@ -173,7 +173,7 @@ image.texture = (sprite == null) ? null : sprite.texture;
 
 	RectTransform ChildSetting(DialogSetting.Child child)
 	{
-		GameObject obj = Instantiate(Resources.Load<GameObject>(child.path)) as GameObject;
+		GameObject obj = Instantiate(Resources.Load<GameObject>(child.path));
 		obj.transform.SetParent(transform);
 		obj.transform.localScale = Vector3.one;
 		if(child.setUp != null) child.setUp(obj);
@@ -271,7 +271,7 @@ image.texture = (sprite == null) ? null : sprite.texture;
 		}
 		else
 		{
-			GameObject instObj = GameObject.Instantiate(baseObj.gameObject) as GameObject;
+			GameObject instObj = GameObject.Instantiate(baseObj.gameObject);
 			_copies.Add(instObj);
 			instObj.transform.SetParent(_baseReward.transform.parent);
 			instObj.transform.localScale = _baseReward.transform.localScale;
@@ -327,7 +327,7 @@ image.texture = (sprite == null) ? null : sprite.texture;
 			GameObject target = _baseButton.gameObject;
 			if(count > 0)
 			{
-				target = GameObject.Instantiate(_baseButton.gameObject) as GameObject;
+				target = GameObject.Instantiate(_baseButton.gameObject);
 				_copies.Add(target);
 				target.transform.SetParent(_baseButton.transform.parent);
 			}

@@ -73,7 +73,7 @@ public class GachaOpenWindow : MonoBehaviour, IPointerClickHandler
 		MainCanvas canvas = MainCanvas.GetMainCanvas();
 		Action callback = canvas.AddInvalidLayer();
 		GameObject obj = Resources.Load<GameObject>("Prefabs/Gacha/GachaOpenWindow");
-		var window = GameObject.Instantiate(obj) as GameObject;
+		var window = GameObject.Instantiate(obj);
 		window.transform.SetParent(canvas.transform);
 		window.transform.localPosition = Vector3.zero;
 		window.transform.localScale = Vector3.one;
@@ -139,7 +139,7 @@ public class GachaOpenWindow : MonoBehaviour, IPointerClickHandler
 			_itemName.text = RewardFunc.GetRewardName(rr.data);
 			_itemImage.sprite = SpriteLoadFunc.GetPooledSprite(spritePath);
 			_itemImage.color = new UnityEngine.Color(1f, 1f, 1f, 0f);
-			_itemImage.transform.localScale = Vector3.one * 256 / (float)_itemImage.sprite.texture.height;
+			_itemImage.transform.localScale = Vector3.one * 256 / _itemImage.sprite.texture.height;
 
 			ReflectorRarity rarity = RewardFunc.GetRewardRarity(rr.data);
 			_gokouImage.sprite = RewardFunc.GetGokouSprite(rarity);
@@ -236,8 +236,8 @@ public class GachaOpenWindow : MonoBehaviour, IPointerClickHandler
 				int EffectIndex = 1;
 				_infoIcon.sprite = mReflector.GetEffectIconSprite(EffectIndex);
 				_infoIcon.gameObject.SetActive(_infoIcon.sprite != null);
-				var blockEffect = mReflector.GetBlockEffect(EffectIndex).GetEffectLabel();
-				_infoText.text = "【特殊能力】" + "\n" + (blockEffect != null ? blockEffect.explanation : "なし");
+				var label = mReflector.GetBlockEffect(EffectIndex).GetEffectLabel();
+				_infoText.text = "【特殊能力】" + "\n" + (label != null ? label.explanation : "なし");
 			}
 		});
 	}

@@ -15,7 +15,7 @@ public class GimmickBlock : BlockBase
 
 	private GimmickActionBase _gimmickAction;
 	private GimmickData _gimmickData;
-	private BlockAnimationBase _animeFunc;
+	private BlockAnimationBase _blockAnimation;
 
 	private bool _isImmortal;
 	private int _durability;
@@ -66,7 +66,7 @@ public class GimmickBlock : BlockBase
 	public T GetBlockAnimation<T>()
 		where T : BlockAnimationBase
 	{
-		return (_animeFunc is T) ? (T)_animeFunc : null;
+		return (_blockAnimation is T) ? (T)_blockAnimation : null;
 	}
 
 	/// <summary>
@@ -191,11 +191,11 @@ public class GimmickBlock : BlockBase
 			}
 
 			// ブロックアニメ
-			_animeFunc = mdl.GetComponent<BlockAnimationBase>();
-			if (_animeFunc != null && _animeFunc is BlockMaker)
+			_blockAnimation = mdl.GetComponent<BlockAnimationBase>();
+			if (_blockAnimation != null && _blockAnimation is BlockMaker)
 			{
 				MGimmick mTarget = MasterData.GetMGimmick(_gimmickData.mGimmick.targetId);
-				((BlockMaker)_animeFunc).SetTargetGimmick(mTarget, dir);
+				((BlockMaker)_blockAnimation).SetTargetGimmick(mTarget, dir);
 			}
 
 			// 通常スプライトを非表示

@@ -50,7 +50,7 @@ public class InvalidBlock : BlockBase
 		@field.CreateBrokenWallFloor(pos.x, pos.y);
 
 		// スコアの加算
-		int addscore = @field.battleScore.AddObjectScore(300);
+		int addscore = @field.battleScore.AddObjectScore(DummyMGimmick.INVALID_BLOCK_SCORE);
 		@field.fieldEffects.AddScoreEffect(this, addscore);
 		@field.UpdateScore();
 	}

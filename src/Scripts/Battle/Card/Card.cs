@@ -145,7 +145,7 @@ public class Card : MonoBehaviour
 
 		// ドラッグアイコンの生成
 		GameObject prefab = BattlePrefabCache.Get(BattlePrefab.CARD_BLOCK);
-		_dragIcon = Instantiate(prefab, _dragPosition, Quaternion.identity) as GameObject;
+		_dragIcon = Instantiate(prefab, _dragPosition, Quaternion.identity);
 		_dragIcon.transform.localScale *= _field.setting.GetObjectScale();
 		_dragIcon.transform.localRotation = BattleSetting.OBJECT_QUATERNION_3D;
 

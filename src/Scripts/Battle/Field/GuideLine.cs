@@ -111,7 +111,7 @@ public class GuideLine : MonoBehaviour {
                 AnimatePoint animatePoint = new AnimatePoint();
                 animatePoint.time = time;
                 animatePoint.point = getPosition(point);
-                animatePoint.rotation = Quaternion.Euler(30f, 0f, angle);
+                animatePoint.rotation = Quaternion.Euler(BattleSetting.OBJECT_ANGLE_3D, 0f, angle);
                 animatePointList.Add(animatePoint);
                 lastAngle = angle;
             }
@@ -120,7 +120,7 @@ public class GuideLine : MonoBehaviour {
         if (animatePointList.Count > 0)
         {
             _guideTop.transform.position = animatePointList[animatePointList.Count - 1].point;
-            _guideTop.transform.rotation = Quaternion.Euler(30f, 0f, lastAngle);
+            _guideTop.transform.rotation = Quaternion.Euler(BattleSetting.OBJECT_ANGLE_3D, 0f, lastAngle);
             _guideTop.transform.localScale = Vector3.one * 0.8f;
         }
 
@@ -139,7 +139,7 @@ public class GuideLine : MonoBehaviour {
                 dot = _guideLinePool[i];
                 dot.gameObject.SetActive(true);
             } else {
-                GameObject obj = Instantiate(_guideLinePoint) as GameObject;
+                GameObject obj = Instantiate(_guideLinePoint);
                 obj.transform.parent = transform;
                 obj.SetActive(true);
                 dot = new GuideLineDot();

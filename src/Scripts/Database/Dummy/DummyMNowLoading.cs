@@ -519,13 +519,13 @@ public class DummyMNowLoading {
 		tips.explanation = explanation;
 		list.Add(tips);
 	}
-    private static void AddModelTips(List<MNowLoading> list, int recordId, string minStageId, string imgPath, float imageScale, float angle, string title, string explanation) {
+    private static void AddModelTips(List<MNowLoading> list, int recordId, string minStageId, string modelPath, float modelScale, float angle, string title, string explanation) {
         var tips = new MNowLoading();
         tips.recordId = recordId;
         tips.type = NowLoadingType.TIPS;
         tips.minStageIndex = StageInfoFunc.GetStageIndex(minStageId, 0);
-        tips.modelPath = imgPath;
-        tips.modelScale = imageScale;
+        tips.modelPath = modelPath;
+        tips.modelScale = modelScale;
         tips.modelAngle = angle;
         tips.title = title;
         tips.explanation = explanation;

@@ -69,6 +69,6 @@ public class BattlePrefabCache
 	/// </summary>
 	public static GameObject Instantiate(BattlePrefab prefab)
 	{
-		return (GameObject)Object.Instantiate(Get(prefab));
+		return Object.Instantiate(Get(prefab));
 	}
 }

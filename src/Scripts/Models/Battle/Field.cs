@@ -940,7 +940,7 @@ public class Field : FieldBase
 			// setup anim object
 			GameObject prefab = (GameObject)Resources.Load("Animation/Warning/Warning");
 			Vector3 effPos = new Vector3(0, 0, -1);
-			GameObject eff = Instantiate(prefab, effPos, Quaternion.identity) as GameObject;
+			GameObject eff = Instantiate(prefab, effPos, Quaternion.identity);
 			eff.AddComponent<AutoDestroyParticle>();
 			RemoveSelf.Animate(eff, 1.9f);
 
@@ -1248,7 +1248,7 @@ public class Field : FieldBase
 		{
 			float level = GetMarkerLevel(pos.x, pos.y);
 			Vector3 p = _fieldSetting.GetGridPosition(pos.x, pos.y, level);
-			GameObject marker = Instantiate(markerPrefab, p, Quaternion.identity) as GameObject;
+			GameObject marker = Instantiate(markerPrefab, p, Quaternion.identity);
 			marker.transform.SetParent(holder);
 			marker.transform.localRotation = BattleSetting.OBJECT_QUATERNION_3D;
 		}

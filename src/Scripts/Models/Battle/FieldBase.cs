@@ -83,7 +83,7 @@ public abstract class FieldBase : MonoBehaviour
 	protected GameObject CreateFieldObject(BattlePrefab prefab, float x, float y)
 	{
 		Vector3 pos = _fieldSetting.GetGridPosition(x, y);
-		GameObject obj = Instantiate(BattlePrefabCache.Get(prefab), pos, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(BattlePrefabCache.Get(prefab), pos, Quaternion.identity);
 		obj.transform.SetParent(fieldObjectsTransform);
 		obj.transform.localRotation = BattleSetting.OBJECT_QUATERNION_3D;
 		obj.transform.localScale *= _fieldSetting.GetObjectScale();

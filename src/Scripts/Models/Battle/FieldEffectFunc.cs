@@ -21,7 +21,7 @@ public static class FieldEffectFunc
 	public static GameObject AddFieldEffect(string path, Transform parent, Vector3 position)
 	{
 		GameObject prefab = Resources.Load<GameObject>(path);
-		GameObject obj = (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
+		GameObject obj = Object.Instantiate(prefab, position, Quaternion.identity);
 		obj.transform.SetParent(parent);
 		return obj;
 	}

@@ -8,7 +8,7 @@ namespace BlockAnimation
 		private const float MOVE_TIME = 0.5f;
 
 		/// <summary>
-		/// ベルトを送る (ベルトの絵は空の代役なので送る時間だけ)。演出時間を返す
+		/// ベルトを送る。演出時間を返す
 		/// </summary>
 		public float Animate()
 		{

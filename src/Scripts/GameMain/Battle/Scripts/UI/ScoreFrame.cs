@@ -51,7 +51,7 @@ public class ScoreFrame : MonoBehaviour
         Vector3 posFirst = _gauge0.rectTransform.anchoredPosition3D;
         Vector3 posLast = _gauge1.rectTransform.anchoredPosition3D;
         for (int i = 1; i <= _gaugeNum-2; i++){
-            var obj = (GameObject)Instantiate(_gauge0.gameObject);            
+            var obj = Instantiate(_gauge0.gameObject);            
             var t = (RectTransform)obj.transform;
             t.SetParent(_gauge0.transform.parent);
             t.anchoredPosition3D = posFirst + ((posLast - posFirst) * i) / (_gaugeNum - 1);

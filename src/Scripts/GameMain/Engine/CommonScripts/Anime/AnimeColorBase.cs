@@ -35,8 +35,7 @@ public abstract class AnimeColorBase : AnimeBase
     /// </summary>
     private void SetColorReference(Transform transform)
     {
-        // 0030284 UI要素のクラスが派生先であるRectTransformかどうかで分ける
-        // 0035408 protected GraphicからMaskableGraphicに変更
+        // UI要素のクラスが派生先であるRectTransformかどうかで分ける (UI要素は MaskableGraphic の色を使う)
         if (transform as RectTransform)
         {
             var graphic = transform.GetComponent<MaskableGraphic>();
