@@ -80,7 +80,7 @@ public class ContainerWindow : DialogWindowBase
 
 		GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/ContainerWindow");
 
-		GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+		GameObject obj = GameObject.Instantiate(prefab);
 		obj.transform.SetParent(mainCanvas.transform);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one;
@@ -284,7 +284,7 @@ public class ContainerWindow : DialogWindowBase
 			DialogButton btn = _baseButton;
 			if (i > 0)
 			{
-				btn = GameObject.Instantiate(_baseButton) as DialogButton;
+				btn = GameObject.Instantiate(_baseButton);
 				btn.transform.SetParent(_baseButton.transform.parent);
 			}
 

@@ -26,7 +26,7 @@ public class DeckInfoWindow : DialogWindowBase
 
 		// generate
 		GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/DeckInfoWindow");
-		GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+		GameObject obj = GameObject.Instantiate(prefab);
 		obj.transform.SetParent(mainCanvas.transform);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one;

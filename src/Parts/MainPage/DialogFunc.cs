@@ -208,7 +208,7 @@ public class DialogFunc
 
 		// generate
 		GameObject prefab = Resources.Load<GameObject>("Prefabs/Parts/DialogWindow");
-		GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+		GameObject obj = GameObject.Instantiate(prefab);
 		obj.transform.SetParent(mainCanvas.transform);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one;

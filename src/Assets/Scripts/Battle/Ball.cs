@@ -120,7 +120,7 @@ public class Ball : MonoBehaviour
 		var bombPrefab = BattlePrefabCache.Get(BattlePrefab.ALICE_BOMB);
 
         // ボール生成
-        GameObject bomb = Instantiate(bombPrefab, transform.position, Quaternion.identity) as GameObject;
+        GameObject bomb = Instantiate(bombPrefab, transform.position, Quaternion.identity);
         bomb.transform.parent = transform;
         bomb.transform.localScale = Vector3.one;
         scaler = bomb.transform.FindChild("Scaler");
@@ -901,7 +901,7 @@ public class Ball : MonoBehaviour
         rndPoint.z = RandomUtils.RandomBetween (-rndRate, rndRate);
 
         var effectPrefab = BattlePrefabCache.Get(preDef);
-        GameObject effect= Instantiate(effectPrefab, origin.position, Quaternion.identity) as GameObject;
+        GameObject effect= Instantiate(effectPrefab, origin.position, Quaternion.identity);
         AnimeController anim = AnimeController.Get (effect);
         var jumpTo = EaseOut.Create (JumpTo.Create (0.8f, posTo, rndPoint));
         anim.Add(jumpTo);

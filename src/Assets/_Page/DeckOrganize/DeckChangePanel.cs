@@ -46,7 +46,7 @@ public class DeckChangePanel : MonoBehaviour
         _tmpPosIndex = data.deckPosIndex;
 
         GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/ReflectorFrame");
-        GameObject frameObj = UnityEngine.Object.Instantiate(obj) as GameObject;
+        GameObject frameObj = UnityEngine.Object.Instantiate(obj);
         frameObj.transform.SetParent(this.transform);
         frameObj.transform.localPosition = Vector3.zero;
         frameObj.transform.localScale = Vector3.one;

@@ -32,7 +32,7 @@ public class DeckChangeWindow : DialogWindowBase
         Action callback = canvas.AddInvalidLayer();
 
         GameObject obj = Resources.Load<GameObject>("Prefabs/Parts/DeckChangeWindow");
-        GameObject winObj = UnityEngine.Object.Instantiate(obj) as GameObject;
+        GameObject winObj = UnityEngine.Object.Instantiate(obj);
         winObj.transform.SetParent(canvas.transform);
         winObj.transform.localPosition = Vector3.zero;
         winObj.transform.localScale = Vector3.one;

@@ -216,7 +216,7 @@ public class BattleItem : ExPointerHandler, IDragHandler, IBeginDragHandler, IEn
         var dragPos = eventData.position + CardBlock.DRAG_ICON_DIFF;
         _dragPosition = _field.setting.GetWorldPosition(dragPos);
         var iconPrefab = BattlePrefabCache.Get(BattlePrefab.MARKER);
-        _dragIcon = Instantiate(iconPrefab, _dragPosition, Quaternion.identity) as GameObject;
+        _dragIcon = Instantiate(iconPrefab, _dragPosition, Quaternion.identity);
         _dragIcon.transform.localScale *= _field.setting.GetObjectScale();
         _dragIcon.transform.localRotation = BattleSetting.OBJECT_QUATERNION_3D;
     }

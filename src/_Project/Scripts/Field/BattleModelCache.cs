@@ -4,6 +4,6 @@ public class BattleModelCache {
 	
 	public static GameObject Instantiate(string modelName) {
 		GameObject prefab = Resources.Load<GameObject>("Model/Gimmicks/" + modelName);
-		return (GameObject)Object.Instantiate(prefab);
+		return Object.Instantiate(prefab);
 	}
 }
