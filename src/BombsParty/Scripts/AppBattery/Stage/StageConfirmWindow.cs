@@ -165,9 +165,9 @@ public class StageConfirmWindow : MonoBehaviour
 			if (!enableScenario)
 			{
 				//すでに読んだ事がなくて＆事前シナリオがあるなら有効ということにしよう
-				bool isBeforeScenarioReaded = MgrStageData.IsBeforeScenarioReaded(fileInfo);
+				bool isNeverReaded = MgrStageData.IsBeforeScenarioReaded(fileInfo);
 				bool isExistScenario = TalkFunc.CheckExistTalkFile(fileInfo, TalkFunc.TalkTiming.BEFORE);
-				enableScenario = (isBeforeScenarioReaded && isExistScenario);
+				enableScenario = (isNeverReaded && isExistScenario);
 			}
 
 			if (enableScenario)
