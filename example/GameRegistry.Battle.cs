@@ -106,7 +106,7 @@ public static partial class GameRegistry
 
         // Field を指す参照 (ホストが作った別の Field の代わりにこの Field)
         var trigger = field.ballTrigger;
-        ReplaceField(trigger, field);
+        ReplaceChildWith(trigger, "_field", field);
         trigger.name = "BallTrigger";
         trigger.gameObject.AddComponent<TransformGesture>();
         trigger.gameObject.AddComponent<TapGesture>();
@@ -114,17 +114,17 @@ public static partial class GameRegistry
         trigger.gameObject.AddComponent<ReleaseGesture>();
 
         var itemButton = field.itemButton;
-        ReplaceField(itemButton, field);
+        ReplaceChildWith(itemButton, "_field", field);
         itemButton.name = "ItemButton";
         AddButton(itemButton.gameObject, itemButton.OnClicked);
 
         var energyButton = field.energyButton;
-        ReplaceField(energyButton, field);
+        ReplaceChildWith(energyButton, "_field", field);
         energyButton.name = "EnergyButton";
         AddButton(energyButton.gameObject, energyButton.OnClicked);
 
         var backButton = UnityHost.Create<BattleBackButton>("BackButton", canvas);
-        ReplaceField(backButton, field);
+        ReplaceChildWith(backButton, "_field", field);
 
         // 勝利条件のアイコン (VictoryConditions の数)
         field.transform.GetComponentInChildren<VictoryCondNum>(true).condSprites = new Sprite[System.Enum.GetValues(typeof(VictoryConditions)).Length];
@@ -165,15 +165,5 @@ public static partial class GameRegistry
             effect.AddComponent<AutoDestroyParticle>();
         }
         return effect;
-    }
-
-    // ホストが field の参照先として作った子を消し、シーンの Field を入れる
-    static void ReplaceField(Component owner, Field field)
-    {
-        var made = owner.transform.Find("_field");
-        if (made != null) {
-            Object.DestroyImmediate(made.gameObject);
-        }
-        SetField(owner, "_field", field);
     }
 }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -49,5 +50,19 @@ public static partial class GameRegistry
         var button = obj.AddComponent<Button>();
         button.onClick.AddListener(onClick);
         return button;
+    }
+
+    // ホストが field の参照先として作った子を消し、シーンやプレハブの中の別のオブジェクトを参照させる
+    static void ReplaceChildWith(Component owner, string field, Component value)
+    {
+        var old = owner.transform.Find(field);
+        if (old != null) Object.DestroyImmediate(old.gameObject);
+        SetField(owner, field, value);
+    }
+
+    // シーンやプレハブのファイルが持つ参照を、コンポーネントの [SerializeField] に入れる
+    static void SetField(Component owner, string field, object value)
+    {
+        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
     }
 }

@@ -192,12 +192,4 @@ public static partial class GameRegistry
         }
         return sprites;
     }
-
-    // ホストが作った field の子の代わりに、プレハブの中の別のオブジェクトを参照させる
-    static void ReplaceChildWith(Component owner, string field, Component value)
-    {
-        var old = owner.transform.Find(field);
-        if (old != null) Object.DestroyImmediate(old.gameObject);
-        SetField(owner, field, value);
-    }
 }

@@ -129,10 +129,4 @@ public static partial class GameRegistry
         if (old != null) Object.DestroyImmediate(old.gameObject);
         return made;
     }
-
-    // シーンやプレハブのファイルが持つ参照を、コンポーネントの [SerializeField] に入れる
-    static void SetField(Component owner, string field, object value)
-    {
-        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
-    }
 }
